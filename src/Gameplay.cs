@@ -1911,10 +1911,10 @@ public class Gameplay: MonoBehaviour {
 		buildings = 0;
 		// Each 100 health, rounded up, counts as one building. A destroyed base counts as none.
 		// For example, 250 health is 3 buildings.
-		if (!(baseFreedoniaScript.GetDead())) buildings = (int)Mathf.Ceil(float.Parse(baseFreedoniaScript.GetHealth()) / 100);
+		if (!(baseFreedoniaScript.GetDead())) buildings = (int)Mathf.Ceil((float)baseFreedoniaScript.GetHealth() / 100);
 		buildingsRemainingFreedonia = buildings;
 		buildings = 0;
-		if (!(baseSylvaniaScript.GetDead())) buildings = (int)Mathf.Ceil(float.Parse(baseSylvaniaScript.GetHealth()) / 100);
+		if (!(baseSylvaniaScript.GetDead())) buildings = (int)Mathf.Ceil((float)baseSylvaniaScript.GetHealth() / 100);
 		buildingsRemainingSylvania = buildings;
 		
 		// Only the side with more buildings scores, 500 for each building of difference. For
