@@ -329,12 +329,11 @@ public class ComputerPlayer : MonoBehaviour
         var degrees = 125;
         var maxDegrees = 10;
 
-        // Each missile fired while jammed consumes one jammer charge; the maxDegrees change is not
-        // read afterwards.
+        // The jammer charge for this shot is taken by Gameplay.placeMissle; the maxDegrees change
+        // is not read afterwards.
         if(sectionScript.GetJammerSylvaniaCount() != 0)
         {
             maxDegrees += 10;
-            sectionScript.SetJammerSylvaniaCount(sectionScript.GetJammerSylvaniaCount() - 1);
         }
 
         var random = Random.Range(0,10);

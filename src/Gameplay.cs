@@ -1994,6 +1994,7 @@ public class Gameplay: MonoBehaviour {
 			for (int i = 0; i < length; i++) {
 				string bonus = null;
 				bool showPopup = false;
+				delay = 0;
 				if (i < endGameBonusesFreedonia.length) {
 					bonus = ((string)endGameBonusesFreedonia[i]).ToString();
 					if (gameMode == 0 || gameMode == 1 || gameMode == 3) {

@@ -178,8 +178,11 @@ public class Home : MonoBehaviour
             }
             else if(stringSwitchVar=="BtnSinglePlayer")
             {
-                PlayerPrefs.SetInt("gameMode", 0);
-                globalScript.setSection( "Gameplay");
+                // Shows the single-player submenu, the mirror of BtnBack.
+                Vector3 tempPos = menuSinglePlayer.transform.position;
+                tempPos.y = 0;
+                menuSinglePlayer.transform.position = tempPos;
+                return;
             }
             else if(stringSwitchVar=="BtnTopScores")
             {

@@ -215,12 +215,13 @@ public class Instructions : MonoBehaviour
         gameObject.SendMessage("ResetPane", SendMessageOptions.DontRequireReceiver);
     }
     
-    public virtual void collide(){}
+    public virtual void collide(){
+        touchingOverScroller = true;
+    }
     
     private void reactToInput()
     {
-        // touchingOverScroller is set to true from outside this class; no method shown here sets
-        // it.
+        // touchingOverScroller is set by collide, sent when a press begins over the scroller.
         if(!touchingOverScroller)
             return;
         bool touched = Input.touchCount == 1;

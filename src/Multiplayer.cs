@@ -426,6 +426,7 @@ public class Multiplayer : MonoBehaviour
                 }
             }
             ++num;
+            this.boundY += 50;
         }
         this.boundY += 50;
         if (this.boundY < 0)

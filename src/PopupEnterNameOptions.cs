@@ -92,9 +92,9 @@ public class PopupEnterNameOptions : MonoBehaviour
 		// The name is saved before UpdateCurrentNameText runs, so the text shows the new value.
 		enterName(@bool);
 		if(@bool)
-			GameObject.Find("BtnResetAccount").SendMessage("setState", "on", SendMessageOptions.DontRequireReceiver);
+			GameObject.Find("BtnResetAccount").SendMessage("SetState", "on", SendMessageOptions.DontRequireReceiver);
 		else{
-			GameObject.Find("BtnResetAccount").SendMessage("setState", "off", SendMessageOptions.DontRequireReceiver);
+			GameObject.Find("BtnResetAccount").SendMessage("SetState", "off", SendMessageOptions.DontRequireReceiver);
 			sectionScript.UpdateCurrentNameText();
 		}
 		

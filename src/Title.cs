@@ -107,7 +107,7 @@ public class Title : MonoBehaviour {
 		// Throws if no object with that name exists.
 		foreach(Transform child in theTarget.transform) {
 			if(child.gameObject.name == "Btn") {
-				child.gameObject.SendMessage("setState", "on", SendMessageOptions.DontRequireReceiver);
+				child.gameObject.SendMessage("SetState", "on", SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		
