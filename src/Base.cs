@@ -36,6 +36,84 @@ public class Base : MonoBehaviour
 	private GameObject sfxCrumble;
 	private int gameMode;
 
+	/// <summary>
+	/// The prefab's children are "Fg" and "Bg" (the crumble states, in front of and behind the
+	/// units), "Flag" (the surrender flag, hidden until the base falls), "Smoke1" to "Smoke4"
+	/// (BaseSmoke, hidden until a stage is crossed) and "SfxCrumble".
+	/// </summary>
+	public virtual void Awake()
+	{
+		section = GameObject.FindWithTag("Section");
+		sectionScript = (Gameplay) section.GetComponent(typeof(Gameplay));
+		gameMode = sectionScript.GetGameMode();
+
+		if (gameMode == 2)
+		{
+			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
+		}
+
+		audioManager = (AudioManager) section.GetComponent(typeof(AudioManager));
+
+		defensesFreedonia = GameObject.Find("DefensesFreedonia").GetComponent(typeof(DefensesMenu)) as DefensesMenu;
+		defensesSylvania = GameObject.Find("DefensesSylvania").GetComponent(typeof(DefensesMenu)) as DefensesMenu;
+
+		// The team is taken from the object name, as barricades and tanks take theirs.
+		if (gameObject.name == "Base Sylvania" || gameObject.name == "Base Sylvania(Clone)")
+			team = 2;
+
+		foreach (Transform child in transform)
+		{
+			switch (child.gameObject.name)
+			{
+				case "Fg":
+					fg = child.gameObject;
+					break;
+				case "Bg":
+					bg = child.gameObject;
+					break;
+				case "Flag":
+					flag = child.gameObject;
+					break;
+				case "Smoke1":
+					smoke1 = child.gameObject;
+					break;
+				case "Smoke2":
+					smoke2 = child.gameObject;
+					break;
+				case "Smoke3":
+					smoke3 = child.gameObject;
+					break;
+				case "Smoke4":
+					smoke4 = child.gameObject;
+					break;
+				case "SfxCrumble":
+					sfxCrumble = child.gameObject;
+					audioManager.UpdateVolumeOnSfx(sfxCrumble);
+					break;
+			}
+		}
+
+		// Each crumble sheet is one row of six 128x128 frames, State1 intact to State6 destroyed.
+		spriteSheetFg = (SpriteSheet) fg.AddComponent(typeof(SpriteSheet));
+		spriteSheetBg = (SpriteSheet) bg.AddComponent(typeof(SpriteSheet));
+		spriteSheetFg.Init(768, 128, 1, fg);
+		spriteSheetBg.Init(768, 128, 1, bg);
+		for (int i = 0; i < 6; i++)
+		{
+			spriteSheetFg.AddAnimation("State" + (i + 1), i, 0, 1, 1, 6, false);
+			spriteSheetBg.AddAnimation("State" + (i + 1), i, 0, 1, 1, 6, false);
+		}
+		spriteSheetFg.PlayAnimation("State1");
+		spriteSheetBg.PlayAnimation("State1");
+
+		// The flag waves through one row of four 32x32 frames once it is shown.
+		spriteSheetFlag = (SpriteSheet) flag.AddComponent(typeof(SpriteSheet));
+		spriteSheetFlag.Init(128, 32, 1, flag);
+		spriteSheetFlag.AddAnimation("Wave", 0, 0, 4, 8, 4, true);
+		spriteSheetFlag.PlayAnimation("Wave");
+		flag.GetComponent<Renderer>().enabled = false;
+	}
+
 	public virtual void Start()
 	{
 	}

@@ -17,7 +17,7 @@ public class Global : MonoBehaviour
 
 	private ObjectiveC objectiveC = new ObjectiveC();
 
-	private string game = "isiege";
+	private string game = "artillery";
 	private string databaseEnvironment = "live";
 
 	public virtual void Awake()
@@ -169,7 +169,7 @@ public class Global : MonoBehaviour
 
 	/// <summary>
 	/// Posts an online score to the top-score server, under the level "online" that the online tab
-	/// of TopScores asks for. A failure is only logged.
+	/// of TopScores asks for. The server answers "OK"; a failure is only logged.
 	/// </summary>
 	private IEnumerator SubmitScore(string name, string accuracy, string winLoss, int score, int difficulty)
 	{
@@ -190,6 +190,10 @@ public class Global : MonoBehaviour
 		if (www.error != null)
 		{
 			Debug.Log("Unable to submit the score: " + www.error);
+		}
+		else if (www.text != "OK")
+		{
+			Debug.Log("Unable to submit the score: " + www.text);
 		}
 	}
 

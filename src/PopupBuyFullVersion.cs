@@ -136,6 +136,7 @@ public class PopupBuyFullVersion : MonoBehaviour
     }
 
     public   virtual   void purchase(){
+        if(global) globalScript.GetObjectiveC().purchase("horde", gameObject);
     }
 
     public   virtual   void onPurchase(){
