@@ -73,8 +73,7 @@ namespace UnityEngine
             player = new NetworkPlayer { ipAddress = ep.Address.ToString(), port = ep.Port };
         }
 
-        internal void Write(string line) { try { writer.WriteLine(line); } catch (Exception) { } }
-        internal void Close() { tcp.Close(); }
+        internal void Write(string line) { try { writer.WriteLine(line); } catch { } }
     }
 
     public static class Network
@@ -98,7 +97,7 @@ namespace UnityEngine
         static Network()
         {
             Host.FrameStarted += () => { Action a; while (inbox.TryDequeue(out a)) try { a(); } catch (Exception e) { Host.Fail(e); } };
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Shut(); } catch (Exception) { } };
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Shut(); } catch { } };
         }
 
         static void Post(int s, Action a, Action stale = null) { inbox.Enqueue(() => { if (s == session) a(); else if (stale != null) stale(); }); }
@@ -136,11 +135,11 @@ namespace UnityEngine
                     while (true)
                     {
                         Peer p = new Peer(l.AcceptTcpClient());
-                        Post(s, () => Join(p), p.Close);
+                        Post(s, () => Join(p), p.tcp.Close);
                         Background(() => Read(p, s));
                     }
                 }
-                catch (Exception) { }
+                catch { }
             });
             Post(s, () => Broadcast("OnServerInitialized", null, false));
             return NetworkConnectionError.NoError;
@@ -148,20 +147,18 @@ namespace UnityEngine
 
         static void Join(Peer p)
         {
-            if (peers.Count >= maxConnections) { p.Write("{\"error\":\"TooManyConnectedPlayers\"}"); p.Close(); return; }
+            if (peers.Count >= maxConnections) { p.Write("{\"error\":\"TooManyConnectedPlayers\"}"); p.tcp.Close(); return; }
             peers.Add(p);
             p.Write("{\"connected\":true}");
             MasterServer.Write();
             Broadcast("OnPlayerConnected", p.player, true);
         }
 
-        public static NetworkConnectionError Connect(string IP, int remotePort) { return Connect(new string[] { IP }, remotePort, ""); }
-        public static NetworkConnectionError Connect(string IP, int remotePort, string password) { return Connect(new string[] { IP }, remotePort, password); }
-        public static NetworkConnectionError Connect(string[] IPs, int remotePort) { return Connect(IPs, remotePort, ""); }
+        public static NetworkConnectionError Connect(string IP, int remotePort, string password = "") { return Connect(new string[] { IP }, remotePort, password); }
 
         /// <summary>Tries each address in turn; OnConnectedToServer or OnFailedToConnect follows.
         /// The password is not checked (the game hosts without one).</summary>
-        public static NetworkConnectionError Connect(string[] IPs, int remotePort, string password)
+        public static NetworkConnectionError Connect(string[] IPs, int remotePort, string password = "")
         {
             if (isServer || isClient || trying) return NetworkConnectionError.AlreadyConnectedToServer;
             if (IPs == null || IPs.Length == 0) return NetworkConnectionError.EmptyConnectTarget;
@@ -173,10 +170,10 @@ namespace UnityEngine
                 {
                     Peer p;
                     try { p = new Peer(new TcpClient(ip, remotePort)); }
-                    catch (Exception) { continue; }
+                    catch { continue; }
                     lock (gate)
                     {
-                        if (s != session) { p.Close(); return; }
+                        if (s != session) { p.tcp.Close(); return; }
                         pending = p;
                     }
                     Read(p, s);
@@ -193,7 +190,7 @@ namespace UnityEngine
             {
                 for (string line; (line = p.reader.ReadLine()) != null; ) { string l = line; Post(s, () => Receive(p, l)); }
             }
-            catch (Exception) { }
+            catch { }
             Post(s, () => Lost(p));
         }
 
@@ -223,7 +220,7 @@ namespace UnityEngine
 
         static void Lost(Peer p)
         {
-            p.Close();
+            p.tcp.Close();
             if (!peers.Remove(p))
             {
                 if (p != pending) return;
@@ -258,11 +255,11 @@ namespace UnityEngine
             lock (gate)
             {
                 session++;
-                if (pending != null) pending.Close();
+                if (pending != null) pending.tcp.Close();
                 pending = null;
             }
             trying = false;
-            foreach (Peer p in peers) { p.Write("{\"disconnect\":true}"); p.Close(); }
+            foreach (Peer p in peers) { p.Write("{\"disconnect\":true}"); p.tcp.Close(); }
             peers.Clear();
             if (listener != null) listener.Stop();
             listener = null;
@@ -275,8 +272,8 @@ namespace UnityEngine
             foreach (Peer p in peers) p.Write(line);
         }
 
-        /// <summary>Runs the [RPC] method on each component of go that has one; args (values or JSON
-        /// elements) are converted to its parameter types.</summary>
+        /// <summary>Runs the [RPC] method on each component of go that has one, args (values or JSON
+        /// elements) converted to its parameter types.</summary>
         internal static void Call(GameObject go, string name, object[] args)
         {
             bool found = false;
@@ -316,13 +313,8 @@ namespace UnityEngine
         static string[] registration;
         static string file;
         static HostData[] list = new HostData[0];
+        static string Folder { get { string d = Environment.GetEnvironmentVariable("MASTERSERVER_DIR"); return string.IsNullOrEmpty(d) ? Path.Combine(Path.GetTempPath(), "masterserver") : d; } }
 
-        static string Folder
-        {
-            get { string d = Environment.GetEnvironmentVariable("MASTERSERVER_DIR"); return string.IsNullOrEmpty(d) ? Path.Combine(Path.GetTempPath(), "masterserver") : d; }
-        }
-
-        /// <summary>Lists the running server under the address and port it listens on.</summary>
         public static void RegisterHost(string gameTypeName, string gameName, string comment)
         {
             if (!Network.isServer) { Debug.LogError("MasterServer.RegisterHost: no server is running"); return; }
@@ -330,7 +322,8 @@ namespace UnityEngine
             Write();
         }
 
-        /// <summary>(Re)writes this copy's entry with the player count (the server counts as one).</summary>
+        /// <summary>(Re)writes this copy's entry: the address and port it listens on, the player count
+        /// (the server is one of them).</summary>
         internal static void Write()
         {
             if (registration == null || !Network.isServer) return;
@@ -353,7 +346,7 @@ namespace UnityEngine
         public static void UnregisterHost()
         {
             registration = null;
-            if (file != null) try { File.Delete(file); } catch (Exception) { }
+            if (file != null) try { File.Delete(file); } catch { }
             file = null;
         }
 
@@ -370,14 +363,14 @@ namespace UnityEngine
                     if (h.pid != 0 && !Running(h.pid)) File.Delete(f);
                     else if (h.gameType == gameTypeName) found.Add(h);
                 }
-                catch (Exception) { }
+                catch { }
             list = found.ToArray();
         }
 
         static bool Running(int pid)
         {
             try { return !System.Diagnostics.Process.GetProcessById(pid).HasExited; }
-            catch (Exception) { return false; }
+            catch { return false; }
         }
 
         public static HostData[] PollHostList() { return (HostData[])list.Clone(); }
