@@ -53,9 +53,12 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop;
         public AudioClip clip;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        bool playing;
+        int playedFrame;
+        /// <summary>There is no clip to play: a sound that does not loop is over after its frame.</summary>
+        public bool isPlaying { get { return playing && (loop || Host.frameCount <= playedFrame + 1); } }
+        public void Play() { playing = true; playedFrame = Host.frameCount; }
+        public void Stop() { playing = false; }
     }
 
     public class Collider : Component
