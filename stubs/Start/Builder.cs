@@ -1,7 +1,7 @@
 // Part of the start (a stand-in for the engine's player and the unwritten scenes): builds objects
 // from the plain tables in Scenes.cs. One object a line, indented two spaces under its parent:
 //   Name[#Tag] [x,y[,z]] ["text"] [tokens...]      (an underscore in a name or tag is a space)
-// Tokens: R renderer (R- hidden), A audio source, C / C=w,h collider, T=w,h trigger collider,
+// Tokens: R renderer (R- hidden), A audio source (Music* loops), C / C=w,h collider, T=w,h trigger collider,
 // s=x,y scale, cam=depth[,size] orthographic camera, up= dn= out=Function[:Argument] touch button
 // aimed at the root's tag (Section when the root has none; the argument defaults to the object's
 // own name, "Function:" sends none), b=Function[:Argument] such a button with a "Btn" child, off
@@ -50,7 +50,7 @@ static class Builder
                 if (token.StartsWith("\"")) { Get<TextMesh>(go).text = token.Trim('"'); Get<MeshRenderer>(go); }
                 else if (Regex.IsMatch(token, "^-?[\\d.]+(,-?[\\d.]+)+$")) go.transform.localPosition = Vec(token);
                 else if (token == "R" || token == "R-") Get<MeshRenderer>(go).enabled = token == "R";
-                else if (token == "A") Get<AudioSource>(go);
+                else if (token == "A") Get<AudioSource>(go).loop = go.name.StartsWith("Music");
                 else if (token == "C") Get<BoxCollider>(go);
                 else if (token == "off") off = true;
                 else if (token == "keep") Object.DontDestroyOnLoad(go);

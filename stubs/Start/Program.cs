@@ -15,21 +15,13 @@ using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-static class Program
+public static class Program
 {
     const float FrameTime = 1f / 30;
 
     static int Main()
     {
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Host.LevelBuilder = Scenes.Build;
-        GameObject global = new GameObject("Global");
-        global.tag = "Global";
-        global.AddComponent(typeof(Global));
-        Object.DontDestroyOnLoad(global);
-        Application.LoadLevel("SyteNia");
-        Frames(1);
-
+        Boot();
         int commands = 0;
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -47,7 +39,21 @@ static class Program
         return 0;
     }
 
-    static void Run(string line)
+    /// <summary>Creates Global and loads the first level, as the engine's player does.</summary>
+    public static void Boot()
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Host.LevelBuilder = Scenes.Build;
+        GameObject global = new GameObject("Global");
+        global.tag = "Global";
+        global.AddComponent(typeof(Global));
+        Object.DontDestroyOnLoad(global);
+        Application.LoadLevel("SyteNia");
+        Frames(1);
+    }
+
+    /// <summary>Runs one command line.</summary>
+    public static void Run(string line)
     {
         string[] words = line.Split(new[] { ' ' }, 2);
         string rest = words.Length > 1 ? words[1].Trim() : string.Empty;

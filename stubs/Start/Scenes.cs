@@ -53,7 +53,7 @@ BtnDefense3 0,-100 ""DEFENSE"" C=110,90 DefenseButton",
   Soldiers 0,-120,50 R
   General1 -180,-40 ""GENERAL""
   General2 250,-40 ""GENERAL""
-  Logo 0,266 ""ISIEGE""
+  Logo 0,266 ""ARTILLERY""
   BtnLaunch 0,-340 ""LAUNCH"" b=OnClick
     Glow R
   MusicTitle A",
