@@ -69,220 +69,106 @@ public class NetworkEngine : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Null while no Gameplay section is loaded; a call that arrives then is dropped.
+	/// Hands a call to the script of the current section (Gameplay, or GameOver for the opponent's
+	/// name); a call that arrives while no section takes it is dropped.
 	/// </summary>
-	private Gameplay GetGameplay()
+	private void ToSection(string method, object value)
 	{
 		GameObject section = GameObject.FindWithTag("Section");
 		if (!section)
 		{
-			return null;
-		}
-		return section.GetComponent(typeof(Gameplay)) as Gameplay;
-	}
-
-	private GameOver GetGameOver()
-	{
-		GameObject section = GameObject.FindWithTag("Section");
-		if (!section)
-		{
-			return null;
-		}
-		return section.GetComponent(typeof(GameOver)) as GameOver;
-	}
-
-	//------------------------------------------
-	// Gameplay and GameOver
-	//------------------------------------------
-
-	[RPC]
-	public virtual void NetworkSetOpponentName(string n)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay)
-		{
-			gameplay.NetworkSetOpponentName(n);
 			return;
 		}
-
-		GameOver gameOver = GetGameOver();
-		if (gameOver)
+		if (value == null)
 		{
-			gameOver.NetworkSetOpponentName(n);
+			section.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+		}
+		else
+		{
+			section.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
 	//------------------------------------------
-	// Gameplay
+	// Gameplay and GameOver: the same-named method
 	//------------------------------------------
 
 	[RPC]
-	public virtual void NetworkSetOpponentStats(string stats)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkSetOpponentStats(stats);
-	}
+	public virtual void NetworkSetOpponentName(string n) => ToSection("NetworkSetOpponentName", n);
 
 	[RPC]
-	public virtual void NetworkSetGameLoaded()
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkSetGameLoaded();
-	}
+	public virtual void NetworkSetOpponentStats(string stats) => ToSection("NetworkSetOpponentStats", stats);
 
 	[RPC]
-	public virtual void NetworkBuildWorld(string world)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkBuildWorld(world);
-	}
+	public virtual void NetworkSetGameLoaded() => ToSection("NetworkSetGameLoaded", null);
 
 	[RPC]
-	public virtual void NetworkSwitchSides()
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkSwitchSides();
-	}
+	public virtual void NetworkBuildWorld(string world) => ToSection("NetworkBuildWorld", world);
 
 	[RPC]
-	public virtual void NetworkSetWind(float value)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkSetWind(value);
-	}
+	public virtual void NetworkSwitchSides() => ToSection("NetworkSwitchSides", null);
 
 	[RPC]
-	public virtual void NetworkPlaceTroops()
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkPlaceTroops();
-	}
+	public virtual void NetworkSetWind(float value) => ToSection("NetworkSetWind", value);
 
 	[RPC]
-	public virtual void NetworkPlaceTank()
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkPlaceTank();
-	}
+	public virtual void NetworkPlaceTroops() => ToSection("NetworkPlaceTroops", null);
 
 	[RPC]
-	public virtual void NetworkPlaceBarricade(string networkBarricade)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkPlaceBarricade(networkBarricade);
-	}
+	public virtual void NetworkPlaceTank() => ToSection("NetworkPlaceTank", null);
 
 	[RPC]
-	public virtual void NetworkPlaceMissle(string networkMissle)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkPlaceMissle(networkMissle);
-	}
+	public virtual void NetworkPlaceBarricade(string networkBarricade) => ToSection("NetworkPlaceBarricade", networkBarricade);
 
 	[RPC]
-	public virtual void NetworkDamageTroop(string networkTroop)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkDamageTroop(networkTroop);
-	}
+	public virtual void NetworkPlaceMissle(string networkMissle) => ToSection("NetworkPlaceMissle", networkMissle);
 
 	[RPC]
-	public virtual void NetworkDamageTank(string networkTank)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkDamageTank(networkTank);
-	}
+	public virtual void NetworkDamageTroop(string networkTroop) => ToSection("NetworkDamageTroop", networkTroop);
 
 	[RPC]
-	public virtual void NetworkDamageBarricade(string networkBarricade)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkDamageBarricade(networkBarricade);
-	}
+	public virtual void NetworkDamageTank(string networkTank) => ToSection("NetworkDamageTank", networkTank);
 
 	[RPC]
-	public virtual void NetworkDamageBase(string networkBase)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkDamageBase(networkBase);
-	}
+	public virtual void NetworkDamageBarricade(string networkBarricade) => ToSection("NetworkDamageBarricade", networkBarricade);
 
 	[RPC]
-	public virtual void NetworkUseDefense(string defense)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkUseDefense(defense);
-	}
+	public virtual void NetworkDamageBase(string networkBase) => ToSection("NetworkDamageBase", networkBase);
 
 	[RPC]
-	public virtual void NetworkOnClickBtnSkipDefense()
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.NetworkOnClickBtnSkipDefense();
-	}
-
-	// The calls below reach the Gameplay methods that local games call directly.
+	public virtual void NetworkUseDefense(string defense) => ToSection("NetworkUseDefense", defense);
 
 	[RPC]
-	public virtual void NetworkCancelCanSurgicalStrikeFreedonia()
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.CancelCanSurgicalStrikeFreedonia();
-	}
+	public virtual void NetworkOnClickBtnSkipDefense() => ToSection("NetworkOnClickBtnSkipDefense", null);
+
+	//------------------------------------------
+	// Gameplay: the methods that local games call directly
+	//------------------------------------------
 
 	[RPC]
-	public virtual void NetworkCancelCanSurgicalStrikeSylvania()
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.CancelCanSurgicalStrikeSylvania();
-	}
+	public virtual void NetworkCancelCanSurgicalStrikeFreedonia() => ToSection("CancelCanSurgicalStrikeFreedonia", null);
 
 	[RPC]
-	public virtual void NetworkModifyMissleAccuracy(string modifier)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.ModifyMissleAccuracy(modifier);
-	}
+	public virtual void NetworkCancelCanSurgicalStrikeSylvania() => ToSection("CancelCanSurgicalStrikeSylvania", null);
 
 	[RPC]
-	public virtual void NetworkModifyMissleToBaseCount(string modifier)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.ModifyMissleToBaseCount(modifier);
-	}
+	public virtual void NetworkModifyMissleAccuracy(string modifier) => ToSection("ModifyMissleAccuracy", modifier);
 
 	[RPC]
-	public virtual void NetworkShowBlitzBonus(string bonus)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.ShowBlitzBonus(bonus);
-	}
+	public virtual void NetworkModifyMissleToBaseCount(string modifier) => ToSection("ModifyMissleToBaseCount", modifier);
 
 	[RPC]
-	public virtual void NetworkShowMissleHitBaseBonus(string bonus)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.ShowMissleHitBaseBonus(bonus);
-	}
+	public virtual void NetworkShowBlitzBonus(string bonus) => ToSection("ShowBlitzBonus", bonus);
 
 	[RPC]
-	public virtual void NetworkShowMassDestructionBonus(string bonus)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.ShowMassDestructionBonus(bonus);
-	}
+	public virtual void NetworkShowMissleHitBaseBonus(string bonus) => ToSection("ShowMissleHitBaseBonus", bonus);
 
 	[RPC]
-	public virtual void NetworkShowCanOpenerBonus(string bonus)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.ShowCanOpenerBonus(bonus);
-	}
+	public virtual void NetworkShowMassDestructionBonus(string bonus) => ToSection("ShowMassDestructionBonus", bonus);
 
 	[RPC]
-	public virtual void NetworkEndGameBySurrender(string @base)
-	{
-		Gameplay gameplay = GetGameplay();
-		if (gameplay) gameplay.EndGameBySurrender(@base);
-	}
+	public virtual void NetworkShowCanOpenerBonus(string bonus) => ToSection("ShowCanOpenerBonus", bonus);
+
+	[RPC]
+	public virtual void NetworkEndGameBySurrender(string @base) => ToSection("EndGameBySurrender", @base);
 }
