@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
 
         /// <summary>A unit quad scaled by the transform; a TextMesh is as wide as its text.</summary>
         public Bounds bounds

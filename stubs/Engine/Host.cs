@@ -205,11 +205,6 @@ namespace UnityEngine
             return !(co.waitFor is int) || (int)co.waitFor < frameCount;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string unused)
-        {
-            foreach (Coroutine co in coroutines) if (co.owner == (object)owner) co.done = true;
-        }
-
         internal static void Invoke(MonoBehaviour target, string method, float delay, float repeat)
         {
             invocations.Add(new Invocation { target = target, method = method, time = Time.time + delay, repeat = repeat });

@@ -10,8 +10,6 @@ namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     public class Object
     {
@@ -31,15 +29,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Host.Destroy(obj, 0); }
         public static void Destroy(Object obj, float delay) { Host.Destroy(obj, delay); }
-        public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj) { GameObject go = Host.GameObjectOf(obj); if (go) go.kept = true; }
         public static Object Instantiate(Object original) { return Host.Instantiate(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Instantiate(original, position, rotation); }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject go in Host.SceneObjects) if (go.active) { Component c = go.GetComponent(type); if (c) return c; }
-            return null;
-        }
     }
 
     public class GameObject : Object
@@ -114,12 +106,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
         }
 
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.Children()) child.gameObject.BroadcastMessage(methodName, value, options);
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -139,8 +125,6 @@ namespace UnityEngine
             foreach (GameObject go in Host.SceneObjects) if (go.activeInHierarchy && go.tag == tag) return go;
             return null;
         }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
@@ -168,14 +152,13 @@ namespace UnityEngine
         public void SendMessage(string m, object v) { gameObject.SendMessage(m, v); }
         public void SendMessage(string m, SendMessageOptions o) { gameObject.SendMessage(m, o); }
         public void SendMessage(string m, object v, SendMessageOptions o) { gameObject.SendMessage(m, v, o); }
-        public void BroadcastMessage(string m, object v, SendMessageOptions o) { gameObject.BroadcastMessage(m, v, o); }
 
         /// <summary>Copies the state of an engine component into a clone made by Instantiate.</summary>
         internal virtual void CopyTo(Component clone, Func<object, object> map)
         {
             for (Type t = GetType(); t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.DeclaringType.Assembly == typeof(Component).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    if (f.DeclaringType.Assembly == typeof(Component).Assembly || f.IsPublic)
                         f.SetValue(clone, map(f.GetValue(this)));
         }
     }
@@ -208,12 +191,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Host.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -241,8 +222,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform ? parentTransform.root : this; } }
-        public int childCount { get { return Children().Count; } }
-        public Transform GetChild(int index) { return Children()[index]; }
         public IEnumerator GetEnumerator() { return Children().GetEnumerator(); }
 
         public Transform Find(string name)
@@ -285,14 +264,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
-        public void Translate(Vector3 v) { localPosition = localPosition + localRotation * v; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         internal override void CopyTo(Component clone, Func<object, object> map)
         {

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale = 1;
-        public static int frameCount { get { return Host.frameCount; } }
 
         internal static void Advance(float dt)
         {
@@ -92,7 +91,6 @@ namespace UnityEngine
 
         public static void LoadLevel(string name) { Host.LoadLevel(name, false); }
         public static void LoadLevelAdditive(string name) { Host.LoadLevel(name, true); }
-        public static void Quit() { }
     }
 
     /// <summary>Kept in a JSON file, written at every change. The path is a setting: the environment
@@ -135,9 +133,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, "i:" + value); }
         public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteAll() { Values.Clear(); Set("", "s:"); Values.Remove(""); File.WriteAllText(path, "{}"); }
-        public static void Save() { }
     }
 
     public static class Resources
