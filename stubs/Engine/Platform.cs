@@ -133,6 +133,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, "i:" + value); }
         public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
     }
 
     public static class Resources
