@@ -19,7 +19,7 @@ public class ObjectiveC
     static void Record(string request)
     {
         requests.Add(request);
-        System.Console.WriteLine("Game Center: " + request);
+        System.Console.WriteLine("iOS bridge: " + request);
     }
 
     public void showLeaderboard() { Record("showLeaderboard"); }
