@@ -1222,6 +1222,8 @@ public class Gameplay: MonoBehaviour {
 		cameraTarget = null;
 		
 		hintTimeMissle = 0;
+		// "Don't show again" from a hint popup of this game counts at once.
+		dontShowHintMissle = PlayerPrefs.GetInt("dontShowHintMissle");
 	}
 	
 	public virtual void  initBarricade() {
@@ -1230,6 +1232,7 @@ public class Gameplay: MonoBehaviour {
 		cameraTarget = null;
 		
 		hintTimeBarricade = 0;
+		dontShowHintBarricade = PlayerPrefs.GetInt("dontShowHintBarricade");
 	}
 	
 	/// <summary>
