@@ -1,0 +1,285 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The single-player battle against the computer (jobs 4-8 and 10) and the rules they
+/// rest on: the computer's difficulty, the base's damage stages and the surrender.</summary>
+public class BattleTests
+{
+    const string VsComputer = "tap BtnSinglePlayer", Start = "tap BtnSinglePlayerMenu";
+
+    /// <summary>Runs the game a tenth of a second at a time until done holds or seconds pass.</summary>
+    static void Until(Game game, Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) game.Run("wait 0.1");
+    }
+
+    static int Count(string name) { return Host.SceneObjects.Count(go => go.name == name); }
+
+    static float CameraX { get { return GameObject.Find("Gameplay Camera").transform.position.x; } }
+
+    [Fact]
+    public void SinglePlayerAgainstHalAtTheOptionsDifficulty()
+    {
+        using (Game game = new Game())
+        {
+            UnityEngine.Random.seed = 4;
+            game.Home().Run("tap BtnOptions", "wait 1", "tap BtnMedium", "tap BtnBack", "wait 1", VsComputer, "wait 1", Start, "wait 3");
+            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            Assert.Equal("Gameplay", game.Section);
+            Assert.Equal(0, gameplay.GetGameMode());
+            Assert.Equal(1, PlayerPrefs.GetInt("difficulty"));
+            Assert.Contains("TextPlayer2: HAL", game.Screen());
+            Assert.Equal(10, GameObject.FindGameObjectsWithTag("Tile").Count(t => t.name != "Tile Dirt(Clone)"));
+            Assert.Equal(-374, Game.Find<Base>("Base Freedonia(Clone)").transform.position.x);
+            Assert.Equal(1262, Game.Find<Base>("Base Sylvania(Clone)").transform.position.x);
+            Assert.Equal("Freedonia", gameplay.GetSide());
+
+            // The player's 10 s run out, the turn passes; medium attacks after 3 s.
+            Until(game, () => gameplay.GetSide() == "Sylvania", 12);
+            Assert.Equal("Sylvania", gameplay.GetSide());
+            game.Run("wait 2.8");
+            Assert.Equal("Sylvania", gameplay.GetSide());
+            game.Run("wait 0.4");
+            Assert.Equal("Freedonia", gameplay.GetSide());
+            Assert.Equal(1, Count("Tank Sylvania(Clone)"));
+            game.Run("wait 1");
+            Assert.Contains("BtnMissle: MISSILE", game.Screen());
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void MissileAimedByDragHitsTheEnemyBase()
+    {
+        using (Game game = new Game())
+        {
+            UnityEngine.Random.seed = 2;
+            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnMissle");
+            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            Assert.True(GameObject.Find("BtnPlaceMissle"));
+
+            // 100 x 250 pixels are 120 x 300 units of the HUD: 68.2 degrees, 323 of 386 units of power.
+            game.Run("drag BtnPlaceMissle 100 250");
+            Transform arrow = gameplay.GetDragArrow().transform;
+            Assert.Equal(68.2f, arrow.localEulerAngles.z, 0.1f);
+            Assert.Equal(0.837f, arrow.localScale.x, 0.005f);
+            GameObject missle = GameObject.Find("Missle Freedonia(Clone)");
+            Assert.True(missle);
+            Assert.Equal("Sylvania", gameplay.GetSide());
+            float x = missle.transform.position.x;
+            game.Run("wait 1");
+            Assert.True(missle.transform.position.x > x + 250);
+
+            game.Run("wait 4");
+            Assert.False(missle);
+            Assert.Equal(400, Game.Find<Base>("Base Sylvania(Clone)").GetHealth());
+            Assert.Contains("TextScore1: 1000", game.Screen());
+            Assert.Equal("100", Game.Find<AttacksMenu>("AttacksFreedonia").GetAccuracy());
+            Assert.Equal(1, PlayerPrefs.GetInt("misslesShot"));
+            Assert.Equal(1, PlayerPrefs.GetInt("misslesHit"));
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void BarricadeGoesWhereTouchedButNotNearerThan150ToABase()
+    {
+        using (Game game = new Game())
+        {
+            UnityEngine.Random.seed = 6;
+            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnBarricade");
+            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            Assert.True(GameObject.Find("BtnPlaceBarricade"));
+            game.Run("tap BtnPlaceBarricade");
+            GameObject first = GameObject.Find("Barricade Freedonia(Clone)");
+            Assert.Equal(CameraX, first.transform.position.x, 1f);
+            Assert.Equal("Sylvania", gameplay.GetSide());
+
+            // Touching the field on the base itself: the barricade is pushed out to 150 from it.
+            Until(game, () => gameplay.GetSide() == "Freedonia", 6);
+            game.Run("tap AttacksFreedonia/BtnBarricade", "tap Base Freedonia(Clone)");
+            Assert.Equal(2, gameplay.GetBarricadesFreedonia().Length);
+            GameObject near = Host.SceneObjects.Last(go => go.name == "Barricade Freedonia(Clone)");
+            Assert.Equal(-374 + 150, near.transform.position.x, 1f);
+            Assert.Equal("Sylvania", gameplay.GetSide());
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void TankDrivesAtTheEnemyAndStopsToFire()
+    {
+        using (Game game = new Game())
+        {
+            UnityEngine.Random.seed = 3;
+            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnTank");
+            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            Tank tank = Game.Find<Tank>("Tank Freedonia(Clone)");
+            Assert.Equal("Sylvania", gameplay.GetSide());
+            float start = tank.transform.position.x;
+            game.Run("wait 2");
+            Assert.Equal(start + 40, tank.transform.position.x, 2f);
+
+            // The computer's squad comes the other way; the tank stops within range and shoots it.
+            Until(game, () => tank.getTargetToShoot(), 40);
+            GameObject troop = tank.getTargetToShoot();
+            Assert.True(troop);
+            Assert.Equal("Squad Sylvania(Clone)", troop.transform.parent.name);
+            float x = tank.transform.position.x;
+            Assert.True(x > start + 400);
+            game.Run("wait 3");
+            Assert.Equal(x, tank.transform.position.x, 0.5f);
+            Until(game, () => troop.GetComponent<Troop>().getDead(), 6);
+            Assert.True(troop.GetComponent<Troop>().getDead());
+            Assert.Equal(100, Game.Find<AttacksMenu>("AttacksFreedonia").GetScore());
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void SquadsAdvanceAndFiveTroopsAtTheBaseForceSurrender()
+    {
+        using (Game game = new Game())
+        {
+            UnityEngine.Random.seed = 113;
+            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnTroops");
+            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            Until(game, () => gameplay.GetSide() == "Freedonia", 6);
+            game.Run("tap AttacksFreedonia/BtnTroops");
+            Assert.Equal(6, gameplay.GetTroopsFreedonia().Length);
+            Func<int> atBase = () => gameplay.GetTroopsFreedonia().Count(t => t && t.GetComponent<Troop>().getAtEnemyBase());
+
+            // The first squad stops 152 short of the base and shoots at it (harmlessly): three are not enough.
+            Until(game, () => atBase() > 0, 50);
+            game.Run("wait 1");
+            Assert.Equal(3, atBase());
+            Troop leader = gameplay.GetTroopsFreedonia().Select(t => t.GetComponent<Troop>()).OrderBy(t => -t.transform.position.x).First();
+            Assert.Equal(1262 - 152, leader.transform.position.x, 1f);
+            Assert.Equal("shooting", leader.getState());
+            Assert.False(gameplay.GetGameOver());
+            Base sylvania = Game.Find<Base>("Base Sylvania(Clone)");
+            Assert.Equal(500, sylvania.GetHealth());
+
+            // The second squad arrives: Sylvania surrenders.
+            Until(game, () => gameplay.GetGameOver(), 8);
+            Assert.True(gameplay.GetGameOver());
+            Assert.True(atBase() >= 5);
+            Assert.True(sylvania.GetDead());
+            Assert.Equal("State6", sylvania.transform.Find("Fg").GetComponent<SpriteSheet>().GetCurrentAnimationName());
+            Assert.True(sylvania.transform.Find("Flag").renderer.enabled);
+            game.Run("wait 6");
+            Assert.Equal("Freedonia", gameplay.GetWinner());
+            Assert.Equal(1, PlayerPrefs.GetInt("wins"));
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void CameraDragsAcrossTheFieldAndPansBackToTheActiveSide()
+    {
+        using (Game game = new Game())
+        {
+            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "drag BtnDragCamera -200 0");
+            float x = CameraX;
+
+            // The world follows the finger (1.2 units a pixel), up to 470 in front of Sylvania's base.
+            game.Run("drag BtnDragCamera -200 0");
+            Assert.Equal(x + 240, CameraX, 1f);
+            game.Run("drag BtnDragCamera -450 0");
+            Assert.Equal(1262 - 470, CameraX, 1f);
+            game.Run("wait 1");
+            Assert.Equal(1262 - 470, CameraX, 1f);
+
+            // Choosing an attack pans back to the side whose turn it is: 470 in front of its base.
+            game.Run("tap AttacksFreedonia/BtnMissle", "wait 1");
+            Assert.Equal(-374 + 470, CameraX, 1f);
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void HardComputerHidesWindAttacksSoonerAimsTighterAndAnswersTanksWithATank()
+    {
+        using (Game game = new Game())
+        {
+            ObjectiveC.SetPurchasedForTest("fullversion", true);
+            UnityEngine.Random.seed = 1;
+            game.Home().Run("tap BtnOptions", "wait 1", "tap BtnHard", "tap BtnBack", "wait 1", VsComputer, "wait 1", Start, "wait 3");
+            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            Assert.Equal(2, PlayerPrefs.GetInt("difficulty"));
+            Assert.Contains("TextWind: ??", game.Screen());
+
+            // Hard attacks 2 s into its turn (medium 3, easy 4).
+            game.Run("tap AttacksFreedonia/BtnTank", "wait 1.8");
+            Assert.Equal("Sylvania", gameplay.GetSide());
+            game.Run("wait 0.4");
+            Assert.Equal("Freedonia", gameplay.GetSide());
+
+            // Its missile: 125 degrees and 0.94 power, jittered by at most 9 degrees and 0.05 (easy: 49 and 0.25).
+            Assert.Equal(1, Count("Missle Sylvania(Clone)"));
+            Transform arrow = gameplay.GetDragArrow().transform;
+            Assert.InRange(arrow.localEulerAngles.z, 125f, 134f);
+            Assert.InRange(arrow.localScale.x, 0.89f, 0.99f);
+
+            // Two tanks of the player's on the field: the computer answers with a tank.
+            game.Run("tap AttacksFreedonia/BtnTank");
+            Assert.Equal(2, gameplay.GetTanksFreedonia().Length);
+            Until(game, () => gameplay.GetSide() == "Freedonia", 10);
+            Assert.Equal(1, Count("Tank Sylvania(Clone)"));
+            Assert.Empty(Host.Errors);
+        }
+    }
+
+    [Fact]
+    public void BaseCrumblesByStagesEarnsDefensesAndFallsAtZero()
+    {
+        using (Game game = new Game())
+        {
+            game.Home().Run(VsComputer, "wait 1", Start, "wait 3");
+            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            GameObject sylvania = GameObject.Find("Base Sylvania(Clone)");
+            Base script = sylvania.GetComponent<Base>();
+            DefensesMenu defenses = Host.SceneObjects.First(go => go.name == "DefensesSylvania").GetComponent<DefensesMenu>();
+            Func<string> state = () => sylvania.transform.Find("Fg").GetComponent<SpriteSheet>().GetCurrentAnimationName();
+            Func<string, bool> smoking = n => sylvania.transform.Find(n).gameObject.activeSelf;
+            AttacksMenu freedonia = Game.Find<AttacksMenu>("AttacksFreedonia");
+            Assert.Equal("State1", state());
+            Assert.False(smoking("Smoke1"));
+
+            // Each 100 lost is a stage: a crumble state, a smoke, 1000 to the attacker, a defense to the owner.
+            sylvania.SendMessage("damage", "100");
+            Assert.Equal(400, script.GetHealth());
+            Assert.Equal("State2", state());
+            Assert.True(smoking("Smoke1"));
+            Assert.Equal(1000, freedonia.GetScore());
+            Assert.Contains(defenses.GetDefense(1), new[] { "confuse", "emp", "jammer" });
+
+            // Within a stage nothing more is earned.
+            sylvania.SendMessage("damage", "50");
+            Assert.Equal("State2", state());
+            Assert.Equal(1000, freedonia.GetScore());
+            Assert.Equal("none", defenses.GetDefense(2));
+
+            // One hit across two stages shows the lower one and counts once.
+            sylvania.SendMessage("damage", "150");
+            Assert.Equal("State4", state());
+            Assert.True(smoking("Smoke3"));
+            Assert.False(smoking("Smoke2"));
+            Assert.Equal(2000, freedonia.GetScore());
+            Assert.NotEqual("none", defenses.GetDefense(2));
+
+            // At 0 the base is destroyed: points but no defense, the flag, and the game ends.
+            sylvania.SendMessage("damage", "250");
+            Assert.Equal(0, script.GetHealth());
+            Assert.Equal("State6", state());
+            Assert.True(script.GetDead());
+            Assert.True(sylvania.transform.Find("Flag").renderer.enabled);
+            Assert.Equal(3000, freedonia.GetScore());
+            Assert.Equal("none", defenses.GetDefense(3));
+            Assert.True(gameplay.GetGameOver());
+            Assert.Empty(Host.Errors);
+        }
+    }
+}
