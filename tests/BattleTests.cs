@@ -289,7 +289,7 @@ public class BattleTests
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 1;
-            game.Home().Run("tap BtnSinglePlayer", "wait 1", "tap BtnSinglePlayerMenu", "wait 3");
+            game.Home().Run(VsComputer, "wait 1", Start, "wait 3");
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             gameplay.UseDefense("jammer", "Sylvania");
             gameplay.UseDefense("jammer", "Sylvania");
@@ -297,11 +297,7 @@ public class BattleTests
             // The player's barricade ends the turn; the computer fires one jammed missile.
             game.Run("tap BtnBarricade", "tap BtnPlaceBarricade");
             bool fired = false;
-            for (int i = 0; i < 150 && gameplay.GetSide() != "Freedonia"; i++)
-            {
-                game.Run("wait 0.1");
-                fired |= GameObject.Find("Missle Sylvania(Clone)");
-            }
+            Until(game, () => (fired |= GameObject.Find("Missle Sylvania(Clone)")) && gameplay.GetSide() == "Freedonia", 15);
             Assert.True(fired);
             Assert.Equal(1, gameplay.GetJammerSylvaniaCount());
             Assert.Empty(Host.Errors);

@@ -32,11 +32,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     /// <summary>One finger, which the engine also reports as the mouse (as it does on iOS).</summary>
@@ -48,7 +46,7 @@ namespace UnityEngine
         {
             Vector2? f = Host.finger;
             if (f == null) { current = new Touch[0]; return; }
-            Touch t = new Touch { position = f.Value, tapCount = 1 };
+            Touch t = new Touch { position = f.Value };
             if (current.Length == 0) t.phase = TouchPhase.Began;
             else { t.deltaPosition = f.Value - current[0].position; t.phase = t.deltaPosition.magnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary; }
             current = new Touch[] { t };
