@@ -340,7 +340,7 @@ public class Instructions : MonoBehaviour
             {
                 speed = lowest;
             }
-            distanceToMove = (int)lowest;
+            distanceToMove = 0;
         }
         
         if(speed != 0)

@@ -204,7 +204,11 @@ public class Multiplayer : MonoBehaviour
             this.HostCancel();
     }
 
-    public virtual void Refresh() => GameObject.Find("BtnRefresh").SendMessage("SetState", (object) "off", SendMessageOptions.DontRequireReceiver);
+    public virtual void Refresh()
+    {
+        this.timeCounter = 10f;
+        GameObject.Find("BtnRefresh").SendMessage("SetState", (object) "off", SendMessageOptions.DontRequireReceiver);
+    }
 
     /// <summary>
     /// Disables the host button's collider so hosting can't start twice. It moves the list camera

@@ -5,6 +5,16 @@ public class MenuTests
 {
     static float Alpha(string button) { return GameObject.Find(button + "/Btn").renderer.material.color.a; }
 
+    static void AssertPagesAtRest(Game game)
+    {
+        float x = GameObject.Find("Page1").transform.position.x;
+        for (int frame = 0; frame < 4; frame++)
+        {
+            game.Run("wait 0.034");
+            Assert.Equal(x, GameObject.Find("Page1").transform.position.x);
+        }
+    }
+
     [Fact]
     public void LaunchGoesToHomeThroughTheLoadingScreen()
     {
@@ -171,12 +181,19 @@ public class MenuTests
         {
             game.Run("tap BtnInstructions", "wait 2");
             Assert.Contains("Label: MISSILES", game.Screen());
+            // A swipe too short to turn the page, then a longer one, each come to rest within a second.
+            game.Run("drag Scroller -60 0", "wait 1");
+            AssertPagesAtRest(game);
+            Assert.Contains("Label: MISSILES", game.Screen());
             game.Run("drag Scroller -400 0", "wait 2");
             Assert.Contains("Label: BARRICADES", game.Screen());
             game.Run("drag Scroller 400 0", "wait 2");
             Assert.Contains("Label: MISSILES", game.Screen());
+            game.Run("drag Scroller -200 0", "wait 1");
+            AssertPagesAtRest(game);
+            Assert.Contains("Label: BARRICADES", game.Screen());
 
-            for (int i = 0; i < 5; i++) game.Run("tap BtnNext", "wait 1.5");
+            for (int i = 0; i < 4; i++) game.Run("tap BtnNext", "wait 1.5");
             Assert.Contains("Label: BONUSES", game.Screen());
             game.Run("tap BtnBack", "wait 1.5");
             Assert.Contains("Label: DEFENSES", game.Screen());

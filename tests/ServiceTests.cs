@@ -193,6 +193,10 @@ public class ServiceTests
                 Assert.Equal(125, GameObject.Find("List").transform.localPosition.y, 1);
                 Assert.True(GameObject.Find("ArrowTop").renderer.enabled);
                 Assert.False(GameObject.Find("ArrowBottom").renderer.enabled);
+                // REFRESH lists a game hosted since the lobby opened at once, not at the 10-second fetch.
+                Register(dir, "HOST12", 30012);
+                game.Run("tap BtnRefresh", "wait 1.5");
+                Assert.Equal("HOST12", Text("List/Score12/PlayerName"));
 
                 game.Run("tap BtnHost", "wait 0.5");
                 Assert.True(Network.isServer);
