@@ -138,7 +138,7 @@ public class GameOver : MonoBehaviour
 				}
 				OnFinalFailedToConnect();
 			}
-			else if (networkEngine.GetPlayersInGame() == 0)
+			else if (!gameLoaded && networkEngine.GetPlayersInGame() == 0)
 			{
 				gameLoaded = true;
 				networkEngine.networkView.RPC("NetworkSetOpponentName", RPCMode.Others, PlayerPrefs.GetString("PlayerName"));
@@ -167,6 +167,12 @@ public class GameOver : MonoBehaviour
 		}
 		else if (gameMode == 2)
 		{
+			// The other's name can come first: this copy's own is then sent here, once.
+			if (!gameLoaded)
+			{
+				gameLoaded = true;
+				networkEngine.networkView.RPC("NetworkSetOpponentName", RPCMode.Others, PlayerPrefs.GetString("PlayerName"));
+			}
 			if (Network.isServer)
 			{
 				nameFreedonia = PlayerPrefs.GetString("PlayerName");

@@ -388,6 +388,17 @@ public class ServiceTests
                     Assert.Equal(1, PlayerPrefs.GetInt("wins"));
                     Assert.StartsWith("TESTER|0|1/0|0|", PlayerPrefs.GetString("score_2_1"));
                     Until(game, () => Scores(port).StartsWith("TESTER|0|1/0|0|"));
+
+                    // This copy taps OK first; the host's count and name then come in one go, and
+                    // this copy still sends its own name once.
+                    game.Run("tap BtnOk");
+                    Assert.Contains("[-1]", peer.Expect(game, "ModifyPlayersInGame"));
+                    peer.Send("ModifyPlayersInGame", -1);
+                    peer.Send("NetworkSetOpponentName", "HOSTER");
+                    Assert.Contains("[\"TESTER\"]", peer.Expect(game, "NetworkSetOpponentName"));
+                    Assert.Equal("GameOver", game.Section);
+                    Assert.Equal(new[] { "TESTER", "5000", "HOSTER", "1000" }, new[] { Text("Score1/PlayerName"), Text("Score1/Score"), Text("Score2/PlayerName"), Text("Score2/Score") });
+                    Assert.Null(GameObject.Find("LoadingScreen"));
                     Assert.Empty(Host.Errors);
                 }
             }
