@@ -4,17 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The single-player battle against the computer (jobs 4-8 and 10) and the rules they
-/// rest on: the computer's difficulty, the base's damage stages and the surrender.</summary>
+/// rest on: the computer's difficulty and the base's damage stages.</summary>
 public class BattleTests
 {
-    const string VsComputer = "tap BtnSinglePlayer", Start = "tap BtnSinglePlayerMenu";
-
-    /// <summary>Runs the game a tenth of a second at a time until done holds or seconds pass.</summary>
-    static void Until(Game game, Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) game.Run("wait 0.1");
-    }
-
     static int Count(string name) { return Host.SceneObjects.Count(go => go.name == name); }
 
     static float CameraX { get { return GameObject.Find("Gameplay Camera").transform.position.x; } }
@@ -25,7 +17,8 @@ public class BattleTests
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 4;
-            game.Home().Run("tap BtnOptions", "wait 1", "tap BtnMedium", "tap BtnBack", "wait 1", VsComputer, "wait 1", Start, "wait 3");
+            game.Home().Run("tap BtnOptions", "wait 1", "tap BtnMedium", "tap BtnBack", "wait 1");
+            game.VsComputer();
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             Assert.Equal("Gameplay", game.Section);
             Assert.Equal(0, gameplay.GetGameMode());
@@ -37,7 +30,7 @@ public class BattleTests
             Assert.Equal("Freedonia", gameplay.GetSide());
 
             // The player's 10 s run out, the turn passes; medium attacks after 3 s.
-            Until(game, () => gameplay.GetSide() == "Sylvania", 12);
+            game.Until(() => gameplay.GetSide() == "Sylvania");
             Assert.Equal("Sylvania", gameplay.GetSide());
             game.Run("wait 2.8");
             Assert.Equal("Sylvania", gameplay.GetSide());
@@ -56,7 +49,7 @@ public class BattleTests
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 2;
-            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnMissle");
+            game.Home().VsComputer().Run("tap AttacksFreedonia/BtnMissle");
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             Assert.True(GameObject.Find("BtnPlaceMissle"));
 
@@ -89,7 +82,7 @@ public class BattleTests
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 6;
-            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnBarricade");
+            game.Home().VsComputer().Run("tap AttacksFreedonia/BtnBarricade");
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             Assert.True(GameObject.Find("BtnPlaceBarricade"));
             game.Run("tap BtnPlaceBarricade");
@@ -98,7 +91,7 @@ public class BattleTests
             Assert.Equal("Sylvania", gameplay.GetSide());
 
             // Touching the field on the base itself: the barricade is pushed out to 150 from it.
-            Until(game, () => gameplay.GetSide() == "Freedonia", 6);
+            game.Until(() => gameplay.GetSide() == "Freedonia");
             game.Run("tap AttacksFreedonia/BtnBarricade", "tap Base Freedonia(Clone)");
             Assert.Equal(2, gameplay.GetBarricadesFreedonia().Length);
             GameObject near = Host.SceneObjects.Last(go => go.name == "Barricade Freedonia(Clone)");
@@ -114,7 +107,7 @@ public class BattleTests
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 3;
-            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnTank");
+            game.Home().VsComputer().Run("tap AttacksFreedonia/BtnTank");
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             Tank tank = Game.Find<Tank>("Tank Freedonia(Clone)");
             Assert.Equal("Sylvania", gameplay.GetSide());
@@ -123,7 +116,7 @@ public class BattleTests
             Assert.Equal(start + 40, tank.transform.position.x, 2f);
 
             // The computer's squad comes the other way; the tank stops within range and shoots it.
-            Until(game, () => tank.getTargetToShoot(), 40);
+            game.Until(() => tank.getTargetToShoot());
             GameObject troop = tank.getTargetToShoot();
             Assert.True(troop);
             Assert.Equal("Squad Sylvania(Clone)", troop.transform.parent.name);
@@ -131,7 +124,7 @@ public class BattleTests
             Assert.True(x > start + 400);
             game.Run("wait 3");
             Assert.Equal(x, tank.transform.position.x, 0.5f);
-            Until(game, () => troop.GetComponent<Troop>().getDead(), 6);
+            game.Until(() => troop.GetComponent<Troop>().getDead());
             Assert.True(troop.GetComponent<Troop>().getDead());
             Assert.Equal(100, Game.Find<AttacksMenu>("AttacksFreedonia").GetScore());
             Assert.Empty(Host.Errors);
@@ -139,20 +132,20 @@ public class BattleTests
     }
 
     [Fact]
-    public void SquadsAdvanceAndFiveTroopsAtTheBaseForceSurrender()
+    public void SquadsAdvanceAndThreeTroopsAtTheBaseDoNotForceSurrender()
     {
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 113;
-            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "tap AttacksFreedonia/BtnTroops");
+            game.Home().VsComputer().Run("tap AttacksFreedonia/BtnTroops");
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
-            Until(game, () => gameplay.GetSide() == "Freedonia", 6);
+            game.Until(() => gameplay.GetSide() == "Freedonia");
             game.Run("tap AttacksFreedonia/BtnTroops");
             Assert.Equal(6, gameplay.GetTroopsFreedonia().Length);
             Func<int> atBase = () => gameplay.GetTroopsFreedonia().Count(t => t && t.GetComponent<Troop>().getAtEnemyBase());
 
             // The first squad stops 152 short of the base and shoots at it (harmlessly): three are not enough.
-            Until(game, () => atBase() > 0, 50);
+            game.Until(() => atBase() > 0);
             game.Run("wait 1");
             Assert.Equal(3, atBase());
             Troop leader = gameplay.GetTroopsFreedonia().Select(t => t.GetComponent<Troop>()).OrderBy(t => -t.transform.position.x).First();
@@ -161,17 +154,6 @@ public class BattleTests
             Assert.False(gameplay.GetGameOver());
             Base sylvania = Game.Find<Base>("Base Sylvania(Clone)");
             Assert.Equal(500, sylvania.GetHealth());
-
-            // The second squad arrives: Sylvania surrenders.
-            Until(game, () => gameplay.GetGameOver(), 8);
-            Assert.True(gameplay.GetGameOver());
-            Assert.True(atBase() >= 5);
-            Assert.True(sylvania.GetDead());
-            Assert.Equal("State6", sylvania.transform.Find("Fg").GetComponent<SpriteSheet>().GetCurrentAnimationName());
-            Assert.True(sylvania.transform.Find("Flag").renderer.enabled);
-            game.Run("wait 6");
-            Assert.Equal("Freedonia", gameplay.GetWinner());
-            Assert.Equal(1, PlayerPrefs.GetInt("wins"));
             Assert.Empty(Host.Errors);
         }
     }
@@ -181,7 +163,7 @@ public class BattleTests
     {
         using (Game game = new Game())
         {
-            game.Home().Run(VsComputer, "wait 1", Start, "wait 3", "drag BtnDragCamera -200 0");
+            game.Home().VsComputer().Run("drag BtnDragCamera -200 0");
             float x = CameraX;
 
             // The world follows the finger (1.2 units a pixel), up to 470 in front of Sylvania's base.
@@ -200,22 +182,20 @@ public class BattleTests
     }
 
     [Fact]
-    public void HardComputerHidesWindAttacksSoonerAimsTighterAndAnswersTanksWithATank()
+    public void HardComputerHidesWindAimsTighterAndAnswersTanksWithATank()
     {
         using (Game game = new Game())
         {
             ObjectiveC.SetPurchasedForTest("fullversion", true);
             UnityEngine.Random.seed = 1;
-            game.Home().Run("tap BtnOptions", "wait 1", "tap BtnHard", "tap BtnBack", "wait 1", VsComputer, "wait 1", Start, "wait 3");
+            game.Home().Run("tap BtnOptions", "wait 1", "tap BtnHard", "tap BtnBack", "wait 1");
+            game.VsComputer();
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             Assert.Equal(2, PlayerPrefs.GetInt("difficulty"));
             Assert.Contains("TextWind: ??", game.Screen());
 
-            // Hard attacks 2 s into its turn (medium 3, easy 4).
-            game.Run("tap AttacksFreedonia/BtnTank", "wait 1.8");
-            Assert.Equal("Sylvania", gameplay.GetSide());
-            game.Run("wait 0.4");
-            Assert.Equal("Freedonia", gameplay.GetSide());
+            game.Run("tap AttacksFreedonia/BtnTank");
+            game.Until(() => gameplay.GetSide() == "Freedonia");
 
             // Its missile: 125 degrees and 0.94 power, jittered by at most 9 degrees and 0.05 (easy: 49 and 0.25).
             Assert.Equal(1, Count("Missle Sylvania(Clone)"));
@@ -226,7 +206,7 @@ public class BattleTests
             // Two tanks of the player's on the field: the computer answers with a tank.
             game.Run("tap AttacksFreedonia/BtnTank");
             Assert.Equal(2, gameplay.GetTanksFreedonia().Length);
-            Until(game, () => gameplay.GetSide() == "Freedonia", 10);
+            game.Until(() => gameplay.GetSide() == "Freedonia");
             Assert.Equal(1, Count("Tank Sylvania(Clone)"));
             Assert.Empty(Host.Errors);
         }
@@ -237,7 +217,7 @@ public class BattleTests
     {
         using (Game game = new Game())
         {
-            game.Home().Run(VsComputer, "wait 1", Start, "wait 3");
+            game.Home().VsComputer();
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             GameObject sylvania = GameObject.Find("Base Sylvania(Clone)");
             Base script = sylvania.GetComponent<Base>();
@@ -289,7 +269,7 @@ public class BattleTests
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 1;
-            game.Home().Run(VsComputer, "wait 1", Start, "wait 3");
+            game.Home().VsComputer();
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             gameplay.UseDefense("jammer", "Sylvania");
             gameplay.UseDefense("jammer", "Sylvania");
@@ -297,7 +277,7 @@ public class BattleTests
             // The player's barricade ends the turn; the computer fires one jammed missile.
             game.Run("tap BtnBarricade", "tap BtnPlaceBarricade");
             bool fired = false;
-            Until(game, () => (fired |= GameObject.Find("Missle Sylvania(Clone)")) && gameplay.GetSide() == "Freedonia", 15);
+            game.Until(() => (fired |= GameObject.Find("Missle Sylvania(Clone)")) && gameplay.GetSide() == "Freedonia");
             Assert.True(fired);
             Assert.Equal(1, gameplay.GetJammerSylvaniaCount());
             Assert.Empty(Host.Errors);

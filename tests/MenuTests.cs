@@ -85,35 +85,17 @@ public class MenuTests
     }
 
     [Fact]
-    public void HordeModeIsInTheSinglePlayerSubmenuBehindItsPurchase()
+    public void HordeModeInTheSinglePlayerSubmenuIsUnlockedOnlyByAPurchaseFromTheBuyPopup()
     {
         using (Game game = new Game().Home())
         {
             Home home = Game.Find<Home>("Home");
-            Assert.False(home.GetShowingMenuSinglePlayer());
             game.Run("tap BtnSinglePlayer", "wait 1");
             Assert.True(home.GetShowingMenuSinglePlayer());
-            Assert.Contains("BtnHoard: HORDE MODE", game.Screen());
-
             game.Run("tap BtnHoard", "wait 1");
-            Assert.Contains("popup: PopupBuyFullVersion", game.Screen());
-            Assert.Equal("Home", game.Section);
-            Assert.False(PlayerPrefs.HasKey("gameMode"));
-            Assert.Equal(0.33f, Alpha("BtnHoard"));
-
-            game.Run("tap BtnNoThanks", "wait 1", "tap BtnBack", "wait 1");
-            Assert.False(home.GetShowingMenuSinglePlayer());
-            Assert.Empty(Host.Errors);
-        }
-    }
-
-    [Fact]
-    public void BuyPopupAsksTheStoreAndOnlyAPurchaseUnlocksHorde()
-    {
-        using (Game game = new Game().Home())
-        {
-            game.Run("tap BtnSinglePlayer", "wait 1", "tap BtnHoard", "wait 1");
             Assert.Contains("TxtPrice: N/A", game.Screen());
+            Assert.Equal("Home", game.Section);
+            Assert.Equal(0.33f, Alpha("BtnHoard"));
 
             game.Run("tap BtnBuyIt", "wait 1");
             Assert.Contains("purchase horde", ObjectiveC.requests);
@@ -128,7 +110,9 @@ public class MenuTests
 
             // The popup opened again (Pass and Play still needs the full version) shows PURCHASED
             // and no buy button.
-            game.Run("tap BtnBack", "wait 1", "tap BtnPassAndPlay", "wait 1");
+            game.Run("tap BtnBack", "wait 1");
+            Assert.False(home.GetShowingMenuSinglePlayer());
+            game.Run("tap BtnPassAndPlay", "wait 1");
             string screen = game.Screen();
             Assert.Contains("TxtPrice: PURCHASED", screen);
             Assert.DoesNotContain("BtnBuyIt", screen);
@@ -167,7 +151,7 @@ public class MenuTests
 
             game.Run("tap BtnBack", "wait 2");
             Assert.Equal("Home", game.Section);
-            game.Run("tap BtnSinglePlayer", "wait 1", "tap BtnSinglePlayerMenu", "wait 2");
+            game.VsComputer();
             Assert.Equal("Gameplay", game.Section);
             Assert.Equal(0.5f * music / 100, GameObject.Find("MusicGameplay").audio.volume, 3);
             Assert.Empty(Host.Errors);

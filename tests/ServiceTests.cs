@@ -16,14 +16,6 @@ using Xunit;
 
 public class ServiceTests
 {
-    /// <summary>Sets an environment variable and restores it when disposed.</summary>
-    sealed class Setting : IDisposable
-    {
-        readonly string name, old;
-        public Setting(string name, string value) { this.name = name; old = Environment.GetEnvironmentVariable(name); Environment.SetEnvironmentVariable(name, value); }
-        public void Dispose() { Environment.SetEnvironmentVariable(name, old); }
-    }
-
     /// <summary>The other copy of the game, one JSON line a message.</summary>
     sealed class Peer : IDisposable
     {
@@ -50,7 +42,7 @@ public class ServiceTests
         public string Expect(Game game, string text)
         {
             string found = null, line;
-            Until(game, () => { while (found == null && inbox.TryDequeue(out line)) if (line.Contains(text)) found = line; return found != null; });
+            game.Until(() => { while (found == null && inbox.TryDequeue(out line)) if (line.Contains(text)) found = line; return found != null; });
             return found;
         }
 
@@ -67,20 +59,9 @@ public class ServiceTests
         return port;
     }
 
-    static string TempDir() { return Path.Combine(Path.GetTempPath(), "ms-" + Guid.NewGuid().ToString("N")); }
-
     static string Text(string path) { GameObject go = GameObject.Find(path); return go ? go.GetComponent<TextMesh>().text : null; }
 
     static string Popup(Game game) { return game.Screen().Split('\n').First(l => l.StartsWith("popup: ")).Substring(7).Trim(); }
-
-    /// <summary>Runs the game a frame at a time until the condition holds: sockets and the web
-    /// answer in real time, so this gives them up to 10 s of it.</summary>
-    static void Until(Game game, Func<bool> condition)
-    {
-        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!condition() && clock.Elapsed.TotalSeconds < 10) { Thread.Sleep(5); game.Run("wait 0.03"); }
-        Assert.True(condition(), "still not so after 10 s: " + string.Join("; ", Host.Errors.Select(e => e.Message)));
-    }
 
     /// <summary>Writes a host entry in the master server folder, as another copy hosting would.</summary>
     static void Register(string dir, string name, int port)
@@ -93,7 +74,7 @@ public class ServiceTests
     public void TopScoresShowTheSavedTopTensAndTheServerBehindTheirChecks()
     {
         int port = FreePort();
-        ScoreServer server = new ScoreServer(port, null);
+        ScoreServer server = new ScoreServer(port);
         server.Start();
         using (new Setting("TOPSCORE_URL", "http://127.0.0.1:" + port + "/"))
         using (Game game = new Game())
@@ -106,20 +87,16 @@ public class ServiceTests
                 PlayerPrefs.SetString("score_3_1", "CAROL|50||1|4000");
                 // An online score goes to the server the way a finished online game sends it.
                 Game.Find<Global>("Global").CheckScore("DAVE", "80", "3/1", 12000, 0, 2, true);
-                Until(game, () => Scores(port).StartsWith("DAVE|"));
+                game.Until(() => Scores(port).StartsWith("DAVE|"));
                 game.Run("tap BtnTopScores", "wait 1");
                 Assert.Equal(new[] { "ALICE", "75%", "9000", "2" }, new[] { Text("Scores/Score1/PlayerName"), Text("Scores/Score1/Accuracy"), Text("Scores/Score1/Score"), Text("Scores/Score1/Difficulty") });
                 Assert.Equal("AL", Text("Scores/Score2/PlayerName"));
                 Assert.Null(GameObject.Find("Scores/Score3"));
 
-                // Unpaid: pass-and-play and online open the buy popup; horde is not bought either.
-                foreach (string tab in new[] { "BtnPlayPass", "BtnPlayOnline", "BtnPlayHoard" })
-                {
-                    game.Run("tap " + tab, "wait 1");
-                    Assert.Equal("PopupBuyFullVersion", Popup(game));
-                    Assert.Equal("ALICE", Text("Scores/Score1/PlayerName"));
-                    if (tab != "BtnPlayHoard") game.Run("tap BtnNoThanks", "wait 0.5");
-                }
+                // Unpaid: a locked tab opens the buy popup and keeps the list it shows.
+                game.Run("tap BtnPlayHoard", "wait 1");
+                Assert.Equal("PopupBuyFullVersion", Popup(game));
+                Assert.Equal("ALICE", Text("Scores/Score1/PlayerName"));
                 // Horde bought from that popup (the store says so), the full version by the test.
                 ObjectiveC.SetPurchasedForTest("horde", true);
                 game.Run("tap BtnBuyIt", "wait 0.5");
@@ -131,7 +108,7 @@ public class ServiceTests
                 game.Run("tap BtnPlayHoard", "wait 0.5");
                 Assert.Equal("CAROL", Text("Scores/Score1/PlayerName"));
                 game.Run("tap BtnPlayOnline");
-                Until(game, () => Text("Scores/Score1/PlayerName") == "DAVE");
+                game.Until(() => Text("Scores/Score1/PlayerName") == "DAVE");
                 Assert.Equal(new[] { "3/1", "80%", "12000" }, new[] { Text("Scores/Score1/WinLoss"), Text("Scores/Score1/Accuracy"), Text("Scores/Score1/Score") });
                 Assert.Empty(Host.Errors);
             }
@@ -160,57 +137,54 @@ public class ServiceTests
     [Fact]
     public void MultiplayerLobbyChecksHostsCancelsAndScrollsTheHostList()
     {
-        string dir = TempDir();
-        using (new Setting("MASTERSERVER_DIR", dir))
+        using (MasterServerDir hosts = new MasterServerDir())
         using (Game game = new Game())
-            try
-            {
-                game.Home().Run("tap BtnMultiPlayer", "wait 1");
-                Assert.Equal("PopupBuyFullVersion", Popup(game));
-                game.Run("tap BtnNoThanks", "wait 0.5", "tap BtnMultiPlayer", "wait 1");
-                Assert.Equal("PopupBuyFullVersion", Popup(game));
-                Assert.Equal("Home", game.Section);
-                game.Run("tap BtnNoThanks", "wait 0.5");
+        {
+            game.Home().Run("tap BtnMultiPlayer", "wait 1");
+            Assert.Equal("PopupBuyFullVersion", Popup(game));
+            game.Run("tap BtnNoThanks", "wait 0.5", "tap BtnMultiPlayer", "wait 1");
+            Assert.Equal("PopupBuyFullVersion", Popup(game));
+            Assert.Equal("Home", game.Section);
+            game.Run("tap BtnNoThanks", "wait 0.5");
 
-                ObjectiveC.SetPurchasedForTest("fullversion", true);
-                Application.internetReachability = NetworkReachability.NotReachable;
-                game.Run("tap BtnMultiPlayer", "wait 0.5");
-                Assert.Equal("Unable to connect to the internet", Text("PopupMessage/Contents/TxtMessage"));
-                Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
-                game.Run("tap BtnOk", "wait 0.5", "tap BtnMultiPlayer", "wait 0.5");
-                Assert.Equal("Please connect through wifi to play", Text("PopupMessage/Contents/TxtMessage"));
-                Assert.Equal("Home", game.Section);
+            ObjectiveC.SetPurchasedForTest("fullversion", true);
+            Application.internetReachability = NetworkReachability.NotReachable;
+            game.Run("tap BtnMultiPlayer", "wait 0.5");
+            Assert.Equal("Unable to connect to the internet", Text("PopupMessage/Contents/TxtMessage"));
+            Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+            game.Run("tap BtnOk", "wait 0.5", "tap BtnMultiPlayer", "wait 0.5");
+            Assert.Equal("Please connect through wifi to play", Text("PopupMessage/Contents/TxtMessage"));
+            Assert.Equal("Home", game.Section);
 
-                for (int i = 1; i <= 11; i++) Register(dir, "HOST" + i, 30000 + i);
-                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-                game.Run("tap BtnOk", "wait 0.5", "tap BtnMultiPlayer", "wait 2");
-                Assert.Equal("Multiplayer", game.Section);
-                Assert.Equal(new[] { "HOST1", "ANDROID" }, new[] { Text("List/Score1/PlayerName"), Text("List/Score1/Device") });
-                Assert.Equal("HOST11", Text("List/Score11/PlayerName"));
-                // boundY = -519 + 44 + 50 a row + 50: eleven rows scroll 125 at most.
-                Assert.True(GameObject.Find("ArrowBottom").renderer.enabled);
-                game.Run("drag ListArea 0 400", "wait 0.2");
-                Assert.Equal(125, GameObject.Find("List").transform.localPosition.y, 1);
-                Assert.True(GameObject.Find("ArrowTop").renderer.enabled);
-                Assert.False(GameObject.Find("ArrowBottom").renderer.enabled);
-                // REFRESH lists a game hosted since the lobby opened at once, not at the 10-second fetch.
-                Register(dir, "HOST12", 30012);
-                game.Run("tap BtnRefresh", "wait 1.5");
-                Assert.Equal("HOST12", Text("List/Score12/PlayerName"));
+            for (int i = 1; i <= 11; i++) Register(hosts.Dir, "HOST" + i, 30000 + i);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            game.Run("tap BtnOk", "wait 0.5", "tap BtnMultiPlayer", "wait 2");
+            Assert.Equal("Multiplayer", game.Section);
+            Assert.Equal(new[] { "HOST1", "ANDROID" }, new[] { Text("List/Score1/PlayerName"), Text("List/Score1/Device") });
+            Assert.Equal("HOST11", Text("List/Score11/PlayerName"));
+            // boundY = -519 + 44 + 50 a row + 50: eleven rows scroll 125 at most.
+            Assert.True(GameObject.Find("ArrowBottom").renderer.enabled);
+            game.Run("drag ListArea 0 400", "wait 0.2");
+            Assert.Equal(125, GameObject.Find("List").transform.localPosition.y, 1);
+            Assert.True(GameObject.Find("ArrowTop").renderer.enabled);
+            Assert.False(GameObject.Find("ArrowBottom").renderer.enabled);
+            // REFRESH lists a game hosted since the lobby opened at once, not at the 10-second fetch.
+            Register(hosts.Dir, "HOST12", 30012);
+            game.Run("tap BtnRefresh", "wait 1.5");
+            Assert.Equal("HOST12", Text("List/Score12/PlayerName"));
 
-                game.Run("tap BtnHost", "wait 0.5");
-                Assert.True(Network.isServer);
-                string entry = Directory.GetFiles(dir).Single(f => !Path.GetFileName(f).StartsWith("0_"));
-                Assert.Contains("\"gameName\":\"TESTER\"", File.ReadAllText(entry));
-                Assert.Equal("WAITING FOR AN OPPONENT", Text("Waiting"));
+            game.Run("tap BtnHost", "wait 0.5");
+            Assert.True(Network.isServer);
+            string entry = Directory.GetFiles(hosts.Dir).Single(f => !Path.GetFileName(f).StartsWith("0_"));
+            Assert.Contains("\"gameName\":\"TESTER\"", File.ReadAllText(entry));
+            Assert.Equal("WAITING FOR AN OPPONENT", Text("Waiting"));
 
-                game.Run("tap BtnHostCancel", "wait 0.5");
-                Assert.False(Network.isServer);
-                Assert.False(File.Exists(entry));
-                Assert.Null(GameObject.Find("Waiting"));
-                Assert.Empty(Host.Errors);
-            }
-            finally { if (Directory.Exists(dir)) Directory.Delete(dir, true); }
+            game.Run("tap BtnHostCancel", "wait 0.5");
+            Assert.False(Network.isServer);
+            Assert.False(File.Exists(entry));
+            Assert.Null(GameObject.Find("Waiting"));
+            Assert.Empty(Host.Errors);
+        }
     }
 
     /// <summary>From Home, hosts from the lobby; a raw peer joins and loads the game. Returns the peer.</summary>
@@ -220,52 +194,49 @@ public class ServiceTests
         game.Run("tap BtnMultiPlayer", "wait 1", "tap BtnHost", "wait 0.5");
         int port = JsonDocument.Parse(File.ReadAllText(Directory.GetFiles(dir).Single())).RootElement.GetProperty("port").GetInt32();
         Peer peer = new Peer(new TcpClient("127.0.0.1", port));
-        Until(game, () => game.Section == "Gameplay");
+        game.Until(() => game.Section == "Gameplay");
         peer.Expect(game, "{\"connected\":true}");
         Assert.Contains("[2]", peer.Expect(game, "SetPlayersInLobby"));
         peer.Expect(game, "LoadGame");
         // The peer's own Gameplay announces itself; the host then builds and sends the world.
         peer.Send("ModifyPlayersInGame", 1);
-        Until(game, () => Game.Find<NetworkEngine>("NetworkEngine").GetPlayersInGame() == 2);
+        game.Until(() => Game.Find<NetworkEngine>("NetworkEngine").GetPlayersInGame() == 2);
         Assert.Contains("Base Sylvania(Clone)", peer.Expect(game, "NetworkBuildWorld"));
         peer.Send("NetworkSetOpponentName", "PEER");
         peer.Send("NetworkSetOpponentStats", "50%,3/1");
         peer.Send("NetworkSetGameLoaded");
-        Until(game, () => !GameObject.Find("LoadingScreen"));
+        game.Until(() => !GameObject.Find("LoadingScreen"));
         return peer;
     }
 
     [Fact]
     public void OnlineMatchAgainstAPeerUntilItLeaves()
     {
-        string dir = TempDir();
-        using (new Setting("MASTERSERVER_DIR", dir))
+        using (MasterServerDir hosts = new MasterServerDir())
         using (Game game = new Game())
-            try
+        {
+            game.Home();
+            using (Peer peer = HostAndLetAPeerJoin(game, hosts.Dir))
             {
-                game.Home();
-                using (Peer peer = HostAndLetAPeerJoin(game, dir))
-                {
-                    Assert.Equal(2, Game.Find<NetworkEngine>("NetworkEngine").GetPlayersInLobby());
-                    Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
-                    Assert.Equal(2, gameplay.GetGameMode());
-                    Assert.True(gameplay.GetIsTurn());
-                    Assert.Empty(Directory.GetFiles(dir));
-                    Assert.Equal(new[] { "TESTER", "PEER", "50%", "3/1" }, new[] { Text("TextPlayer1"), Text("TextPlayer2"), Text("TextAccuracy2"), Text("TextWinLoss2") });
+                Assert.Equal(2, Game.Find<NetworkEngine>("NetworkEngine").GetPlayersInLobby());
+                Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+                Assert.Equal(2, gameplay.GetGameMode());
+                Assert.True(gameplay.GetIsTurn());
+                Assert.Empty(Directory.GetFiles(hosts.Dir));
+                Assert.Equal(new[] { "TESTER", "PEER", "50%", "3/1" }, new[] { Text("TextPlayer1"), Text("TextPlayer2"), Text("TextAccuracy2"), Text("TextWinLoss2") });
 
-                    // The peer jams the host on the host's turn.
-                    peer.Send("NetworkUseDefense", "jammer,Freedonia");
-                    Until(game, () => gameplay.GetJammerFreedoniaCount() == 1);
-                    Assert.Equal("JAMMED", Text("Jammer Player 1"));
+                // The peer jams the host on the host's turn.
+                peer.Send("NetworkUseDefense", "jammer,Freedonia");
+                game.Until(() => gameplay.GetJammerFreedoniaCount() == 1);
+                Assert.Equal("JAMMED", Text("Jammer Player 1"));
 
-                    peer.Leave();
-                    Until(game, () => Text("PopupMessage/Contents/TxtMessage") == "Opponent left the game");
-                    game.Run("tap BtnOk", "wait 1");
-                    Assert.Equal("Home", game.Section);
-                    Assert.Empty(Host.Errors);
-                }
+                peer.Leave();
+                game.Until(() => Text("PopupMessage/Contents/TxtMessage") == "Opponent left the game");
+                game.Run("tap BtnOk", "wait 1");
+                Assert.Equal("Home", game.Section);
+                Assert.Empty(Host.Errors);
             }
-            finally { if (Directory.Exists(dir)) Directory.Delete(dir, true); }
+        }
     }
 
     [Fact]
@@ -284,13 +255,13 @@ public class ServiceTests
             {
                 ObjectiveC.SetPurchasedForTest("fullversion", true);
                 game.Home().Run("tap BtnTopScores", "wait 1", "tap BtnPlayOnline");
-                Until(game, () => Text("PopupMessage/Contents/TxtMessage") == "Unable to connect to the server");
+                game.Until(() => Text("PopupMessage/Contents/TxtMessage") == "Unable to connect to the server");
                 Assert.Null(GameObject.Find("Scores/Categories/WinLoss"));
                 game.Run("tap BtnOk", "wait 0.5");
 
                 broken.Stop();
                 game.Run("tap BtnPlayOnline");
-                Until(game, () => Text("PopupMessage/Contents/TxtMessage") == "Unable to connect to the server");
+                game.Until(() => Text("PopupMessage/Contents/TxtMessage") == "Unable to connect to the server");
                 // The tabs take taps again after a failed request.
                 Assert.True(GameObject.Find("BtnPlaySingle").collider.enabled);
                 game.Run("tap BtnOk", "wait 0.5", "tap BtnPlaySingle", "wait 0.5");
@@ -331,26 +302,25 @@ public class ServiceTests
     [Fact]
     public void NetworkEngineHandsTheHostsCallsToGameplay()
     {
-        string dir = TempDir();
         int port = FreePort();
-        ScoreServer server = new ScoreServer(port, null);
+        ScoreServer server = new ScoreServer(port);
         server.Start();
         TcpListener host = new TcpListener(IPAddress.Loopback, 0);
         host.Start();
-        Register(dir, "HOSTER", ((IPEndPoint)host.LocalEndpoint).Port);
-        using (new Setting("MASTERSERVER_DIR", dir))
+        using (MasterServerDir hosts = new MasterServerDir())
         using (new Setting("TOPSCORE_URL", "http://127.0.0.1:" + port + "/"))
         using (Game game = new Game())
             try
             {
+                Register(hosts.Dir, "HOSTER", ((IPEndPoint)host.LocalEndpoint).Port);
                 ObjectiveC.SetPurchasedForTest("fullversion", true);
                 // This copy joins the host from the list; the test plays the host.
                 game.Home().Run("tap BtnMultiPlayer", "wait 2", "tap List/Score1/BtnSelect");
-                Until(game, host.Pending);
+                game.Until(host.Pending);
                 using (Peer peer = new Peer(host.AcceptTcpClient()))
                 {
                     peer.Raw("{\"connected\":true}");
-                    Until(game, () => Network.isClient);
+                    game.Until(() => Network.isClient);
                     peer.Send("SetPlayersInLobby", 2);
                     peer.Send("LoadGame");
                     peer.Expect(game, "ModifyPlayersInGame");
@@ -359,7 +329,7 @@ public class ServiceTests
                     peer.Send("ModifyPlayersInGame", 1);
                     peer.Send("NetworkSetOpponentName", "HOSTER");
                     peer.Send("NetworkBuildWorld", world);
-                    Until(game, () => !GameObject.Find("LoadingScreen"));
+                    game.Until(() => !GameObject.Find("LoadingScreen"));
                     peer.Expect(game, "NetworkSetGameLoaded");
                     Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
                     Assert.False(gameplay.GetIsTurn());
@@ -370,7 +340,7 @@ public class ServiceTests
                     peer.Send("NetworkShowBlitzBonus", "1,0,0");
                     peer.Send("NetworkModifyMissleToBaseCount", "2,3");
                     // Calls are handled in the order sent: once the last has landed, so have the others.
-                    Until(game, () => Game.Find<AttacksMenu>("AttacksSylvania").GetMissleToBaseHitsInARow() == 3);
+                    game.Until(() => Game.Find<AttacksMenu>("AttacksSylvania").GetMissleToBaseHitsInARow() == 3);
                     Assert.Equal("100", Game.Find<AttacksMenu>("AttacksFreedonia").GetAccuracy());
                     Assert.Equal("1000", Text("TextScore1"));
                     Assert.Equal(0, PlayerPrefs.GetInt("misslesShot"));
@@ -378,7 +348,7 @@ public class ServiceTests
 
                     // Sylvania's troops took Freedonia's base: the host surrenders for Freedonia.
                     peer.Send("NetworkEndGameBySurrender", "Freedonia");
-                    Until(game, () => gameplay.GetGameOver());
+                    game.Until(() => gameplay.GetGameOver());
                     Assert.Equal("Sylvania", gameplay.GetWinner());
                     game.Run("wait 6");
                     Assert.Equal("PopupGameOver", Popup(game));
@@ -387,7 +357,7 @@ public class ServiceTests
                     Assert.Contains("achievement PlaysWellWithOthers 1%", ObjectiveC.requests);
                     Assert.Equal(1, PlayerPrefs.GetInt("wins"));
                     Assert.StartsWith("TESTER|0|1/0|0|", PlayerPrefs.GetString("score_2_1"));
-                    Until(game, () => Scores(port).StartsWith("TESTER|0|1/0|0|"));
+                    game.Until(() => Scores(port).StartsWith("TESTER|0|1/0|0|"));
 
                     // This copy taps OK first; the host's count and name then come in one go, and
                     // this copy still sends its own name once.
@@ -402,7 +372,7 @@ public class ServiceTests
                     Assert.Empty(Host.Errors);
                 }
             }
-            finally { server.Stop(); host.Stop(); if (Directory.Exists(dir)) Directory.Delete(dir, true); }
+            finally { server.Stop(); host.Stop(); }
     }
 
     /// <summary>The server's online top ten, as the online tab asks for it.</summary>

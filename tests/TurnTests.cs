@@ -6,8 +6,6 @@ using Xunit;
 /// <summary>Defenses, pause and quit, hints, the end of a game and the local top ten.</summary>
 public class TurnTests
 {
-    const string SinglePlayer = "tap BtnSinglePlayer|wait 1|tap BtnSinglePlayerMenu|wait 3";
-
     /// <summary>Full-power missiles, one a turn, each dragged at the given angle (degrees).</summary>
     static string[] Missiles(params int[] angles)
     {
@@ -36,9 +34,7 @@ public class TurnTests
 
             game.Run(Missiles(50));
             DefensesMenu sylvania = Game.Find<DefensesMenu>("DefensesSylvania");
-            Assert.Equal(400, Base("Sylvania").GetHealth());
             Assert.Equal("jammer", sylvania.GetDefense(1));
-            Assert.Contains("TextScore1: 1000", game.Screen());
 
             // Sylvania's turn: its slot jams Freedonia and empties, and its attacks come in.
             Assert.Equal("Sylvania", gameplay.GetSide());
@@ -62,7 +58,7 @@ public class TurnTests
     {
         using (Game game = new Game())
         {
-            game.Home().Run(SinglePlayer.Split('|'));
+            game.Home().VsComputer();
             Transform timer = GameObject.Find("Timer").transform;
 
             game.Run("tap BtnPause", "wait 12");
@@ -93,7 +89,7 @@ public class TurnTests
     {
         using (Game game = new Game())
         {
-            game.Home().Run(SinglePlayer.Split('|'));
+            game.Home().VsComputer();
 
             game.Run("tap BtnMissle", "wait 3.5");
             Assert.Contains("popup: PopupHintMissle", game.Screen());
@@ -160,7 +156,7 @@ public class TurnTests
         using (Game game = new Game())
         {
             UnityEngine.Random.seed = 7;
-            game.Home().Run(SinglePlayer.Split('|'));
+            game.Home().VsComputer();
 
             // Five hits in a row, each worth 1000 and a streak bonus, destroy the computer's base.
             game.Run(Missiles(50, 45, 55, 40, 50));

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Texture : Object { public int width = 1, height = 1; }
     public class Texture2D : Texture { }
-    public class AudioClip : Object { }
 
     public class Material : Object
     {
@@ -51,7 +50,6 @@ namespace UnityEngine
     {
         public float volume = 1;
         public bool loop;
-        public AudioClip clip;
         bool playing;
         int playedFrame;
         /// <summary>There is no clip to play: a sound that does not loop is over after its frame.</summary>
@@ -88,7 +86,6 @@ namespace UnityEngine
         public Collider collider { get; private set; }
         public Collision(Collider other) { collider = other; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct RaycastHit
@@ -140,9 +137,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float depth;
-        public bool orthographic = true;
         public float orthographicSize = 384;
-        public Rect rect = new Rect(0, 0, 1, 1);
 
         public static Camera[] allCameras
         {
@@ -156,7 +151,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { foreach (Camera c in allCameras) if (c.tag == "MainCamera") return c; return null; }
+            get { foreach (Camera c in allCameras) if (c.gameObject.tag == "MainCamera") return c; return null; }
         }
 
         float HalfWidth { get { return orthographicSize * Screen.width / Screen.height; } }

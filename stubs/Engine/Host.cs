@@ -46,7 +46,6 @@ namespace UnityEngine
         /// <summary>Text typed on the on-screen keyboard or into the text field.</summary>
         public static string typedText
         {
-            get { return GUI.typed; }
             set { GUI.typed = value; iPhoneKeyboard.Type(value); }
         }
 
@@ -241,7 +240,7 @@ namespace UnityEngine
             scene.Remove(go);
         }
 
-        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original)
         {
             GameObject source = GameObjectOf(original);
             Dictionary<object, object> map = new Dictionary<object, object>();
@@ -265,8 +264,6 @@ namespace UnityEngine
                     p.Key.CopyTo(p.Value, remap);
                     if (p.Key is Behaviour) ((Behaviour)p.Value).enabled = ((Behaviour)p.Key).enabled;
                 }
-                if (position.HasValue) root.transform.position = position.Value;
-                if (rotation.HasValue) root.transform.rotation = rotation.Value;
                 return original is GameObject ? root : (Object)map[original];
             }
             finally { Release(); }
@@ -276,7 +273,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(source.name);
             go.tag = source.tag;
-            go.layer = source.layer;
             go.active = source.active;
             map[source] = go;
             foreach (Component c in source.components)

@@ -374,6 +374,5 @@ namespace UnityEngine
         }
 
         public static HostData[] PollHostList() { return (HostData[])list.Clone(); }
-        public static void ClearHostList() { list = new HostData[0]; }
     }
 }

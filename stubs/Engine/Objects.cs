@@ -28,26 +28,19 @@ namespace UnityEngine
         public override string ToString() { return name; }
 
         public static void Destroy(Object obj) { Host.Destroy(obj, 0); }
-        public static void Destroy(Object obj, float delay) { Host.Destroy(obj, delay); }
         public static void DontDestroyOnLoad(Object obj) { GameObject go = Host.GameObjectOf(obj); if (go) go.kept = true; }
-        public static Object Instantiate(Object original) { return Host.Instantiate(original, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Instantiate(original, position, rotation); }
+        public static Object Instantiate(Object original) { return Host.Instantiate(original); }
     }
 
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool kept;
-        internal bool awakened;
         bool isActive = true;
         public string tag = "Untagged";
-        public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) { this.name = name; Host.Register(this); AddComponent(typeof(Transform)); }
-        public GameObject(string name, params Type[] types) : this(name) { foreach (Type t in types) AddComponent(t); }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)components[0]; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
@@ -91,11 +84,9 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c; return null; }
 
         public Component[] GetComponents(Type type) { return components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options, false); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, options, true); }
@@ -138,20 +129,12 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public Transform transform { get { return gameObject.transform; } }
         public Renderer renderer { get { return gameObject.renderer; } }
-        public AudioSource audio { get { return gameObject.audio; } }
         public Collider collider { get { return gameObject.collider; } }
-        public Camera camera { get { return gameObject.camera; } }
         public NetworkView networkView { get { return gameObject.networkView; } }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-        public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-        public void SendMessage(string m) { gameObject.SendMessage(m); }
-        public void SendMessage(string m, object v) { gameObject.SendMessage(m, v); }
-        public void SendMessage(string m, SendMessageOptions o) { gameObject.SendMessage(m, o); }
-        public void SendMessage(string m, object v, SendMessageOptions o) { gameObject.SendMessage(m, v, o); }
 
         /// <summary>Copies the state of an engine component into a clone made by Instantiate.</summary>
         internal virtual void CopyTo(Component clone, Func<object, object> map)
@@ -191,9 +174,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
     }
 
@@ -263,7 +244,6 @@ namespace UnityEngine
         }
 
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         internal override void CopyTo(Component clone, Func<object, object> map)
         {

@@ -33,7 +33,6 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -48,7 +47,7 @@ namespace UnityEngine
             if (f == null) { current = new Touch[0]; return; }
             Touch t = new Touch { position = f.Value };
             if (current.Length == 0) t.phase = TouchPhase.Began;
-            else { t.deltaPosition = f.Value - current[0].position; t.phase = t.deltaPosition.magnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary; }
+            else t.phase = (f.Value - current[0].position).magnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
             current = new Touch[] { t };
             mousePosition = f.Value;
         }
@@ -143,7 +142,6 @@ namespace UnityEngine
             return new Texture2D { name = path };
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static void UnloadUnusedAssets() { }
     }
 
@@ -179,7 +177,6 @@ namespace UnityEngine
         static iPhoneKeyboard open;
         public string text = string.Empty;
         public bool done;
-        public bool active = true;
 
         public static iPhoneKeyboard Open(string text, iPhoneKeyboardType type, bool autocorrection, bool multiline, bool secure, bool alert, string placeholder)
         {
@@ -191,7 +188,6 @@ namespace UnityEngine
             if (open == null || open.done) return;
             open.text = text;
             open.done = true;
-            open.active = false;
             GUI.typed = null;
         }
     }
@@ -206,10 +202,9 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value)); }
-        public void AddField(string name, int value) { AddField(name, value.ToString()); }
     }
 
-    /// <summary>A real HTTP request (GET, or POST with a form) made in the background; isDone once
+    /// <summary>A real HTTP request (a POST with a form) made in the background; isDone once
     /// answered, with error set when it fails.</summary>
     public class WWW
     {
@@ -217,11 +212,8 @@ namespace UnityEngine
         readonly Task<string> request;
         string failure;
 
-        public WWW(string url) : this(url, null) { }
-
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             request = Fetch(url, form);
         }
 
@@ -229,7 +221,7 @@ namespace UnityEngine
         {
             try
             {
-                HttpResponseMessage response = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+                HttpResponseMessage response = await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
                 string body = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
                 return body;
@@ -237,7 +229,6 @@ namespace UnityEngine
             catch (Exception e) { failure = e.Message; return string.Empty; }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return request.IsCompleted; } }
         public string error { get { return isDone ? failure : null; } }
         public string text { get { return isDone ? request.Result : string.Empty; } }

@@ -17,10 +17,9 @@ namespace UnityScript.Lang
         public Array(params object[] items) { this.items.AddRange(items); }
 
         public int length { get { return items.Count; } }
-        public object this[int index] { get { return items[index]; } set { items[index] = value; } }
+        public object this[int index] { get { return items[index]; } }
         public void Push(object value) { items.Add(value); }
         public void push(object value) { items.Add(value); }
-        public void Add(object value) { items.Add(value); }
 
         public object pop()
         {

@@ -3,8 +3,7 @@
 // comma-separated rows "name|accuracy|winLoss|difficulty|points", best first (empty when none).
 // POST submitscore.php (the same fields plus name, accuracy, winLoss, difficulty, points) adds a
 // score and answers "OK". Missing or bad fields, or a hash that is not MD5(game + environment) in
-// hex, get the error text TopScores.IsErrorText knows. Scores are kept in memory, and in the JSON
-// file named by TOPSCORE_FILE when set.
+// hex, get the error text TopScores.IsErrorText knows. Scores are kept in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +12,6 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Json;
 using System.Threading;
 using System.Web;
 
@@ -22,21 +20,12 @@ public class ScoreServer
     public const string ErrorText = "Table 'sytenia_highscore.tblIsiege' doesn't exist";
 
     readonly HttpListener listener = new HttpListener();
-    readonly string file;
     // "game|level|environment" -> rows, best first, at most ten.
     readonly Dictionary<string, List<string>> tables = new Dictionary<string, List<string>>();
     Thread thread;
 
-    public int Port { get; }
-
-    public ScoreServer(int port) : this(port, Environment.GetEnvironmentVariable("TOPSCORE_FILE")) { }
-
-    public ScoreServer(int port, string file)
+    public ScoreServer(int port)
     {
-        Port = port;
-        this.file = string.IsNullOrEmpty(file) ? null : file;
-        if (this.file != null && File.Exists(this.file))
-            tables = JsonSerializer.Deserialize<Dictionary<string, List<string>>>(File.ReadAllText(this.file)) ?? tables;
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
     }
 
@@ -122,15 +111,13 @@ public class ScoreServer
             int rank = rows.FindIndex(r => points > int.Parse(r.Split('|')[4]));
             rows.Insert(rank < 0 ? rows.Count : rank, string.Join("|", fields));
             if (rows.Count > 10) rows.RemoveRange(10, rows.Count - 10);
-            if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(tables));
         }
         return "OK";
     }
 
     public static void Main(string[] args)
     {
-        string setting = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("TOPSCORE_PORT");
-        int port = string.IsNullOrEmpty(setting) ? 8642 : int.Parse(setting);
+        int port = args.Length > 0 ? int.Parse(args[0]) : 8642;
         ScoreServer server = new ScoreServer(port);
         server.Start();
         Console.WriteLine("score server on http://127.0.0.1:" + port + "/");

@@ -1,11 +1,11 @@
 // Part of the start (a stand-in for the engine's player and the unwritten scenes): builds objects
 // from the plain tables in Scenes.cs. One object a line, indented two spaces under its parent:
 //   Name[#Tag] [x,y[,z]] ["text"] [tokens...]      (an underscore in a name or tag is a space)
-// Tokens: R renderer (R- hidden), A audio source (Music* loops), C / C=w,h collider, T=w,h trigger collider,
+// Tokens: R renderer (R- hidden), A audio source (Music* loops), C=w,h collider, T=w,h trigger collider,
 // s=x,y scale, cam=depth[,size] orthographic camera, up= dn= out=Function[:Argument] touch button
 // aimed at the root's tag (Section when the root has none; the argument defaults to the object's
-// own name, "Function:" sends none), b=Function[:Argument] such a button with a "Btn" child, off
-// inactive, keep DontDestroyOnLoad, +template children from Scenes.Templates, %macro tokens from
+// own name, "Function:" sends none), b=Function[:Argument] such a button with a "Btn" child,
+// keep DontDestroyOnLoad, +template children from Scenes.Templates, %macro tokens from
 // Scenes.Macros, field=value a script field, and any other word a script to add.
 using System;
 using System.Collections.Generic;
@@ -44,21 +44,17 @@ static class Builder
             path.RemoveRange(depth, path.Count - depth);
             path.Add(go.transform);
             made.Add(go);
-            bool off = false;
             foreach (string token in tokens.Skip(1))
             {
                 if (token.StartsWith("\"")) { Get<TextMesh>(go).text = token.Trim('"'); Get<MeshRenderer>(go); }
                 else if (Regex.IsMatch(token, "^-?[\\d.]+(,-?[\\d.]+)+$")) go.transform.localPosition = Vec(token);
                 else if (token == "R" || token == "R-") Get<MeshRenderer>(go).enabled = token == "R";
                 else if (token == "A") Get<AudioSource>(go).loop = go.name.StartsWith("Music");
-                else if (token == "C") Get<BoxCollider>(go);
-                else if (token == "off") off = true;
                 else if (token == "keep") Object.DontDestroyOnLoad(go);
                 else if (token.StartsWith("+")) made.AddRange(Build(Scenes.Templates[token.Substring(1)], go.transform, asset));
                 else if (token.Contains("=")) Set(go, token.Substring(0, token.IndexOf('=')), token.Substring(token.IndexOf('=') + 1));
                 else go.AddComponent(Script(token));
             }
-            if (off) go.SetActive(false);
         }
         return made;
     }

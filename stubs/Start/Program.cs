@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -47,7 +46,6 @@ public static class Program
         GameObject global = new GameObject("Global");
         global.tag = "Global";
         global.AddComponent(typeof(Global));
-        Object.DontDestroyOnLoad(global);
         Application.LoadLevel("SyteNia");
         Frames(1);
     }
