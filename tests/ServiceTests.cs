@@ -359,9 +359,8 @@ public class ServiceTests
                     Assert.StartsWith("TESTER|0|1/0|0|", PlayerPrefs.GetString("score_2_1"));
                     game.Until(() => Scores(port).StartsWith("TESTER|0|1/0|0|"));
 
-                    // This copy taps OK first; the host's count and name then come in one go, and
-                    // this copy still sends its own name once.
-                    game.Run("tap BtnOk");
+                    // Online the popup moves on to GameOver by itself. This copy gets there first; the
+                    // host's count and name then come in one go, and this copy still sends its own name.
                     Assert.Contains("[-1]", peer.Expect(game, "ModifyPlayersInGame"));
                     peer.Send("ModifyPlayersInGame", -1);
                     peer.Send("NetworkSetOpponentName", "HOSTER");
