@@ -230,17 +230,6 @@ public class Global : MonoBehaviour
 	/// </summary>
 	public virtual string getHash()
 	{
-		byte[] bytes;
-		using (MD5 md5 = MD5.Create())
-		{
-			bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(game + databaseEnvironment));
-		}
-
-		StringBuilder hash = new StringBuilder();
-		foreach (byte b in bytes)
-		{
-			hash.Append(b.ToString("x2"));
-		}
-		return hash.ToString();
+		return System.Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(game + databaseEnvironment)));
 	}
 }

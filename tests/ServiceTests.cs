@@ -46,7 +46,6 @@ public class ServiceTests
             return found;
         }
 
-        public void Leave() { Raw("{\"disconnect\":true}"); tcp.Close(); }
         public void Dispose() { tcp.Close(); }
     }
 
@@ -230,7 +229,8 @@ public class ServiceTests
                 game.Until(() => gameplay.GetJammerFreedoniaCount() == 1);
                 Assert.Equal("JAMMED", Text("Jammer Player 1"));
 
-                peer.Leave();
+                // The peer leaves.
+                peer.Dispose();
                 game.Until(() => Text("PopupMessage/Contents/TxtMessage") == "Opponent left the game");
                 game.Run("tap BtnOk", "wait 1");
                 Assert.Equal("Home", game.Section);

@@ -16,7 +16,7 @@ namespace UnityEngine
         static int holdAwake;
         static List<Coroutine> coroutines = new List<Coroutine>();
         static List<Invocation> invocations = new List<Invocation>();
-        static List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
+        static List<Object> destroys = new List<Object>();
         static List<KeyValuePair<string, bool>> levels = new List<KeyValuePair<string, bool>>();
         static HashSet<long> touching = new HashSet<long>();
         static Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
@@ -211,14 +211,14 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
-            invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
+            invocations.RemoveAll(i => i.target == (object)target && i.method == method);
         }
 
         // ---------------------------------------------------------------- destroy, instantiate, levels
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
-            if (obj) destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            if (obj) destroys.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -334,7 +334,7 @@ namespace UnityEngine
             foreach (Invocation inv in invocations.ToArray())
             {
                 if (inv.time > Time.time || !invocations.Contains(inv)) continue;
-                if (inv.repeat >= 0) inv.time += Math.Max(inv.repeat, 0.0001f); else invocations.Remove(inv);
+                inv.time += Math.Max(inv.repeat, 0.0001f);
                 if (Live(inv.target)) Call(inv.target, inv.method, null, false);
             }
             foreach (Coroutine co in coroutines.ToArray())
@@ -345,8 +345,8 @@ namespace UnityEngine
             coroutines.RemoveAll(co => co.done);
             foreach (MonoBehaviour mb in Behaviours()) if (mb.started) Call(mb, "OnGUI", null, false);
             Collisions();
-            foreach (KeyValuePair<Object, float> d in destroys.ToArray())
-                if (d.Value <= Time.time) { destroys.Remove(d); DestroyNow(d.Key); }
+            foreach (Object d in destroys) DestroyNow(d);
+            destroys.Clear();
             LoadLevels();
         }
 

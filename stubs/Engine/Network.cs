@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's legacy networking (Network, NetworkView.RPC, MasterServer, HostData):
 // copies of the game on this machine join over TCP. Network messages (OnServerInitialized,
-// OnPlayerConnected, ...) go to every active behaviour, with Unity's argument. Sockets are read on
+// OnPlayerConnected, ...) go to every active behaviour. Sockets are read on
 // background threads; what they bring is handed out on the main thread as a frame starts.
 // Settings: NETWORK_ADDRESS, the address a server listens on and registers (default 127.0.0.1);
 // MASTERSERVER_DIR, the host list (default <temp>/masterserver): a <pid>_<port>.json per host holding
@@ -10,7 +10,6 @@
 //       object named by view (left out: every object with a NetworkView); args become its int/float/string/bool
 //   {"connected":true}                   server -> client on accepting it (then OnConnectedToServer)
 //   {"error":"TooManyConnectedPlayers"}  server -> client on refusing it, then it closes
-//   {"disconnect":true}                  before closing; a close without it is a lost connection
 // The server does not relay between clients (the game has one).
 using System;
 using System.Collections;
@@ -31,8 +30,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
     public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
     public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, AlreadyConnectedToServer = 16, TooManyConnectedPlayers = 18, CreateSocketOrThreadFailure = -2, EmptyConnectTarget = -4 }
-    public enum NetworkDisconnection { Disconnected = 19, LostConnection = 20 }
-    public struct NetworkPlayer { public string ipAddress; public int port; }
 
     public class HostData
     {
@@ -59,8 +56,6 @@ namespace UnityEngine
         internal TcpClient tcp;
         internal StreamReader reader;
         StreamWriter writer;
-        internal NetworkPlayer player;
-        internal bool graceful;
         internal NetworkConnectionError error = NetworkConnectionError.ConnectionFailed;
 
         internal Peer(TcpClient c)
@@ -69,8 +64,6 @@ namespace UnityEngine
             c.NoDelay = true;
             reader = new StreamReader(c.GetStream());
             writer = new StreamWriter(c.GetStream()) { NewLine = "\n", AutoFlush = true };
-            IPEndPoint ep = (IPEndPoint)c.Client.RemoteEndPoint;
-            player = new NetworkPlayer { ipAddress = ep.Address.ToString(), port = ep.Port };
         }
 
         internal void Write(string line) { try { writer.WriteLine(line); } catch { } }
@@ -80,7 +73,7 @@ namespace UnityEngine
     {
         internal static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true, NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         static readonly ConcurrentQueue<Action> inbox = new ConcurrentQueue<Action>();
-        static readonly List<Peer> peers = new List<Peer>();
+        internal static readonly List<Peer> peers = new List<Peer>();
         static readonly object gate = new object();
         static TcpListener listener;
         static Peer pending;     // a client's connection until the server accepts it
@@ -92,7 +85,6 @@ namespace UnityEngine
 
         public static bool isServer { get; private set; }
         public static bool isClient { get; private set; }
-        public static NetworkPlayer[] connections { get { return peers.ConvertAll(p => p.player).ToArray(); } }
 
         static Network()
         {
@@ -151,10 +143,8 @@ namespace UnityEngine
             peers.Add(p);
             p.Write("{\"connected\":true}");
             MasterServer.Write();
-            Broadcast("OnPlayerConnected", p.player, true);
+            Broadcast("OnPlayerConnected", null, false);
         }
-
-        public static NetworkConnectionError Connect(string IP, int remotePort, string password = "") { return Connect(new string[] { IP }, remotePort, password); }
 
         /// <summary>Tries each address in turn; OnConnectedToServer or OnFailedToConnect follows.
         /// The password is not checked (the game hosts without one).</summary>
@@ -199,8 +189,7 @@ namespace UnityEngine
             JsonElement m, v, a, view;
             try { m = JsonSerializer.Deserialize<JsonElement>(line); }
             catch (Exception) { Debug.LogError("Network: not a message: " + line); return; }
-            if (m.TryGetProperty("disconnect", out v)) p.graceful = true;
-            else if (m.TryGetProperty("error", out v)) Enum.TryParse(v.GetString(), out p.error);
+            if (m.TryGetProperty("error", out v)) Enum.TryParse(v.GetString(), out p.error);
             else if (m.TryGetProperty("connected", out v) && p == pending)
             {
                 lock (gate) pending = null;
@@ -231,12 +220,12 @@ namespace UnityEngine
             else if (isServer)
             {
                 MasterServer.Write();
-                Broadcast("OnPlayerDisconnected", p.player, true);
+                Broadcast("OnPlayerDisconnected", null, false);
             }
             else
             {
                 isClient = false;
-                Broadcast("OnDisconnectedFromServer", p.graceful ? NetworkDisconnection.Disconnected : NetworkDisconnection.LostConnection, true);
+                Broadcast("OnDisconnectedFromServer", null, false);
             }
         }
 
@@ -246,7 +235,7 @@ namespace UnityEngine
         {
             bool was = isServer || isClient;
             Shut();
-            if (was) Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected, true);
+            if (was) Broadcast("OnDisconnectedFromServer", null, false);
             isServer = isClient = false;
         }
 
@@ -259,7 +248,7 @@ namespace UnityEngine
                 pending = null;
             }
             trying = false;
-            foreach (Peer p in peers) { p.Write("{\"disconnect\":true}"); p.tcp.Close(); }
+            foreach (Peer p in peers) p.tcp.Close();
             peers.Clear();
             if (listener != null) listener.Stop();
             listener = null;
@@ -330,7 +319,7 @@ namespace UnityEngine
             HostFile h = new HostFile
             {
                 gameType = registration[0], gameName = registration[1], comment = registration[2], ip = new string[] { Network.address },
-                port = Network.port, playerLimit = Network.maxConnections + 1, connectedPlayers = Network.connections.Length + 1,
+                port = Network.port, playerLimit = Network.maxConnections + 1, connectedPlayers = Network.peers.Count + 1,
                 useNat = Network.useNat, pid = Environment.ProcessId,
             };
             try

@@ -27,7 +27,7 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
-        public static void Destroy(Object obj) { Host.Destroy(obj, 0); }
+        public static void Destroy(Object obj) { Host.Destroy(obj); }
         public static void DontDestroyOnLoad(Object obj) { GameObject go = Host.GameObjectOf(obj); if (go) go.kept = true; }
         public static Object Instantiate(Object original) { return Host.Instantiate(original); }
     }
@@ -160,9 +160,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
