@@ -40,9 +40,8 @@ public class ComputerPlayer : MonoBehaviour
     {
         attacking = false;
 
-        // Stays 0 outside game mode 3, so the hard-difficulty rule below is reached only when this
-        // is changed.
-        var difficultyComputer = 0;
+        // The difficulty read in Awake; mode 3 rereads the setting below.
+        var difficultyComputer = difficulty;
 
         // In mode 3 the computer only ever plays a jammer against Freedonia, with a one-in-two
         // chance on difficulty 1 when Freedonia has none, and never uses the menu.
@@ -64,7 +63,7 @@ public class ComputerPlayer : MonoBehaviour
         }
         else
         {
-            // With difficultyComputer at 0 this always waits 3 seconds.
+            // Waits 3 seconds on easy, 2 on medium, 1 on hard.
             var timer = 2 + (1 - difficultyComputer);
             yield return new WaitForSeconds(timer);
         }

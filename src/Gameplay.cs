@@ -758,8 +758,8 @@ public class Gameplay: MonoBehaviour {
 						girders = new UnityScript.Lang.Array(prefabTileFlat, prefabTileRampDown1, prefabTileRampDown2, prefabTileRampDown3);
 					}
 					
-					// The picked index is the random result minus one.
-					int rand2 = (int)(Mathf.Round(Random.Range(1, girders.length)) - 1);
+					// The picked index is the random result minus one, so any candidate can come up.
+					int rand2 = (int)(Mathf.Round(Random.Range(1, girders.length + 1)) - 1);
 					GameObject girder = girders[rand2] as GameObject;
 					
 					newGirder = Instantiate(girder) as GameObject;
@@ -1272,12 +1272,12 @@ public class Gameplay: MonoBehaviour {
 				break;
 		}
 		
-		float x = target.transform.position.x + (38 * direction);
+		// The arrow lives in HUD space, as in directMissle: the camera's x is subtracted from x.
+		float x = target.transform.position.x + (38 * direction) - gameplayCamera.transform.position.x;
 		Vector3 newPos3 = dragArrow.transform.position;
 		newPos3.x = x;
 		dragArrow.transform.position = newPos3;
-		// Adds the parent's y and the camera's x to the arrow's y.
-		float y = target.transform.position.y - 30 + dragArrow.transform.parent.position.y + gameplayCamera.transform.position.x;
+		float y = target.transform.position.y - 30 + dragArrow.transform.parent.position.y;
 		Vector3 newPos4 = dragArrow.transform.position;
 		newPos4.y = y;
 		dragArrow.transform.position = newPos4;

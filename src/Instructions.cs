@@ -46,10 +46,10 @@ public class Instructions : MonoBehaviour
         if (global)
         {
             globalScript = global.GetComponent(typeof(Global)) as Global;
-            // The AudioManager found on Global is replaced right away by the one on this object.
             audioManager = global.GetComponent(typeof(AudioManager)) as AudioManager;
         }
-        audioManager = GetComponent(typeof(AudioManager)) as AudioManager;
+        // The one on this object is used when Global has none.
+        if (!audioManager) audioManager = GetComponent(typeof(AudioManager)) as AudioManager;
         GameObject music = GameObject.Find("MusicMenus");
         if(!music)
         {

@@ -184,9 +184,8 @@ public class InstructionsBonusScroller : MonoBehaviour
         for(int i = 0; i < cams.Length; i++)
         {
             Camera c = cams[i] as Camera;
-            // The camera must be named Camera2 under an Instructions parent; a camera with no
-            // parent makes this line throw.
-            if(c.transform.parent.gameObject.name == "Instructions" && c.name == "Camera2")
+            // The camera must be named Camera2 under an Instructions parent.
+            if(c.transform.parent && c.transform.parent.gameObject.name == "Instructions" && c.name == "Camera2")
                 cam = c;
         }
     }

@@ -264,14 +264,15 @@ public class Missle : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Reports a miss: accuracy "team,0", and the base-hit streak reset to "team,0". In network
-	/// mode only the server sends these.
+	/// Reports a miss: accuracy "team,0", and the base-hit streak reset to "team,0", and removes
+	/// the missile. In network mode only the server sends these.
 	/// </summary>
 	private  void offscreen()
 	{
 		int gameMode = sectionScript.GetGameMode();
 		if (((gameMode == 2) && !Network.isServer))
 		{
+			UnityEngine.Object.Destroy(gameObject);
 			return;
 		}
 		string value = team + ",";

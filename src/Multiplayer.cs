@@ -63,9 +63,9 @@ public class Multiplayer : MonoBehaviour
             this.globalScript = (Global) this.global.GetComponent(typeof (Global));
             this.audioManager = (AudioManager) this.global.GetComponent(typeof (AudioManager));
         }
-        // This replaces the AudioManager read from Global, so the one on this object is the one
-        // used below.
-        this.audioManager = (AudioManager) this.GetComponent(typeof (AudioManager));
+        // The one on this object is used when Global has none.
+        if ((UnityEngine.Object) this.audioManager == (UnityEngine.Object) null)
+            this.audioManager = (AudioManager) this.GetComponent(typeof (AudioManager));
         GameObject gameObject1 = GameObject.Find("MusicMenus");
         if ((UnityEngine.Object) gameObject1 == (UnityEngine.Object) null)
         {

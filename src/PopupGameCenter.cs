@@ -25,8 +25,7 @@ public class PopupGameCenter : MonoBehaviour
 		section = GameObject.FindWithTag("Section");
 		if(section){
 			popupManager = section.GetComponent(typeof(PopupManager)) as PopupManager;
-			// Parented under the PopupManager; without a Section object, popupManager stays null
-			// and closing will fail.
+			// Parented under the PopupManager; without a Section object, popupManager stays null.
 			transform.parent = popupManager.gameObject.transform;
 		}
 		entered = true;
@@ -72,7 +71,7 @@ public class PopupGameCenter : MonoBehaviour
 			closed = true;
 			// closed stops repeat destroys; the manager is told the pop-up has gone.
 			Destroy(gameObject);
-			popupManager.OnPopupEvent(false);
+			if(popupManager){popupManager.OnPopupEvent(false);}
 		}
 		
 	}

@@ -103,9 +103,7 @@ public class SingleTouch : MonoBehaviour
 		return position;
 	}
 	/// <summary>
-	/// Orders cameras by descending depth. Depths are cut to int and only depths above -1 are
-	/// collected, so a camera with a lower depth is never picked and the while loop never ends. Two
-	/// cameras with the same depth have the same problem.
+	/// Orders cameras by descending depth.
 	/// </summary>
 	public virtual void SetCameras()
 	{
@@ -115,7 +113,7 @@ public class SingleTouch : MonoBehaviour
 			return;
 		}
 		UnityScript.Lang.Array tCameras = new UnityScript.Lang.Array();
-		int tDepth = -1;
+		float tDepth = float.NegativeInfinity;
 		while (tCameras.length < cameras.Length)
 		{
 			Camera tCamera = null;
@@ -126,7 +124,8 @@ public class SingleTouch : MonoBehaviour
 				{
 					continue;
 				}
-				if (camera.depth <= tDepth)
+				// Cameras already ordered are skipped, so equal depths are each taken once.
+				if (camera.depth < tDepth || System.Array.IndexOf(tCameras.ToBuiltin(typeof(Camera)), camera) >= 0)
 				{
 					continue;
 				}
@@ -135,12 +134,14 @@ public class SingleTouch : MonoBehaviour
 					if (camera.depth < tCamera.depth)
 					{
 						tCamera = camera;
-						tDepth = (int)camera.depth;
 					}
 					continue;
 				}
 				tCamera = camera;
-				tDepth = (int)camera.depth;
+			}
+			if (tCamera)
+			{
+				tDepth = tCamera.depth;
 			}
 			tCameras.Push(tCamera);
 		}

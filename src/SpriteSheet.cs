@@ -148,7 +148,7 @@ public class SpriteSheet : MonoBehaviour
 		sprite.renderer.material.mainTextureScale = size;
 		int direction = 1;
 		// A mirrored sprite keeps its flip when resized.
-		if ((sprite.transform.localScale.x < 1))
+		if ((sprite.transform.localScale.x < 0))
 		{
 			direction = -1;
 		}

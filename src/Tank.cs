@@ -679,8 +679,8 @@ public class Tank : MonoBehaviour {
 					//  Idle before you shoot again.
 					yield return new WaitForSeconds(1);
 					// State is checked again after the pause, because the target may have gone
-					// during that second.
-					if (state == "shooting") {
+					// during that second; a Shoot that animate started meanwhile carries on alone.
+					if (state == "shooting" && spriteSheet.GetCurrentAnimationName() == "Idle") {
 						spriteSheet.PlayAnimation("Shoot");
 						StartCoroutine(Shoot());
 					}

@@ -36,7 +36,7 @@ public class TopScores : MonoBehaviour
         }
 
         //Get Audio Manager
-        audioManager = GetComponent(typeof(AudioManager)) as AudioManager;
+        if (!audioManager) audioManager = GetComponent(typeof(AudioManager)) as AudioManager;
 
         //Check For Existing Scene Objects
         GameObject musicMenusSceneObject = GameObject.Find("MusicMenus");

@@ -54,14 +54,15 @@ public class TouchToMouseDown : MonoBehaviour
 			return;
 		}
 		UnityScript.Lang.Array tCameras = new UnityScript.Lang.Array();
-		int tDepth = -1;
+		float tDepth = float.NegativeInfinity;
 		while (tCameras.length < cameras.Length)
 		{
 			Camera tCamera = null;
 			for (int i = 0; i < cameras.Length; i++)
 			{
 				Camera camera = cameras[i] as Camera;
-				if (camera.depth <= tDepth)
+				// Cameras already ordered are skipped, so equal depths are each taken once.
+				if (camera.depth < tDepth || System.Array.IndexOf(tCameras.ToBuiltin(typeof(Camera)), camera) >= 0)
 				{
 					continue;
 				}
@@ -70,12 +71,14 @@ public class TouchToMouseDown : MonoBehaviour
 					if (camera.depth < tCamera.depth)
 					{
 						tCamera = camera;
-						tDepth = (int)camera.depth;
 					}
 					continue;
 				}
 				tCamera = camera;
-				tDepth = (int)camera.depth;
+			}
+			if (tCamera)
+			{
+				tDepth = tCamera.depth;
 			}
 			tCameras.Push(tCamera);
 		}

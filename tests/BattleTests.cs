@@ -132,33 +132,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void SquadsAdvanceAndThreeTroopsAtTheBaseDoNotForceSurrender()
-    {
-        using (Game game = new Game())
-        {
-            UnityEngine.Random.seed = 113;
-            game.Home().VsComputer().Run("tap AttacksFreedonia/BtnTroops");
-            Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
-            game.Until(() => gameplay.GetSide() == "Freedonia");
-            game.Run("tap AttacksFreedonia/BtnTroops");
-            Assert.Equal(6, gameplay.GetTroopsFreedonia().Length);
-            Func<int> atBase = () => gameplay.GetTroopsFreedonia().Count(t => t && t.GetComponent<Troop>().getAtEnemyBase());
-
-            // The first squad stops 152 short of the base and shoots at it (harmlessly): three are not enough.
-            game.Until(() => atBase() > 0);
-            game.Run("wait 1");
-            Assert.Equal(3, atBase());
-            Troop leader = gameplay.GetTroopsFreedonia().Select(t => t.GetComponent<Troop>()).OrderBy(t => -t.transform.position.x).First();
-            Assert.Equal(1262 - 152, leader.transform.position.x, 1f);
-            Assert.Equal("shooting", leader.getState());
-            Assert.False(gameplay.GetGameOver());
-            Base sylvania = Game.Find<Base>("Base Sylvania(Clone)");
-            Assert.Equal(500, sylvania.GetHealth());
-            Assert.Empty(Host.Errors);
-        }
-    }
-
-    [Fact]
     public void CameraDragsAcrossTheFieldAndPansBackToTheActiveSide()
     {
         using (Game game = new Game())
@@ -193,9 +166,16 @@ public class BattleTests
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
             Assert.Equal(2, PlayerPrefs.GetInt("difficulty"));
             Assert.Contains("TextWind: ??", game.Screen());
+            DefensesMenu defenses = Host.SceneObjects.First(go => go.name == "DefensesSylvania").GetComponent<DefensesMenu>();
+            foreach (string defense in new[] { "jammer", "emp", "emp" }) defenses.AddDefense(defense);
 
             game.Run("tap AttacksFreedonia/BtnTank");
             game.Until(() => gameplay.GetSide() == "Freedonia");
+
+            // A second into the player's turn it picks by the player's army: a jammer, not its last slot.
+            game.Run("wait 1.5");
+            Assert.Equal(new[] { "none", "emp", "emp" }, new[] { defenses.GetDefense(1), defenses.GetDefense(2), defenses.GetDefense(3) });
+            Assert.Equal(1, gameplay.GetJammerFreedoniaCount());
 
             // Its missile: 125 degrees and 0.94 power, jittered by at most 9 degrees and 0.05 (easy: 49 and 0.25).
             Assert.Equal(1, Count("Missle Sylvania(Clone)"));

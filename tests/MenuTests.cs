@@ -163,6 +163,11 @@ public class MenuTests
     {
         using (Game game = new Game().Home())
         {
+            // A camera kept from the scene before, with no parent, is passed over by the bonus list.
+            GameObject kept = new GameObject("Kept");
+            kept.AddComponent<Camera>().depth = -1;
+            kept.transform.position = new Vector3(50000, 0, -1000);
+            Object.DontDestroyOnLoad(kept);
             game.Run("tap BtnInstructions", "wait 2");
             Assert.Contains("Label: MISSILES", game.Screen());
             // A swipe too short to turn the page, then a longer one, each come to rest within a second.

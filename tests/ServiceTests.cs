@@ -335,6 +335,11 @@ public class ServiceTests
                     Assert.False(gameplay.GetIsTurn());
                     Assert.Equal("HOSTER", Text("TextPlayer1"));
 
+                    // The host's shot flies off this copy's field and is gone from it too.
+                    peer.Send("NetworkPlaceMissle", "1,150");
+                    game.Until(() => GameObject.Find("Missle Freedonia(Clone)"));
+                    game.Until(() => !GameObject.Find("Missle Freedonia(Clone)"));
+
                     // The host's shot and bonus count for Freedonia, not for this player's own record.
                     peer.Send("NetworkModifyMissleAccuracy", "1,1");
                     peer.Send("NetworkShowBlitzBonus", "1,0,0");
@@ -365,6 +370,7 @@ public class ServiceTests
                     peer.Send("ModifyPlayersInGame", -1);
                     peer.Send("NetworkSetOpponentName", "HOSTER");
                     Assert.Contains("[\"TESTER\"]", peer.Expect(game, "NetworkSetOpponentName"));
+                    game.Until(() => Text("Score2/PlayerName") != "");
                     Assert.Equal("GameOver", game.Section);
                     Assert.Equal(new[] { "TESTER", "5000", "HOSTER", "1000" }, new[] { Text("Score1/PlayerName"), Text("Score1/Score"), Text("Score2/PlayerName"), Text("Score2/Score") });
                     Assert.Null(GameObject.Find("LoadingScreen"));

@@ -77,6 +77,18 @@ public class TurnTests
             game.Run("tap BtnCancel", "wait 1");
             Assert.Contains("popup: none", game.Screen());
             Assert.Equal("Gameplay", game.Section);
+
+            // Pause answers through the HUD's camera behind the field's, level with it, or both fractional.
+            Camera field = GameObject.Find("Gameplay Camera").camera, hud = GameObject.Find("HUD Camera").camera;
+            foreach (float[] depths in new[] { new[] { 0f, -1f }, new[] { 0f, 0f }, new[] { 0.25f, 0.5f } })
+            {
+                field.depth = depths[0];
+                hud.depth = depths[1];
+                Game.Find<SingleTouch>("Gameplay").SetCameras();
+                game.Run("tap BtnPause");
+                Assert.Contains("popup: PopupPause", game.Screen());
+                game.Run("tap BtnResume", "wait 1");
+            }
             game.Run("tap BtnPause", "tap BtnQuit", "tap BtnOkay", "wait 2");
             Assert.Equal("Home", game.Section);
             Assert.Equal(1, Time.timeScale);
@@ -114,7 +126,7 @@ public class TurnTests
     }
 
     [Fact]
-    public void SurrenderEndsPassAndPlayWithBonusesScoreAndGameOverScreen()
+    public void OneSquadAtTheBaseIsNotEnoughTwoForceSurrenderEndingPassAndPlayWithBonusesAndGameOverScreen()
     {
         using (Game game = new Game())
         {
@@ -123,8 +135,22 @@ public class TurnTests
             game.Home().Run("tap BtnPassAndPlay", "wait 3");
 
             // Two squads of Freedonia walk to the enemy base while Sylvania lets its turns run out.
-            game.Run("tap BtnSkip", "tap BtnTroops", "tap BtnSkip", "wait 20", "tap BtnSkip", "tap BtnTroops", "wait 60");
+            game.Run("tap BtnSkip", "tap BtnTroops", "tap BtnSkip", "wait 20", "tap BtnSkip", "tap BtnTroops");
             Gameplay gameplay = Game.Find<Gameplay>("Gameplay");
+            Assert.Equal(6, gameplay.GetTroopsFreedonia().Length);
+            Func<int> atBase = () => gameplay.GetTroopsFreedonia().Count(t => t && t.GetComponent<Troop>().getAtEnemyBase());
+
+            // The first squad stops 152 short of the base and shoots at it (harmlessly): three are not enough.
+            game.Until(() => atBase() > 0);
+            game.Run("wait 1");
+            Assert.Equal(3, atBase());
+            Troop leader = gameplay.GetTroopsFreedonia().Select(t => t.GetComponent<Troop>()).OrderBy(t => -t.transform.position.x).First();
+            Assert.Equal(1262 - 152, leader.transform.position.x, 1f);
+            Assert.Equal("shooting", leader.getState());
+            Assert.False(gameplay.GetGameOver());
+            Assert.Equal(500, Base("Sylvania").GetHealth());
+
+            game.Run("wait 60");
             Assert.True(gameplay.GetGameOver());
             Assert.Equal("Freedonia", gameplay.GetWinner());
             Assert.True(Base("Sylvania").GetDead());
@@ -155,7 +181,7 @@ public class TurnTests
     {
         using (Game game = new Game())
         {
-            UnityEngine.Random.seed = 7;
+            UnityEngine.Random.seed = 123;
             game.Home().VsComputer();
 
             // Five hits in a row, each worth 1000 and a streak bonus, destroy the computer's base.
@@ -186,7 +212,7 @@ public class TurnTests
             Assert.Contains("TextWinLoss1: 1/0", screen);
             Assert.Contains("TextAccuracy1: 100%", screen);
 
-            game.Run(Missiles(50, 60, 70, 55, 60));
+            game.Run(Missiles(55, 55, 55, 55, 55));
             game.Run("wait 7", "tap BtnOk", "wait 2");
             Assert.Equal(2, PlayerPrefs.GetInt("wins"));
             string best = PlayerPrefs.GetString("score_0_1"), second = PlayerPrefs.GetString("score_0_2");
