@@ -2209,6 +2209,8 @@ public class Gameplay: MonoBehaviour {
 			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
 			attacks.ModifyScore(500);
 		}
+		// A bonus that lands after the game has ended still counts in its final score.
+		if (gameOver) { if (team == 1) finalScoreFreedonia += 500; else finalScoreSylvania += 500; }
 		
 		GameObject objBonus = Instantiate(prefabBonusMassDestruction) as GameObject;
 		objBonus.transform.parent = transform;
@@ -2259,6 +2261,8 @@ public class Gameplay: MonoBehaviour {
 			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
 			attacks.ModifyScore(1000);
 		}
+		// A bonus that lands after the game has ended still counts in its final score.
+		if (gameOver) { if (team == 1) finalScoreFreedonia += 1000; else finalScoreSylvania += 1000; }
 		
 		GameObject objBonus = Instantiate(prefabBonusCanOpener) as GameObject;
 		objBonus.transform.parent = transform;
@@ -2308,6 +2312,8 @@ public class Gameplay: MonoBehaviour {
 			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
 			attacks.ModifyScore(1000);
 		}
+		// A bonus that lands after the game has ended still counts in its final score.
+		if (gameOver) { if (team == 1) finalScoreFreedonia += 1000; else finalScoreSylvania += 1000; }
 		
 		GameObject objBonus = Instantiate(prefabBonusBlitz) as GameObject;
 		objBonus.transform.parent = transform;
@@ -2374,6 +2380,8 @@ public class Gameplay: MonoBehaviour {
 			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
 			attacks.ModifyScore(value);
 		}
+		// A bonus that lands after the game has ended still counts in its final score.
+		if (gameOver) { if (team == 1) finalScoreFreedonia += value; else finalScoreSylvania += value; }
 		
 		GameObject objBonus = null;
 		switch (type) {

@@ -196,9 +196,10 @@ public class TurnTests
             Assert.Equal(1, PlayerPrefs.GetInt("accolade_SurgicalStrike"));
             string first = PlayerPrefs.GetString("score_0_1");
             Assert.StartsWith("TESTER|100||0|", first);
-            // At least the surgical strike and the five hits. Not asserted equal to the screen's
-            // score: EndGameByDamage takes the final score before the last blast adds its streak bonus.
+            // At least the surgical strike and the five hits, and the last blast's streak bonus with
+            // them: the score kept is the one the screen shows.
             Assert.True(Points(first) >= 25000 + 5000);
+            Assert.Equal(PlayerPrefs.GetInt("scoreFreedonia"), Points(first));
 
             game.Run("tap BtnOk", "wait 2");
             Assert.Contains("Score: " + PlayerPrefs.GetInt("scoreFreedonia"), game.Screen());
