@@ -2201,16 +2201,7 @@ public class Gameplay: MonoBehaviour {
 		float x = float.Parse(bonusParams[1]);
 		float y = float.Parse(bonusParams[2]);
 		
-		AttacksMenu attacks = null;
-		if (team == 1) {
-			attacks = GameObject.Find("AttacksFreedonia").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(500);
-		} else {
-			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(500);
-		}
-		// A bonus that lands after the game has ended still counts in its final score.
-		if (gameOver) { if (team == 1) finalScoreFreedonia += 500; else finalScoreSylvania += 500; }
+		ModifyScore(team, 500);
 		
 		GameObject objBonus = Instantiate(prefabBonusMassDestruction) as GameObject;
 		objBonus.transform.parent = transform;
@@ -2253,16 +2244,7 @@ public class Gameplay: MonoBehaviour {
 		float x = float.Parse(bonusParams[1]);
 		float y = float.Parse(bonusParams[2]);
 		
-		AttacksMenu attacks = null;
-		if (team == 1) {
-			attacks = GameObject.Find("AttacksFreedonia").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(1000);
-		} else {
-			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(1000);
-		}
-		// A bonus that lands after the game has ended still counts in its final score.
-		if (gameOver) { if (team == 1) finalScoreFreedonia += 1000; else finalScoreSylvania += 1000; }
+		ModifyScore(team, 1000);
 		
 		GameObject objBonus = Instantiate(prefabBonusCanOpener) as GameObject;
 		objBonus.transform.parent = transform;
@@ -2304,16 +2286,7 @@ public class Gameplay: MonoBehaviour {
 		float x = float.Parse(bonusParams[1]);
 		float y = float.Parse(bonusParams[2]);
 		
-		AttacksMenu attacks = null;
-		if (team == 1) {
-			attacks = GameObject.Find("AttacksFreedonia").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(1000);
-		} else {
-			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(1000);
-		}
-		// A bonus that lands after the game has ended still counts in its final score.
-		if (gameOver) { if (team == 1) finalScoreFreedonia += 1000; else finalScoreSylvania += 1000; }
+		ModifyScore(team, 1000);
 		
 		GameObject objBonus = Instantiate(prefabBonusBlitz) as GameObject;
 		objBonus.transform.parent = transform;
@@ -2372,16 +2345,7 @@ public class Gameplay: MonoBehaviour {
 				break;
 		}
 		
-		AttacksMenu attacks = null;
-		if (team == 1) {
-			attacks = GameObject.Find("AttacksFreedonia").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(value);
-		} else {
-			attacks = GameObject.Find("AttacksSylvania").GetComponent(typeof(AttacksMenu)) as AttacksMenu;
-			attacks.ModifyScore(value);
-		}
-		// A bonus that lands after the game has ended still counts in its final score.
-		if (gameOver) { if (team == 1) finalScoreFreedonia += value; else finalScoreSylvania += value; }
+		ModifyScore(team, value);
 		
 		GameObject objBonus = null;
 		switch (type) {
@@ -2512,6 +2476,9 @@ public class Gameplay: MonoBehaviour {
 		if (team == 1) { attacks = attacksFreedonia; }
 		else { attacks = attacksSylvania; }
 		attacks.ModifyScore(value);
+		// Points that land after the game has ended, such as the last blast's, still count in its
+		// final score.
+		if (gameOver) { if (team == 1) finalScoreFreedonia += value; else finalScoreSylvania += value; }
 	}
 	
 	/// <summary>

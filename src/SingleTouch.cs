@@ -113,7 +113,6 @@ public class SingleTouch : MonoBehaviour
 			return;
 		}
 		UnityScript.Lang.Array tCameras = new UnityScript.Lang.Array();
-		float tDepth = float.NegativeInfinity;
 		while (tCameras.length < cameras.Length)
 		{
 			Camera tCamera = null;
@@ -124,8 +123,9 @@ public class SingleTouch : MonoBehaviour
 				{
 					continue;
 				}
-				// Cameras already ordered are skipped, so equal depths are each taken once.
-				if (camera.depth < tDepth || System.Array.IndexOf(tCameras.ToBuiltin(typeof(Camera)), camera) >= 0)
+				// Each pass takes the lowest depth among the cameras not yet ordered, so equal
+				// depths are each taken once.
+				if (System.Array.IndexOf(tCameras.ToBuiltin(typeof(Camera)), camera) >= 0)
 				{
 					continue;
 				}
@@ -138,10 +138,6 @@ public class SingleTouch : MonoBehaviour
 					continue;
 				}
 				tCamera = camera;
-			}
-			if (tCamera)
-			{
-				tDepth = tCamera.depth;
 			}
 			tCameras.Push(tCamera);
 		}

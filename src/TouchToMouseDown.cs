@@ -54,15 +54,15 @@ public class TouchToMouseDown : MonoBehaviour
 			return;
 		}
 		UnityScript.Lang.Array tCameras = new UnityScript.Lang.Array();
-		float tDepth = float.NegativeInfinity;
 		while (tCameras.length < cameras.Length)
 		{
 			Camera tCamera = null;
 			for (int i = 0; i < cameras.Length; i++)
 			{
 				Camera camera = cameras[i] as Camera;
-				// Cameras already ordered are skipped, so equal depths are each taken once.
-				if (camera.depth < tDepth || System.Array.IndexOf(tCameras.ToBuiltin(typeof(Camera)), camera) >= 0)
+				// Each pass takes the lowest depth among the cameras not yet ordered, so equal
+				// depths are each taken once.
+				if (System.Array.IndexOf(tCameras.ToBuiltin(typeof(Camera)), camera) >= 0)
 				{
 					continue;
 				}
@@ -75,10 +75,6 @@ public class TouchToMouseDown : MonoBehaviour
 					continue;
 				}
 				tCamera = camera;
-			}
-			if (tCamera)
-			{
-				tDepth = tCamera.depth;
 			}
 			tCameras.Push(tCamera);
 		}
