@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The single-player battle against the computer (jobs 4-8 and 10) and the rules they
+/// <summary>The single-player battle against the computer and the rules they
 /// rest on: the computer's difficulty and the base's damage stages.</summary>
 public class BattleTests
 {

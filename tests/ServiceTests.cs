@@ -1,4 +1,4 @@
-// Jobs 17 (top scores), 18 (Game Center), 21 (lobby), 22 (online match) and the rules under them.
+// Top scores, Game Center, the online lobby and match, and the rules under them.
 // The other copy of the game is a raw TCP peer speaking the wire format of stubs/Engine/Network.cs.
 using System;
 using System.Collections.Concurrent;
