@@ -132,7 +132,7 @@ public class AttacksMenu : MonoBehaviour
 		// mode Gameplay has settled on.
 		gameMode = sectionScript.GetGameMode();
 
-		if (gameMode == 2)
+		if (gameMode == GameMode.Multiplayer)
 		{
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 		}
@@ -148,7 +148,7 @@ public class AttacksMenu : MonoBehaviour
 			timeMultiplier = 2;
 		}
 
-		if (gameMode == 2)
+		if (gameMode == GameMode.Multiplayer)
 		{
 			scaleMultiplier = 1;
 		}
@@ -199,7 +199,7 @@ public class AttacksMenu : MonoBehaviour
 			{
 				// In network mode only the player whose turn it is ends it and broadcasts the
 				// switch to every peer; both peers would otherwise switch sides twice.
-				if (sectionScript.GetGameMode() == 2)
+				if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 				{
 					if (sectionScript.GetIsTurn())
 					{

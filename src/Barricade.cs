@@ -28,7 +28,7 @@ public class Barricade : MonoBehaviour
 	{
 		sectionScript = (Gameplay) GameObject.FindWithTag("Section").GetComponent(typeof(Gameplay));
 
-		if (sectionScript.GetGameMode() == 2)
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 		{
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 		}
@@ -186,7 +186,7 @@ public class Barricade : MonoBehaviour
 		if (dead)
 			return;
 
-		if (sectionScript.GetGameMode() == 2)
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 		{
 			// In network mode only the server applies damage; it sends the barricade's index in
 			// Gameplay's list plus the raw value so clients apply it through NetworkDamage.

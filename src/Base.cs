@@ -47,7 +47,7 @@ public class Base : MonoBehaviour
 		sectionScript = (Gameplay) section.GetComponent(typeof(Gameplay));
 		gameMode = sectionScript.GetGameMode();
 
-		if (gameMode == 2)
+		if (gameMode == GameMode.Multiplayer)
 		{
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 		}
@@ -132,7 +132,7 @@ public class Base : MonoBehaviour
 		if (dead)
 			return;
 
-		if (sectionScript.GetGameMode() == 2)
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 		{
 			if (!Network.isServer)
 			{
@@ -258,7 +258,7 @@ public class Base : MonoBehaviour
 				blitzBonus = blitzBonus + ",";
 				blitzBonus = blitzBonus + transform.position.y;
 
-				if (sectionScript.GetGameMode() == 2)
+				if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 				{
 					networkEngine.networkView.RPC("NetworkShowBlitzBonus", RPCMode.All, blitzBonus);
 				}
@@ -306,7 +306,7 @@ public class Base : MonoBehaviour
 
 		// The server sends the applied defense so clients apply the same random outcome instead of
 		// rolling their own.
-		if (sectionScript.GetGameMode() == 2)
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 		{
 			if (Network.isServer)
 			{

@@ -55,7 +55,7 @@ public class DefenseButton : MonoBehaviour
 
     public virtual void Start ()
     {
-        if(sectionScript.GetGameMode() == 2)
+        if(sectionScript.GetGameMode() == GameMode.Multiplayer)
         {
             networkEngine = (NetworkEngine) GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine));
         }

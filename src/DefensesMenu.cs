@@ -62,7 +62,7 @@ public class DefensesMenu : MonoBehaviour
 
     public virtual void Start ()
     {
-        if(sectionScript.GetGameMode() == 2)
+        if(sectionScript.GetGameMode() == GameMode.Multiplayer)
         {
             networkEngine = (NetworkEngine) GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine));
         }

@@ -72,7 +72,7 @@ public class GameOver : MonoBehaviour
 		gameMode = PlayerPrefs.GetInt("gameMode");
 		// Mode 2 is online play. Every peer lowers the in-game count, and names are shown once it
 		// reaches zero (see Update). Other modes fill them in at once.
-		if (gameMode == 2)
+		if (gameMode == GameMode.Multiplayer)
 		{
 			networkEngine = (NetworkEngine)GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 			networkEngine.networkView.RPC("ModifyPlayersInGame", RPCMode.All, -1);
@@ -123,7 +123,7 @@ public class GameOver : MonoBehaviour
 		{
 			return;
 		}
-		if (!gameStarted && gameMode == 2)
+		if (!gameStarted && gameMode == GameMode.Multiplayer)
 		{
 			if (connectionInterrupted)
 			{
@@ -165,7 +165,7 @@ public class GameOver : MonoBehaviour
 			nameFreedonia = PlayerPrefs.GetString("PlayerName");
 			nameSylvania = "PLAYER 2";
 		}
-		else if (gameMode == 2)
+		else if (gameMode == GameMode.Multiplayer)
 		{
 			// The other's name can come first: this copy's own is then sent here, once.
 			if (!gameLoaded)
@@ -254,7 +254,7 @@ public class GameOver : MonoBehaviour
 		switch (target)
 		{
 		case "BtnHome":
-			if (gameMode == 2)
+			if (gameMode == GameMode.Multiplayer)
 			{
 				StartCoroutine_Auto(DisconnectFromServer());
 			}
@@ -264,7 +264,7 @@ public class GameOver : MonoBehaviour
 			}
 			break;
 		case "BtnPlayAgain":
-			if (gameMode == 2)
+			if (gameMode == GameMode.Multiplayer)
 			{
 				// Replaying online needs both players still in the lobby.
 				if (networkEngine.GetPlayersInLobby() >= 2)
@@ -282,7 +282,7 @@ public class GameOver : MonoBehaviour
 			}
 			break;
 		case "BtnTopScores":
-			if (gameMode == 2)
+			if (gameMode == GameMode.Multiplayer)
 			{
 				StartCoroutine_Auto(DisconnectFromServer());
 			}
@@ -359,7 +359,7 @@ public class GameOver : MonoBehaviour
 	/// </summary>
 	public virtual bool CheckForOpponent()
 	{
-		if (gameMode == 2)
+		if (gameMode == GameMode.Multiplayer)
 		{
 			if (networkEngine.GetPlayersInLobby() != 2)
 			{

@@ -438,7 +438,7 @@ public class Gameplay: MonoBehaviour {
 				textAccuracy2.text = "n/a";
 				textWinLoss2.text = "n/a";
 				break;
-			case 2:
+			case GameMode.Multiplayer:
 				// On the network the server always plays Freedonia and the client always plays
 				// Sylvania. GetIsTurn and the RPC handlers rely on this.
 				if (Network.isServer) {
@@ -507,7 +507,7 @@ public class Gameplay: MonoBehaviour {
 		
 		// Networked games announce arrival and wait in Update until both peers are in. Local games
 		// build terrain at once and are ready on the next Update.
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 			networkEngine.networkView.RPC("ModifyPlayersInGame", RPCMode.All, 1);
 		} else {
@@ -541,7 +541,7 @@ public class Gameplay: MonoBehaviour {
 			if (gameMode == 0 || gameMode == 3) {
 				defensesFreedonia.Select(true);
 				defensesSylvania.Select(false);
-			} else if (gameMode == 2) {
+			} else if (gameMode == GameMode.Multiplayer) {
 				if (Network.isServer) {
 					defensesFreedonia.Select(true);
 				} else {
@@ -620,7 +620,7 @@ public class Gameplay: MonoBehaviour {
 	/// </summary>
 	public virtual void  Update() {
 		if (gameStarted == false) {
-			if (gameMode == 2) {
+			if (gameMode == GameMode.Multiplayer) {
 				// A dropped connection, or a lobby down to one player, ends loading and shows the
 				// interruption popup instead of waiting forever.
 				if (connectionInterrupted == true || networkEngine.GetPlayersInLobby() == 1) {
@@ -872,7 +872,7 @@ public class Gameplay: MonoBehaviour {
 				direction = 1;
 				// Networked games cancel the strike on both peers through an RPC. Local games
 				// cancel it directly.
-				if (gameMode == 2) {
+				if (gameMode == GameMode.Multiplayer) {
 					networkEngine.networkView.RPC("NetworkCancelCanSurgicalStrikeFreedonia", RPCMode.All);
 				} else {
 					CancelCanSurgicalStrikeFreedonia();
@@ -883,7 +883,7 @@ public class Gameplay: MonoBehaviour {
 				newObj = Instantiate(prefabSquadSylvania) as GameObject;
 				target = baseSylvania;
 				direction = -1;
-				if (gameMode == 2) {
+				if (gameMode == GameMode.Multiplayer) {
 					networkEngine.networkView.RPC("NetworkCancelCanSurgicalStrikeSylvania", RPCMode.All);
 				} else {
 					CancelCanSurgicalStrikeSylvania();
@@ -912,7 +912,7 @@ public class Gameplay: MonoBehaviour {
 		
 		deactivateInitActions();
 		sfxDeployTroops.audio.Play();
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			// Only the player whose turn it is sends the RPC. The receiving peer replays this
 			// method through NetworkPlaceTroops without sending it back.
 			if (GetIsTurn())
@@ -931,7 +931,7 @@ public class Gameplay: MonoBehaviour {
 				newObj = Instantiate(prefabTankFreedonia) as GameObject;
 				target = baseFreedonia;
 				direction = 1;
-				if (gameMode == 2) {
+				if (gameMode == GameMode.Multiplayer) {
 					networkEngine.networkView.RPC("NetworkCancelCanSurgicalStrikeFreedonia", RPCMode.All);
 				} else {
 					CancelCanSurgicalStrikeFreedonia();
@@ -942,7 +942,7 @@ public class Gameplay: MonoBehaviour {
 				newObj = Instantiate(prefabTankSylvania) as GameObject;
 				target = baseSylvania;
 				direction = -1;
-				if (gameMode == 2) {
+				if (gameMode == GameMode.Multiplayer) {
 					networkEngine.networkView.RPC("NetworkCancelCanSurgicalStrikeSylvania", RPCMode.All);
 				} else {
 					CancelCanSurgicalStrikeSylvania();
@@ -970,7 +970,7 @@ public class Gameplay: MonoBehaviour {
 		
 		deactivateInitActions();
 		sfxDeployTank.audio.Play();
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			if (GetIsTurn())
 			networkEngine.networkView.RPC("NetworkPlaceTank", RPCMode.Others);
 		}
@@ -1045,7 +1045,7 @@ public class Gameplay: MonoBehaviour {
 		dragArrow.SetActiveRecursively(false);
 		
 		deactivateInitActions();
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			// The values are read before the arrow is reset. The message is "scale,angle", which
 			// is parsed by NetworkPlaceMissle.
 			if (GetIsTurn()) {
@@ -1087,7 +1087,7 @@ public class Gameplay: MonoBehaviour {
 		switch (side) {
 			case "Freedonia":
 				newObj = Instantiate(prefabBarricadeFreedonia) as GameObject;
-				if (gameMode == 2) {
+				if (gameMode == GameMode.Multiplayer) {
 					networkEngine.networkView.RPC("NetworkCancelCanSurgicalStrikeFreedonia", RPCMode.All);
 				} else {
 					CancelCanSurgicalStrikeFreedonia();
@@ -1096,7 +1096,7 @@ public class Gameplay: MonoBehaviour {
 				break;
 			case "Sylvania":
 				newObj = Instantiate(prefabBarricadeSylvania) as GameObject;
-				if (gameMode == 2) {
+				if (gameMode == GameMode.Multiplayer) {
 					networkEngine.networkView.RPC("NetworkCancelCanSurgicalStrikeSylvania", RPCMode.All);
 				} else {
 					CancelCanSurgicalStrikeSylvania();
@@ -1158,7 +1158,7 @@ public class Gameplay: MonoBehaviour {
 		networkBarricades = newNetworkBarricades.ToBuiltin(typeof(GameObject)) as GameObject[];
 		
 		deactivateInitActions();
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			// Sent as "name,x,y,z,parentName" and parsed by NetworkPlaceBarricade.
 			string networkBarricade = string.Empty;
 			networkBarricade += newObj.name;
@@ -1193,7 +1193,7 @@ public class Gameplay: MonoBehaviour {
 	/// of -1 means the hint has already been shown this game.
 	/// </summary>
 	private void  HintTimer() {
-		if (gameMode == 2) { return; }
+		if (gameMode == GameMode.Multiplayer) { return; }
 		
 		if (dontShowHintMissle == 0 && hintTimeMissle != -1) {
 			if (btnPlaceMissle.active) {
@@ -1616,7 +1616,7 @@ public class Gameplay: MonoBehaviour {
 				break;
 		}
 		
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			// Only the peer that used the defense sends it. The opponent value is the other side:
 			// Sylvania from the server, Freedonia from the client. This way a defense received
 			// over the network is not echoed back.
@@ -1683,7 +1683,7 @@ public class Gameplay: MonoBehaviour {
 	public virtual void  OnClickBtnSkipDefense() {
 		if (GetIsTurn() == false) return;
 		// The peer relays the skip so both sides agree the defense step is over.
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			networkEngine.networkView.RPC("NetworkOnClickBtnSkipDefense", RPCMode.Others);
 		}
 		SkipDefense();
@@ -1719,7 +1719,7 @@ public class Gameplay: MonoBehaviour {
 		if (gameMode == 0 || gameMode == 3) {
 			if (side == "Sylvania") { return false; }
 		}
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			if (Network.isServer) {
 				if (side == "Sylvania") { return false; }
 			} else {
@@ -1765,7 +1765,7 @@ public class Gameplay: MonoBehaviour {
 	/// NetworkSetWind.
 	/// </summary>
 	private void  SetWind() {
-		if (gameMode == 2 && Network.isServer == false) return;
+		if (gameMode == GameMode.Multiplayer && Network.isServer == false) return;
 		
 		// An integer from 0 to 50, divided by 25, gives 0 to 2 in steps of 0.04. Direction is
 		// random. For example, 30 gives 1.2, which is shown as HEAVY.
@@ -1777,7 +1777,7 @@ public class Gameplay: MonoBehaviour {
 		
 		UpdateWindUI();
 		
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			networkEngine.networkView.RPC("NetworkSetWind", RPCMode.Others, wind);
 		}
 	}
@@ -1964,7 +1964,7 @@ public class Gameplay: MonoBehaviour {
 		if (finalScoreFreedonia > finalScoreSylvania) {
 			if (gameMode == 0 || gameMode == 1 || gameMode == 3) {
 				PlayerPrefs.SetInt("wins", wins + 1);
-			} else if (gameMode == 2) {
+			} else if (gameMode == GameMode.Multiplayer) {
 				if (Network.isServer) {
 					PlayerPrefs.SetInt("wins", wins + 1);
 				} else {
@@ -1974,7 +1974,7 @@ public class Gameplay: MonoBehaviour {
 		} else if (finalScoreSylvania > finalScoreFreedonia) {
 			if (gameMode == 0 || gameMode == 1 || gameMode == 3) {
 				PlayerPrefs.SetInt("losses", losses + 1);
-			} else if (gameMode == 2) {
+			} else if (gameMode == GameMode.Multiplayer) {
 				if (Network.isServer == false) {
 					PlayerPrefs.SetInt("wins", wins + 1);
 				} else {
@@ -2003,7 +2003,7 @@ public class Gameplay: MonoBehaviour {
 					if (gameMode == 0 || gameMode == 1 || gameMode == 3) {
 						delay = 1.5f;
 						showPopup = true;
-					} else if (gameMode == 2) {
+					} else if (gameMode == GameMode.Multiplayer) {
 						if (Network.isServer) {
 							delay = 1.5f;
 							showPopup = true;
@@ -2014,7 +2014,7 @@ public class Gameplay: MonoBehaviour {
 				showPopup = false;
 				if (i < endGameBonusesSylvania.length) {
 					bonus = ((string)endGameBonusesSylvania[i]).ToString();
-					if (gameMode == 2) {
+					if (gameMode == GameMode.Multiplayer) {
 						if (!(Network.isServer)) {
 							delay = 1.5f;
 							showPopup = true;
@@ -2057,7 +2057,7 @@ public class Gameplay: MonoBehaviour {
 				globalScript.CheckScore(textPlayer1.text, attacksFreedonia.GetAccuracy(), string.Empty, finalScoreFreedonia, 0, 1, true);
 				if (winner == "Sylvania")
 				globalScript.CheckScore(textPlayer2.text, attacksSylvania.GetAccuracy(), string.Empty, finalScoreSylvania, 0, 1, false);
-			} else if (gameMode == 2) {
+			} else if (gameMode == GameMode.Multiplayer) {
 				wins = PlayerPrefs.GetInt("wins");
 				if (wins == 0) { wins = 0; }
 				losses = PlayerPrefs.GetInt("losses");
@@ -2154,7 +2154,7 @@ public class Gameplay: MonoBehaviour {
 		
 		if (gameMode == 0 || gameMode == 1 || gameMode == 3) {
 			if (team == 2) { return; }
-		} else if (gameMode == 2) {
+		} else if (gameMode == GameMode.Multiplayer) {
 			if (team == 2 && Network.isServer) { return; }
 			if (team == 1 && !Network.isServer) { return; }
 		}
@@ -2220,7 +2220,7 @@ public class Gameplay: MonoBehaviour {
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			if (team == 1 && !Network.isServer || team == 2 && Network.isServer) {
 				Destroy(objBonus);
 			} else {
@@ -2262,7 +2262,7 @@ public class Gameplay: MonoBehaviour {
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			if (team == 1 && !Network.isServer || team == 2 && Network.isServer) {
 				Destroy(objBonus);
 			} else {
@@ -2304,7 +2304,7 @@ public class Gameplay: MonoBehaviour {
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			if (team == 1 && !Network.isServer || team == 2 && Network.isServer) {
 				Destroy(objBonus);
 			} else {
@@ -2377,7 +2377,7 @@ public class Gameplay: MonoBehaviour {
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
-		if (gameMode == 2) {
+		if (gameMode == GameMode.Multiplayer) {
 			if (team == 1 && !Network.isServer || team == 2 && Network.isServer) {
 				Destroy(objBonus);
 			} else {
@@ -2524,7 +2524,7 @@ public class Gameplay: MonoBehaviour {
 			case "victory":
 				if (gameMode == 0 || gameMode == 3) {
 					trophy = "WinSinglePlayer";
-				} else if (gameMode == 2) {
+				} else if (gameMode == GameMode.Multiplayer) {
 					trophy = "WinMultiplayer";
 				}
 				break;
@@ -2575,7 +2575,7 @@ public class Gameplay: MonoBehaviour {
 			case "victory":
 				if (gameMode == 0 || gameMode == 3) {
 					globalScript.GetObjectiveC().submitAchievementToGameCenter("SoVeryLonely", (int)Mathf.Round((float.Parse(value.ToString())) / 100 * 100));
-				} else if (gameMode == 2) {
+				} else if (gameMode == GameMode.Multiplayer) {
 					globalScript.GetObjectiveC().submitAchievementToGameCenter("PlaysWellWithOthers", (int)Mathf.Round((float.Parse(value.ToString())) / 100 * 100));
 				}
 				break;

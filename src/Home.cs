@@ -157,7 +157,7 @@ public class Home : MonoBehaviour
                 }
                 // gameMode values used by these branches: 0 single player, 1 pass and play, 2
                 // multiplayer, 3 hoard.
-                PlayerPrefs.SetInt("gameMode", 2);
+                PlayerPrefs.SetInt("gameMode", GameMode.Multiplayer);
                 globalScript.setSection( "Multiplayer");
             }
             else if(stringSwitchVar=="BtnOptions")

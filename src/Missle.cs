@@ -72,7 +72,7 @@ public class Missle : MonoBehaviour
 		}
 		section = GameObject.FindWithTag("Section");
 		sectionScript = section.GetComponent(typeof(Gameplay)) as Gameplay;
-		if ((sectionScript.GetGameMode() == 2))
+		if ((sectionScript.GetGameMode() == GameMode.Multiplayer))
 		{
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 		}
@@ -270,14 +270,14 @@ public class Missle : MonoBehaviour
 	private  void offscreen()
 	{
 		int gameMode = sectionScript.GetGameMode();
-		if (((gameMode == 2) && !Network.isServer))
+		if (((gameMode == GameMode.Multiplayer) && !Network.isServer))
 		{
 			UnityEngine.Object.Destroy(gameObject);
 			return;
 		}
 		string value = team + ",";
 		string value2 = value + "0";
-		if ((gameMode == 2))
+		if ((gameMode == GameMode.Multiplayer))
 		{
 			// RPCMode.All also runs the call on the server, so every peer applies the same update.
 			networkEngine.networkView.RPC("NetworkModifyMissleAccuracy", RPCMode.All, new object[] {value2});
@@ -290,7 +290,7 @@ public class Missle : MonoBehaviour
 		value3 = value3 + team;
 		value3 = value3 + ",";
 		value3 = value3 + 0;
-		if ((gameMode == 2))
+		if ((gameMode == GameMode.Multiplayer))
 		{
 			networkEngine.networkView.RPC("NetworkModifyMissleToBaseCount", RPCMode.All, new object[] {value3});
 		}

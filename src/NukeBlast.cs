@@ -50,7 +50,7 @@ public class NukeBlast : MonoBehaviour
 		}
 		section = GameObject.FindWithTag("Section");
 		sectionScript = section.GetComponent(typeof(Gameplay)) as Gameplay;
-		if ((sectionScript.GetGameMode() == 2))
+		if ((sectionScript.GetGameMode() == GameMode.Multiplayer))
 		{
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 		}
@@ -283,7 +283,7 @@ public class NukeBlast : MonoBehaviour
 		int gameMode = sectionScript.GetGameMode();
 		// In network mode only the server computes scores and broadcasts them. Clients would
 		// otherwise double-count.
-		if (((gameMode == 2) && !Network.isServer))
+		if (((gameMode == GameMode.Multiplayer) && !Network.isServer))
 		{
 			return;
 		}
@@ -311,7 +311,7 @@ public class NukeBlast : MonoBehaviour
 		baseCountValue = baseCountValue + team;
 		baseCountValue = baseCountValue + ",";
 		baseCountValue = baseCountValue + missleToBaseHitsInARow;
-		if ((gameMode == 2))
+		if ((gameMode == GameMode.Multiplayer))
 		{
 			networkEngine.networkView.RPC("NetworkModifyMissleToBaseCount", RPCMode.All, new object[] {baseCountValue});
 		}
@@ -332,7 +332,7 @@ public class NukeBlast : MonoBehaviour
 			baseBonusValue = baseBonusValue + transform.position.y;
 			baseBonusValue = baseBonusValue + ",";
 			baseBonusValue = baseBonusValue + missleToBaseHitsInARow;
-			if ((gameMode == 2))
+			if ((gameMode == GameMode.Multiplayer))
 			{
 				networkEngine.networkView.RPC("NetworkShowMissleHitBaseBonus", RPCMode.All, new object[] {baseBonusValue});
 			}
@@ -352,7 +352,7 @@ public class NukeBlast : MonoBehaviour
 			massDestructionValue = massDestructionValue + transform.position.x;
 			massDestructionValue = massDestructionValue + ",";
 			massDestructionValue = massDestructionValue + transform.position.y;
-			if ((gameMode == 2))
+			if ((gameMode == GameMode.Multiplayer))
 			{
 				networkEngine.networkView.RPC("NetworkShowMassDestructionBonus", RPCMode.All, new object[] {massDestructionValue});
 			}
@@ -370,7 +370,7 @@ public class NukeBlast : MonoBehaviour
 			canOpenerValue = canOpenerValue + transform.position.x;
 			canOpenerValue = canOpenerValue + ",";
 			canOpenerValue = canOpenerValue + transform.position.y;
-			if ((gameMode == 2))
+			if ((gameMode == GameMode.Multiplayer))
 			{
 				networkEngine.networkView.RPC("NetworkShowCanOpenerBonus", RPCMode.All, new object[] {canOpenerValue});
 			}
@@ -390,7 +390,7 @@ public class NukeBlast : MonoBehaviour
 		{
 			accuracyValue = accuracyValue + "0";
 		}
-		if ((gameMode == 2))
+		if ((gameMode == GameMode.Multiplayer))
 		{
 			networkEngine.networkView.RPC("NetworkModifyMissleAccuracy", RPCMode.All, new object[] {accuracyValue});
 		}

@@ -40,7 +40,7 @@ public class PopupGameOver : MonoBehaviour
 		foreach( Transform child in contents.transform){
 			string name = child.gameObject.name;
 			if(name == "BtnOk"){
-				if(sectionScript.GetGameMode() == 2){
+				if(sectionScript.GetGameMode() == GameMode.Multiplayer){
 					// Mode 2 hides OK and moves on by itself after 2.5 s.
 					child.gameObject.active = false;
 				}
@@ -87,7 +87,7 @@ public class PopupGameOver : MonoBehaviour
 		contents.transform.localPosition = currentPos;
 		
 		// Only mode 2 advances by itself, and only once before closing.
-		if(sectionScript.GetGameMode() != 2){ return; }
+		if(sectionScript.GetGameMode() != GameMode.Multiplayer){ return; }
 		if(closing){ return; }
 		if(Time.realtimeSinceStartup >= startTime + 2.5f){
 			if(global){

@@ -49,7 +49,7 @@ public class Troop : MonoBehaviour {
 	public virtual void Awake () {
 
 		sectionScript = (Gameplay)GameObject.FindWithTag("Section").GetComponent(typeof(Gameplay));
-		if (sectionScript.GetGameMode() == 2) networkEngine = (NetworkEngine)GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine));
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer) networkEngine = (NetworkEngine)GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine));
 		audioManager = (AudioManager)sectionScript.gameObject.GetComponent(typeof(AudioManager));
 
 		foreach (Transform child in transform) {
@@ -468,7 +468,7 @@ public class Troop : MonoBehaviour {
 				string winner = null;
 				if (team == 1) winner = "Sylvania";
 				else winner = "Freedonia";
-				if (sectionScript.GetGameMode() == 2) {
+				if (sectionScript.GetGameMode() == GameMode.Multiplayer) {
 					// In network mode only the server sends the surrender, and RPCMode.All runs it
 					// locally too.
 					if (Network.isServer) networkEngine.networkView.RPC("NetworkEndGameBySurrender", RPCMode.All, winner);
@@ -663,7 +663,7 @@ public class Troop : MonoBehaviour {
 
 		if (dead) return;
 
-		if (sectionScript.GetGameMode() == 2)
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 		if (Network.isServer) {
 			GameObject[] gos = sectionScript.GetNetworkTroops();
 			int id;
