@@ -21,7 +21,7 @@ public class GameOver : MonoBehaviour
 		// Height/width ratio, with 2:3 as the floor. Wider screens get no gap. Taller ones shift
 		// the menu and illustration left by half of the extra width in 1152-unit space; for
 		// example, at 3:4 (0.75) the gap is 1 - 0.6667/0.75 ≈ 0.111, so the shift is 64.
-		float aspect = UnityScript.Lang.UnityBuiltins.parseFloat(Screen.height) / UnityScript.Lang.UnityBuiltins.parseFloat(Screen.width);
+		float aspect = (float)Screen.height / Screen.width;
 		if (!(aspect >= 0.6666667F))
 		{
 			aspect = 0.6666667F;
@@ -203,7 +203,7 @@ public class GameOver : MonoBehaviour
 		}
 		for (int i = 1; i <= 2; i++)
 		{
-			GameObject go = GameObject.Find(Boo.Lang.Runtime.RuntimeServices.op_Addition("Score", i));
+			GameObject go = GameObject.Find("Score" + i);
 			IEnumerator enumerator = go.transform.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
@@ -256,7 +256,7 @@ public class GameOver : MonoBehaviour
 		case "BtnHome":
 			if (gameMode == GameMode.Multiplayer)
 			{
-				StartCoroutine_Auto(DisconnectFromServer());
+				StartCoroutine(DisconnectFromServer());
 			}
 			else
 			{
@@ -284,7 +284,7 @@ public class GameOver : MonoBehaviour
 		case "BtnTopScores":
 			if (gameMode == GameMode.Multiplayer)
 			{
-				StartCoroutine_Auto(DisconnectFromServer());
+				StartCoroutine(DisconnectFromServer());
 			}
 			else
 			{

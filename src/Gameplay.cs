@@ -1532,7 +1532,7 @@ public class Gameplay: MonoBehaviour {
 				defensesFreedonia.Select(true);
 				defensesSylvania.Select(false);
 			} else if (gameMode == 0 || gameMode == 3) {
-				computerPlayer.StartCoroutine_Auto(computerPlayer.Defend());
+				computerPlayer.StartCoroutine(computerPlayer.Defend());
 			}
 		} else {
 			attacksFreedonia.Select(false);
@@ -1541,7 +1541,7 @@ public class Gameplay: MonoBehaviour {
 				defensesFreedonia.Select(false);
 				defensesSylvania.Select(true);
 			} else if (gameMode == 0 || gameMode == 3) {
-				computerPlayer.StartCoroutine_Auto(computerPlayer.Attack());
+				computerPlayer.StartCoroutine(computerPlayer.Attack());
 			}
 		}
 		btnSkip.SendMessage("SetState", "off", SendMessageOptions.DontRequireReceiver);
@@ -2103,7 +2103,7 @@ public class Gameplay: MonoBehaviour {
 			}
 		}
 		
-		StartCoroutine_Auto(EndGame());
+		StartCoroutine(EndGame());
 	}
 	
 	/// <summary>
@@ -2125,7 +2125,7 @@ public class Gameplay: MonoBehaviour {
 			finalScoreFreedonia += 2500;
 		}
 		
-		StartCoroutine_Auto(EndGame());
+		StartCoroutine(EndGame());
 	}
 	
 	public virtual void  CancelCanSurgicalStrikeFreedonia() {

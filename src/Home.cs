@@ -22,7 +22,7 @@ public class Home : MonoBehaviour
         Transform child;
         // Ratio is height over width, so landscape screens give values below 1; 0.6667 is the 3:2
         // baseline.
-        float gameAspectRatio = UnityBuiltins.parseFloat(Screen.height) / UnityBuiltins.parseFloat(Screen.width);
+        float gameAspectRatio = (float)Screen.height / Screen.width;
         // Screens wider than 3:2 are clamped to the baseline, so they get no shift; only narrower
         // screens (such as 4:3) shift panels.
         if(gameAspectRatio < 0.6666666666666666f)

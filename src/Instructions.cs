@@ -71,7 +71,7 @@ public class Instructions : MonoBehaviour
     {
 
         //resize and reposition
-        float gameAspectRatio = UnityBuiltins.parseFloat(Screen.height) / UnityBuiltins.parseFloat(Screen.width);
+        float gameAspectRatio = (float)Screen.height / Screen.width;
         if(gameAspectRatio < 0.6666666666666666f)
         {
             gameAspectRatio = 0.6666666666666666f;
@@ -168,7 +168,7 @@ public class Instructions : MonoBehaviour
     
      public virtual void scrollBtnsInDirection(string dirStr)
     {
-        int dir = UnityBuiltins.parseInt(dirStr);
+        int dir = int.Parse(dirStr);
         
         float tempX = 0;
         // Reversing direction drops any pending distance, so the new press starts from the nearest

@@ -38,6 +38,6 @@ public class LoadingScreen : MonoBehaviour
             return;
         // Set before starting the coroutine so the section load is started only once.
         this.finished = true;
-        this.globalScript.StartCoroutine_Auto(this.globalScript.loadSection());
+        this.globalScript.StartCoroutine(this.globalScript.loadSection());
     }
 }

@@ -32,39 +32,31 @@ public class Missle : MonoBehaviour
 	public Missle() {}
 	public virtual void Awake()
 	{
-		object child = null;
-		Transform childTransform = null;
 		string childName;
+		foreach (Transform childTransform in transform)
 		{
-			System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(transform);
-			while (enumerator.MoveNext())
+			childName = childTransform.gameObject.name;
+			if ((childName == "Sprite"))
 			{
-				child = enumerator.Current;
-				childTransform = child as Transform;
-				UnityRuntimeServices.Update(enumerator, child);
-				childName = childTransform.gameObject.name;
-				if ((childName == "Sprite"))
+				sprite = childTransform.gameObject;
+			}
+			else
+			{
+				if ((childName == "ExhaustPoint"))
 				{
-					sprite = childTransform.gameObject;
+					exhaustPoint = childTransform.gameObject;
 				}
 				else
 				{
-					if ((childName == "ExhaustPoint"))
+					if ((childName == "SfxShoot"))
 					{
-						exhaustPoint = childTransform.gameObject;
+						sfxShoot = childTransform.gameObject;
 					}
 					else
 					{
-						if ((childName == "SfxShoot"))
+						if ((childName == "SfxShout"))
 						{
-							sfxShoot = childTransform.gameObject;
-						}
-						else
-						{
-							if ((childName == "SfxShout"))
-							{
-								sfxShout = childTransform.gameObject;
-							}
+							sfxShout = childTransform.gameObject;
 						}
 					}
 				}

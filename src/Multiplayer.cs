@@ -610,7 +610,7 @@ public class Multiplayer : MonoBehaviour
             }
             this.parsingHostList = false;
             this.hasParsedHostListOnce = true;
-            this.StartCoroutine_Auto(this.SetGameList());
+            this.StartCoroutine(this.SetGameList());
             yield break;
         }
     }

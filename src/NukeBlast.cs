@@ -26,15 +26,9 @@ public class NukeBlast : MonoBehaviour
 	public NukeBlast() {}
 	public virtual void Awake()
 	{
-		object child;
-		Transform childTransform;
 		string childName;
-		System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(transform);
-		while (enumerator.MoveNext())
+		foreach (Transform childTransform in transform)
 		{
-			child = enumerator.Current;
-			childTransform = child as Transform;
-			UnityRuntimeServices.Update(enumerator, child);
 			childName = childTransform.gameObject.name;
 			if ((childName == "Sprite"))
 			{

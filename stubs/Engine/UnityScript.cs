@@ -1,10 +1,8 @@
-// Stand-in for the UnityScript and Boo runtime helpers that the converted scripts name
-// (UnityScript.Lang.Array, UnityBuiltins, UnityRuntimeServices, Boo's RuntimeServices), written from
-// their callers.
+// Stand-in for the UnityScript runtime helpers that the converted scripts name
+// (UnityScript.Lang.Array, UnityRuntimeServices), written from their callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityScript.Lang
 {
@@ -41,26 +39,8 @@ namespace UnityScript.Lang
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 
-    public static class UnityBuiltins
-    {
-        public static float parseFloat(object value) { return Convert.ToSingle(value, CultureInfo.InvariantCulture); }
-        public static int parseInt(object value) { return (int)Convert.ToDouble(value, CultureInfo.InvariantCulture); }
-    }
-
     public static class UnityRuntimeServices
     {
         public static readonly IEnumerator EmptyEnumerator = new object[0].GetEnumerator();
-        public static IEnumerator GetEnumerator(object enumerable) { return ((IEnumerable)enumerable).GetEnumerator(); }
-
-        /// <summary>Writes a loop variable back into the collection; the callers only read theirs.</summary>
-        public static void Update(IEnumerator enumerator, object value) { }
-    }
-}
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static string op_Addition(string left, object right) { return left + right; }
     }
 }
