@@ -17,15 +17,15 @@ public class AttackButton : MonoBehaviour
 
 		TouchButton touchScript = gameObject.GetComponent(typeof(TouchButton)) as TouchButton;
 
-		touchScript.SetDownTarget2(target);
+		touchScript.SetDownTargetObject(target);
 		touchScript.downFunction = "OnTouchDownMenuBtn";
 		touchScript.downArgument = mouseDownArgument;
 
-		touchScript.SetOutTarget2(target);
+		touchScript.SetOutTargetObject(target);
 		touchScript.outFunction = "OnTouchOutMenuBtn";
 		touchScript.outArgument = mouseDownArgument;
 
-		touchScript.SetUpTarget2(target);
+		touchScript.SetUpTargetObject(target);
 		touchScript.upFunction = "OnClickAction";
 		touchScript.upArgument = mouseDownArgument;
 

@@ -191,7 +191,7 @@ public class ComputerPlayer : MonoBehaviour
             }
             var btnDefense = defensesSylvania.GetDefenseButton(defToUse);
 
-            btnDefense.OnComputerPlayeUse();
+            btnDefense.OnComputerPlayerUse();
         }
 
         yield return null;

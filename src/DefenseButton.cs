@@ -130,7 +130,7 @@ public class DefenseButton : MonoBehaviour
     /// <summary>
     /// Skips every touch and turn check so the computer can use a slot at any time.
     /// </summary>
-    public virtual void OnComputerPlayeUse ()
+    public virtual void OnComputerPlayerUse ()
     {
         menu.UseDefense(gameObject.name);
     }

@@ -32,7 +32,7 @@ public class Multiplayer : MonoBehaviour
     private string joinIP = string.Empty;
     private string joinPW = string.Empty;
     private bool joinUsePW;
-    private string failConnectMesage = string.Empty;
+    private string failConnectMessage = string.Empty;
     private int randConnectNr;
     private NetworkConnectionError lastConnectError;
     private string hostTitle;
@@ -579,10 +579,10 @@ public class Multiplayer : MonoBehaviour
         {
             this.parsingHostList = true;
             HostData[] newData = MultiplayerFunctions.SP.GetHostData();
-            int hostLenght = -1;
-            while (hostLenght != newData.Length)
+            int hostLength = -1;
+            while (hostLength != newData.Length)
             {
-                hostLenght = newData.Length;
+                hostLength = newData.Length;
                 yield return (object) new WaitForSeconds(0.5f);
                 newData = MultiplayerFunctions.SP.GetHostData();
             }

@@ -35,16 +35,16 @@ public class Squad : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The squad drives its troops through Update2 once per frame. A destroyed troop tests false
-	/// and is skipped.
+	/// The squad drives its troops through UpdateFromSquad once per frame. A destroyed troop tests
+	/// false and is skipped.
 	/// </summary>
 	public void Update () {
 		if (troop1)
-		troop1Script.Update2();
+		troop1Script.UpdateFromSquad();
 		if (troop2)
-		troop2Script.Update2();
+		troop2Script.UpdateFromSquad();
 		if (troop3)
-		troop3Script.Update2();
+		troop3Script.UpdateFromSquad();
 		
 		// Destroyed child objects compare equal to null, so this becomes true once all three
 		// troops are gone.

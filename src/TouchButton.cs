@@ -194,8 +194,8 @@ public class TouchButton : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// An empty tag leaves the current target as it is, so targets set with the *2 setters are
-	/// kept.
+	/// An empty tag leaves the current target as it is, so targets set with the *TargetObject
+	/// setters are kept.
 	/// </summary>
 	public virtual void SetDownTarget(string tag)
 	{
@@ -218,15 +218,15 @@ public class TouchButton : MonoBehaviour
 			upTarget = GameObject.FindWithTag(tag);
 		}
 	}
-	public virtual void SetDownTarget2(GameObject go)
+	public virtual void SetDownTargetObject(GameObject go)
 	{
 		downTarget = go;
 	}
-	public virtual void SetOutTarget2(GameObject go)
+	public virtual void SetOutTargetObject(GameObject go)
 	{
 		outTarget = go;
 	}
-	public virtual void SetUpTarget2(GameObject go)
+	public virtual void SetUpTargetObject(GameObject go)
 	{
 		upTarget = go;
 	}

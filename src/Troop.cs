@@ -118,7 +118,7 @@ public class Troop : MonoBehaviour {
 	/// <summary>
 	/// Update is empty. All per-frame work happens here.
 	/// </summary>
-	public virtual void Update2 () {
+	public virtual void UpdateFromSquad () {
 
 		// Skips everything while the game is paused with timeScale 0.
 		if (Time.timeScale == 0) return;
