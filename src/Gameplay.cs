@@ -1351,7 +1351,7 @@ public class Gameplay: MonoBehaviour {
 			float yDir = worldMousePos.y - posPrevious.y;
 			// Angles outside -90 to 150 become 150, and anything under 30 becomes 30, so aim
 			// always stays between 30 and 150 degrees.
-			float angle = Mathf.Atan2(yDir, xDir) / 3.1415927f * 180;
+			float angle = Mathf.Atan2(yDir, xDir) / Mathf.PI * 180;
 			if (angle <= 150 && angle >= - 90) {
 			} else {
 				angle = 150;

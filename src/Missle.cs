@@ -360,8 +360,8 @@ public class Missle : MonoBehaviour
 	{
 		// Degrees are converted to radians. With r 10 and a 0 the result is (o.x+10, o.y). With a
 		// 270 it is (o.x, o.y-10).
-		float x = o.x + r * Mathf.Cos(a * 3.1415927f / 180);
-		float y = o.y + r * Mathf.Sin(a * 3.1415927f / 180);
+		float x = o.x + r * Mathf.Cos(a * Mathf.PI / 180);
+		float y = o.y + r * Mathf.Sin(a * Mathf.PI / 180);
 		Vector2 circumferencePoint = new Vector2(x, y);
 		return circumferencePoint;
 	}
