@@ -29,32 +29,31 @@ public class Missle : MonoBehaviour
 	private float wind;
 	private GameObject sfxShoot;
 	private GameObject sfxShout;
-	public Missle() {}
 	public virtual void Awake()
 	{
 		string childName;
 		foreach (Transform childTransform in transform)
 		{
 			childName = childTransform.gameObject.name;
-			if ((childName == "Sprite"))
+			if (childName == "Sprite")
 			{
 				sprite = childTransform.gameObject;
 			}
 			else
 			{
-				if ((childName == "ExhaustPoint"))
+				if (childName == "ExhaustPoint")
 				{
 					exhaustPoint = childTransform.gameObject;
 				}
 				else
 				{
-					if ((childName == "SfxShoot"))
+					if (childName == "SfxShoot")
 					{
 						sfxShoot = childTransform.gameObject;
 					}
 					else
 					{
-						if ((childName == "SfxShout"))
+						if (childName == "SfxShout")
 						{
 							sfxShout = childTransform.gameObject;
 						}
@@ -64,7 +63,7 @@ public class Missle : MonoBehaviour
 		}
 		section = GameObject.FindWithTag("Section");
 		sectionScript = section.GetComponent(typeof(Gameplay)) as Gameplay;
-		if ((sectionScript.GetGameMode() == GameMode.Multiplayer))
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 		{
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 		}
@@ -80,17 +79,17 @@ public class Missle : MonoBehaviour
 		team = 1;
 		// Sylvania missiles fly leftward as team 2. In game mode 0 they also ignore wind, so only
 		// team 1 shots drift.
-		if ((((gameObject.name == "Missle Sylvania") || (gameObject.name == "Missle Sylvania(Clone)"))))
+		if (gameObject.name == "Missle Sylvania" || gameObject.name == "Missle Sylvania(Clone)")
 		{
 			direction = -1;
 			team = 2;
-			if ((sectionScript.GetGameMode() == 0))
+			if (sectionScript.GetGameMode() == 0)
 			{
 				wind = 0;
 			}
 		}
 		spriteSheet = gameObject.AddComponent(typeof(SpriteSheet)) as SpriteSheet;
-		if ((team == 1))
+		if (team == 1)
 		{
 			// The sheet height and row count differ per team. Team 1 uses 572/4 = 143 by 230/2 =
 			// 115 units per frame. Team 2 uses 143 by 344/3 = 114.
@@ -118,15 +117,14 @@ public class Missle : MonoBehaviour
 	{
 		sfxShoot.audio.Play();
 		yield return new WaitForSeconds(0.5f);
-		if ((!crashed))
+		if (!crashed)
 		{
 			sfxShout.audio.Play();
 		}
 	}
 	public virtual void Update()
 	{
-		Missle self = this;
-		if ((Time.timeScale == 0))
+		if (Time.timeScale == 0)
 		{
 			return;
 		}
@@ -138,32 +136,30 @@ public class Missle : MonoBehaviour
 			Color color = sprite.renderer.material.color;
 			color.a = alpha;
 			sprite.renderer.material.color = color;
-			if ((sprite.renderer.material.color.a <= 0))
+			if (sprite.renderer.material.color.a <= 0)
 			{
-				UnityEngine.Object.Destroy(gameObject);
+				Destroy(gameObject);
 			}
 		}
 		else
 		{
 			// act() must run before physics() so physics applies this frame's velocity.
-			self.act();
-			self.physics();
+			act();
+			physics();
 			spriteSheet.Animate();
 		}
 	}
 	private  void act()
 	{
-		Missle self = this;
 		// The step length is speed times frame time along the current heading. At 500 and 0.02 s
 		// that is 10 units.
-		Vector2 position = self.getCircumferencePoint(new Vector2(transform.position.x, transform.position.y), (speed * Time.deltaTime), transform.localEulerAngles.z);
+		Vector2 position = getCircumferencePoint(new Vector2(transform.position.x, transform.position.y), (speed * Time.deltaTime), transform.localEulerAngles.z);
 		Vector2 delta = new Vector2((position.x - transform.position.x), (position.y - transform.position.y));
 		velocity.x = delta.x;
 		velocity.y = delta.y;
 	}
 	private  void physics()
 	{
-		Missle self = this;
 		GameObject tile;
 		Vector2 tileOffset = new Vector2(0, 0);
 		string tileName;
@@ -182,43 +178,43 @@ public class Missle : MonoBehaviour
 				tileName = tile.name;
 				// Ramp tiles keep a rectangular box. The box is shifted vertically by the
 				// missile's horizontal position across the slope, so contact follows the incline.
-				if ((tileName == "Tile Ramp Down 1(Clone)"))
+				if (tileName == "Tile Ramp Down 1(Clone)")
 				{
-					if ((collider.bounds.center.x >= tile.transform.position.x))
+					if (collider.bounds.center.x >= tile.transform.position.x)
 					{
 						tileOffset.y = ((tile.transform.position.x - collider.bounds.center.x) * 1.09f);
 					}
 				}
 				else
 				{
-					if ((tileName == "Tile Ramp Down 2(Clone)"))
+					if (tileName == "Tile Ramp Down 2(Clone)")
 					{
 						tileOffset.y = (((tile.transform.position.x - (tile.transform.localScale.x / 2)) - collider.bounds.center.x) / 0.92f);
 					}
 					else
 					{
-						if ((tileName == "Tile Ramp Down 3(Clone)"))
+						if (tileName == "Tile Ramp Down 3(Clone)")
 						{
 							tileOffset.y = (((tile.transform.position.x - (tile.transform.localScale.x / 2)) - collider.bounds.center.x) / 1.85f);
 						}
 						else
 						{
-							if ((tileName == "Tile Ramp Up 1(Clone)"))
+							if (tileName == "Tile Ramp Up 1(Clone)")
 							{
-								if ((collider.bounds.center.x <= tile.transform.position.x))
+								if (collider.bounds.center.x <= tile.transform.position.x)
 								{
 									tileOffset.y = ((collider.bounds.center.x - tile.transform.position.x) * 1.09f);
 								}
 							}
 							else
 							{
-								if ((tileName == "Tile Ramp Up 2(Clone)"))
+								if (tileName == "Tile Ramp Up 2(Clone)")
 								{
 									tileOffset.y = (((collider.bounds.center.x - tile.transform.position.x) - (tile.transform.localScale.x / 2)) / 0.92f);
 								}
 								else
 								{
-									if ((tileName == "Tile Ramp Up 3(Clone)"))
+									if (tileName == "Tile Ramp Up 3(Clone)")
 									{
 										tileOffset.y = (((collider.bounds.center.x - tile.transform.position.x) - (tile.transform.localScale.x / 2)) / 1.85f);
 									}
@@ -232,7 +228,7 @@ public class Missle : MonoBehaviour
 				// Several tiles can match in one pass. crash() ignores repeat calls.
 				if (collision(tile, tileOffset))
 				{
-					self.crash();
+					crash();
 				}
 			}
 		}
@@ -242,17 +238,17 @@ public class Missle : MonoBehaviour
 		angles.z = Mathf.MoveTowardsAngle(transform.localEulerAngles.z, 270, (30 * Time.deltaTime));
 		transform.localEulerAngles = angles;
 		// A missile that falls below the play area or flies 150 past either base counts as a miss.
-		if ((transform.localPosition.y < -384))
+		if (transform.localPosition.y < -384)
 		{
-			self.offscreen();
+			offscreen();
 		}
-		if ((transform.position.x < (baseFreedonia.transform.position.x - 150)))
+		if (transform.position.x < (baseFreedonia.transform.position.x - 150))
 		{
-			self.offscreen();
+			offscreen();
 		}
-		if ((transform.position.x > (baseSylvania.transform.position.x + 150)))
+		if (transform.position.x > (baseSylvania.transform.position.x + 150))
 		{
-			self.offscreen();
+			offscreen();
 		}
 	}
 	/// <summary>
@@ -262,35 +258,31 @@ public class Missle : MonoBehaviour
 	private  void offscreen()
 	{
 		int gameMode = sectionScript.GetGameMode();
-		if (((gameMode == GameMode.Multiplayer) && !Network.isServer))
+		if (gameMode == GameMode.Multiplayer && !Network.isServer)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			Destroy(gameObject);
 			return;
 		}
-		string value = team + ",";
-		string value2 = value + "0";
-		if ((gameMode == GameMode.Multiplayer))
+		string accuracyValue = team + ",0";
+		if (gameMode == GameMode.Multiplayer)
 		{
 			// RPCMode.All also runs the call on the server, so every peer applies the same update.
-			networkEngine.networkView.RPC("NetworkModifyMissleAccuracy", RPCMode.All, new object[] {value2});
+			networkEngine.networkView.RPC("NetworkModifyMissleAccuracy", RPCMode.All, new object[] {accuracyValue});
 		}
 		else
 		{
-			sectionScript.ModifyMissleAccuracy(value2);
+			sectionScript.ModifyMissleAccuracy(accuracyValue);
 		}
-		string value3 = string.Empty;
-		value3 = value3 + team;
-		value3 = value3 + ",";
-		value3 = value3 + 0;
-		if ((gameMode == GameMode.Multiplayer))
+		string baseCountValue = team + "," + 0;
+		if (gameMode == GameMode.Multiplayer)
 		{
-			networkEngine.networkView.RPC("NetworkModifyMissleToBaseCount", RPCMode.All, new object[] {value3});
+			networkEngine.networkView.RPC("NetworkModifyMissleToBaseCount", RPCMode.All, new object[] {baseCountValue});
 		}
 		else
 		{
-			sectionScript.ModifyMissleToBaseCount(value3);
+			sectionScript.ModifyMissleToBaseCount(baseCountValue);
 		}
-		UnityEngine.Object.Destroy(gameObject);
+		Destroy(gameObject);
 	}
 	/// <summary>
 	/// The guard makes the first contact the only one that spawns a blast.
@@ -303,7 +295,7 @@ public class Missle : MonoBehaviour
 		}
 		velocity.x = 0;
 		velocity.y = 0;
-		GameObject newNukeBlast = UnityEngine.Object.Instantiate(prefabNukeBlast) as GameObject;
+		GameObject newNukeBlast = Instantiate(prefabNukeBlast) as GameObject;
 		NukeBlast script = (newNukeBlast.GetComponent(typeof(NukeBlast)) as NukeBlast);
 		script.SetTeam(team);
 		newNukeBlast.transform.parent = explosions.transform;
@@ -338,7 +330,7 @@ public class Missle : MonoBehaviour
 	}
 	private  void placeExhaust()
 	{
-		GameObject newExhaust = UnityEngine.Object.Instantiate(prefabExhaust) as GameObject;
+		GameObject newExhaust = Instantiate(prefabExhaust) as GameObject;
 		newExhaust.transform.parent = exhausts.transform;
 		Vector3 exhaustPosition = newExhaust.transform.localPosition;
 		// The exhaust point's world x and y are written as a local position under the Exhausts
@@ -369,8 +361,5 @@ public class Missle : MonoBehaviour
 	{
 		// Multiplicative, so repeated calls compound.
 		speed *= multiplier;
-	}
-	public virtual void Main()
-	{
 	}
 }
