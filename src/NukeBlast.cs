@@ -23,20 +23,19 @@ public class NukeBlast : MonoBehaviour
 	private int enemyTroopsKilled;
 	private int enemyTanksKilled;
 	private bool enemyBaseHit;
-	public NukeBlast() {}
 	public virtual void Awake()
 	{
 		string childName;
 		foreach (Transform childTransform in transform)
 		{
 			childName = childTransform.gameObject.name;
-			if ((childName == "Sprite"))
+			if (childName == "Sprite")
 			{
 				sprite = childTransform.gameObject;
 			}
 			else
 			{
-				if ((childName == "SfxExplode"))
+				if (childName == "SfxExplode")
 				{
 					sfxExplode = childTransform.gameObject;
 				}
@@ -44,7 +43,7 @@ public class NukeBlast : MonoBehaviour
 		}
 		section = GameObject.FindWithTag("Section");
 		sectionScript = section.GetComponent(typeof(Gameplay)) as Gameplay;
-		if ((sectionScript.GetGameMode() == GameMode.Multiplayer))
+		if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 		{
 			networkEngine = GameObject.Find("NetworkEngine").GetComponent(typeof(NetworkEngine)) as NetworkEngine;
 		}
@@ -69,12 +68,11 @@ public class NukeBlast : MonoBehaviour
 	}
 	public virtual void Update()
 	{
-		NukeBlast self = this;
-		if ((Time.timeScale == 0))
+		if (Time.timeScale == 0)
 		{
 			return;
 		}
-		self.Animate();
+		Animate();
 	}
 	/// <summary>
 	/// Units and barricades arrive as collisions. Bases arrive through OnTriggerEnter.
@@ -86,14 +84,13 @@ public class NukeBlast : MonoBehaviour
 			return;
 		}
 		GameObject targetObject = null;
-		string cGameObjectTransformParentGameObjectName;
 		// Tanks and troops are recognised by the name of the hit collider's parent. That object,
 		// not the collider, receives the damage.
-		cGameObjectTransformParentGameObjectName = c.gameObject.transform.parent.gameObject.name;
-		if ((cGameObjectTransformParentGameObjectName == "Tank Freedonia(Clone)"))
+		string parentName = c.gameObject.transform.parent.gameObject.name;
+		if (parentName == "Tank Freedonia(Clone)")
 		{
 			targetObject = c.gameObject.transform.parent.gameObject;
-			if ((team == 2))
+			if (team == 2)
 			{
 				// Only hits on the other team's units raise the tallies. Friendly units are still
 				// damaged.
@@ -102,31 +99,31 @@ public class NukeBlast : MonoBehaviour
 		}
 		else
 		{
-			if ((cGameObjectTransformParentGameObjectName == "Tank Sylvania(Clone)"))
+			if (parentName == "Tank Sylvania(Clone)")
 			{
 				targetObject = c.gameObject.transform.parent.gameObject;
-				if ((team == 1))
+				if (team == 1)
 				{
 					enemyTanksKilled++;
 				}
 			}
 			else
 			{
-				if ((cGameObjectTransformParentGameObjectName == "Troop 1"))
+				if (parentName == "Troop 1")
 				{
 					targetObject = c.gameObject.transform.parent.gameObject;
 					// Squad membership comes from the troop's own parent. Any squad not named for
 					// Freedonia counts as Sylvania's.
-					if ((targetObject.transform.parent.gameObject.name == "Squad Freedonia(Clone)"))
+					if (targetObject.transform.parent.gameObject.name == "Squad Freedonia(Clone)")
 					{
-						if ((team == 2))
+						if (team == 2)
 						{
 							enemyTroopsKilled++;
 						}
 					}
 					else
 					{
-						if ((team == 1))
+						if (team == 1)
 						{
 							enemyTroopsKilled++;
 						}
@@ -134,19 +131,19 @@ public class NukeBlast : MonoBehaviour
 				}
 				else
 				{
-					if ((cGameObjectTransformParentGameObjectName == "Troop 2"))
+					if (parentName == "Troop 2")
 					{
 						targetObject = c.gameObject.transform.parent.gameObject;
-						if ((targetObject.transform.parent.gameObject.name == "Squad Freedonia(Clone)"))
+						if (targetObject.transform.parent.gameObject.name == "Squad Freedonia(Clone)")
 						{
-							if ((team == 2))
+							if (team == 2)
 							{
 								enemyTroopsKilled++;
 							}
 						}
 						else
 						{
-							if ((team == 1))
+							if (team == 1)
 							{
 								enemyTroopsKilled++;
 							}
@@ -154,19 +151,19 @@ public class NukeBlast : MonoBehaviour
 					}
 					else
 					{
-						if ((cGameObjectTransformParentGameObjectName == "Troop 3"))
+						if (parentName == "Troop 3")
 						{
 							targetObject = c.gameObject.transform.parent.gameObject;
-							if ((targetObject.transform.parent.gameObject.name == "Squad Freedonia(Clone)"))
+							if (targetObject.transform.parent.gameObject.name == "Squad Freedonia(Clone)")
 							{
-								if ((team == 2))
+								if (team == 2)
 								{
 									enemyTroopsKilled++;
 								}
 							}
 							else
 							{
-								if ((team == 1))
+								if (team == 1)
 								{
 									enemyTroopsKilled++;
 								}
@@ -176,16 +173,15 @@ public class NukeBlast : MonoBehaviour
 				}
 			}
 		}
-		string cGameObjectName;
-		cGameObjectName = c.gameObject.name;
+		string objectName = c.gameObject.name;
 		// A barricade name on the collider itself replaces any unit target found above.
-		if ((cGameObjectName == "Barricade Freedonia(Clone)"))
+		if (objectName == "Barricade Freedonia(Clone)")
 		{
 			targetObject = c.gameObject;
 		}
 		else
 		{
-			if ((cGameObjectName == "Barricade Sylvania(Clone)"))
+			if (objectName == "Barricade Sylvania(Clone)")
 			{
 				targetObject = c.gameObject;
 			}
@@ -204,24 +200,23 @@ public class NukeBlast : MonoBehaviour
 			return;
 		}
 		GameObject targetObject = null;
-		string cGameObjectName;
-		cGameObjectName = c.gameObject.name;
-		if ((cGameObjectName == "Base Freedonia(Clone)"))
+		string objectName = c.gameObject.name;
+		if (objectName == "Base Freedonia(Clone)")
 		{
 			targetObject = c.gameObject;
 			// Only a hit on the enemy base counts toward the streak. An own-base hit is still
 			// damaged.
-			if ((team == 2))
+			if (team == 2)
 			{
 				enemyBaseHit = true;
 			}
 		}
 		else
 		{
-			if ((cGameObjectName == "Base Sylvania(Clone)"))
+			if (objectName == "Base Sylvania(Clone)")
 			{
 				targetObject = c.gameObject;
-				if ((team == 1))
+				if (team == 1)
 				{
 					enemyBaseHit = true;
 				}
@@ -246,7 +241,7 @@ public class NukeBlast : MonoBehaviour
 			// sound is not cut off.
 			if ((sprite.renderer.material.color.a <= 0) && !sfxExplode.audio.isPlaying)
 			{
-				UnityEngine.Object.Destroy(gameObject);
+				Destroy(gameObject);
 			}
 		}
 	}
@@ -259,7 +254,7 @@ public class NukeBlast : MonoBehaviour
 				canFade = true;
 				// Removing the collider when the explosion frames end stops any further damage or
 				// counting while the blast fades.
-				UnityEngine.Object.Destroy(collider);
+				Destroy(collider);
 				break;
 			}
 		}
@@ -277,12 +272,12 @@ public class NukeBlast : MonoBehaviour
 		int gameMode = sectionScript.GetGameMode();
 		// In network mode only the server computes scores and broadcasts them. Clients would
 		// otherwise double-count.
-		if (((gameMode == GameMode.Multiplayer) && !Network.isServer))
+		if (gameMode == GameMode.Multiplayer && !Network.isServer)
 		{
 			return;
 		}
 		AttacksMenu attacksMenu = null;
-		if ((team == 1))
+		if (team == 1)
 		{
 			attacksMenu = (GameObject.Find("AttacksFreedonia").GetComponent(typeof(AttacksMenu)) as AttacksMenu);
 		}
@@ -301,11 +296,8 @@ public class NukeBlast : MonoBehaviour
 		{
 			missleToBaseHitsInARow = 0;
 		}
-		string baseCountValue = string.Empty;
-		baseCountValue = baseCountValue + team;
-		baseCountValue = baseCountValue + ",";
-		baseCountValue = baseCountValue + missleToBaseHitsInARow;
-		if ((gameMode == GameMode.Multiplayer))
+		string baseCountValue = team + "," + missleToBaseHitsInARow;
+		if (gameMode == GameMode.Multiplayer)
 		{
 			networkEngine.networkView.RPC("NetworkModifyMissleToBaseCount", RPCMode.All, new object[] {baseCountValue});
 		}
@@ -316,17 +308,10 @@ public class NukeBlast : MonoBehaviour
 		string baseBonusValue;
 		// The bonus first shows on the second base hit in a row. For example, a streak of 2 sends
 		// "team,x,y,2".
-		if ((missleToBaseHitsInARow > 1))
+		if (missleToBaseHitsInARow > 1)
 		{
-			baseBonusValue = string.Empty;
-			baseBonusValue = baseBonusValue + team;
-			baseBonusValue = baseBonusValue + ",";
-			baseBonusValue = baseBonusValue + transform.position.x;
-			baseBonusValue = baseBonusValue + ",";
-			baseBonusValue = baseBonusValue + transform.position.y;
-			baseBonusValue = baseBonusValue + ",";
-			baseBonusValue = baseBonusValue + missleToBaseHitsInARow;
-			if ((gameMode == GameMode.Multiplayer))
+			baseBonusValue = team + "," + transform.position.x + "," + transform.position.y + "," + missleToBaseHitsInARow;
+			if (gameMode == GameMode.Multiplayer)
 			{
 				networkEngine.networkView.RPC("NetworkShowMissleHitBaseBonus", RPCMode.All, new object[] {baseBonusValue});
 			}
@@ -338,15 +323,10 @@ public class NukeBlast : MonoBehaviour
 		string massDestructionValue;
 		// The mass-destruction bonus needs at least 5 enemy troops from this one blast. The
 		// can-opener bonus needs at least 3 enemy tanks.
-		if ((enemyTroopsKilled >= 5))
+		if (enemyTroopsKilled >= 5)
 		{
-			massDestructionValue = string.Empty;
-			massDestructionValue = massDestructionValue + team;
-			massDestructionValue = massDestructionValue + ",";
-			massDestructionValue = massDestructionValue + transform.position.x;
-			massDestructionValue = massDestructionValue + ",";
-			massDestructionValue = massDestructionValue + transform.position.y;
-			if ((gameMode == GameMode.Multiplayer))
+			massDestructionValue = team + "," + transform.position.x + "," + transform.position.y;
+			if (gameMode == GameMode.Multiplayer)
 			{
 				networkEngine.networkView.RPC("NetworkShowMassDestructionBonus", RPCMode.All, new object[] {massDestructionValue});
 			}
@@ -356,15 +336,10 @@ public class NukeBlast : MonoBehaviour
 			}
 		}
 		string canOpenerValue;
-		if ((enemyTanksKilled >= 3))
+		if (enemyTanksKilled >= 3)
 		{
-			canOpenerValue = string.Empty;
-			canOpenerValue = canOpenerValue + team;
-			canOpenerValue = canOpenerValue + ",";
-			canOpenerValue = canOpenerValue + transform.position.x;
-			canOpenerValue = canOpenerValue + ",";
-			canOpenerValue = canOpenerValue + transform.position.y;
-			if ((gameMode == GameMode.Multiplayer))
+			canOpenerValue = team + "," + transform.position.x + "," + transform.position.y;
+			if (gameMode == GameMode.Multiplayer)
 			{
 				networkEngine.networkView.RPC("NetworkShowCanOpenerBonus", RPCMode.All, new object[] {canOpenerValue});
 			}
@@ -376,7 +351,7 @@ public class NukeBlast : MonoBehaviour
 		string accuracyValue = team + ",";
 		// Accuracy records 1 if the blast hit any enemy unit or base, else 0. These use the same
 		// "team,flag" format as a miss.
-		if (((enemyBaseHit || (enemyTroopsKilled != 0)) || (enemyTanksKilled != 0)))
+		if (enemyBaseHit || enemyTroopsKilled != 0 || enemyTanksKilled != 0)
 		{
 			accuracyValue = accuracyValue + "1";
 		}
@@ -384,7 +359,7 @@ public class NukeBlast : MonoBehaviour
 		{
 			accuracyValue = accuracyValue + "0";
 		}
-		if ((gameMode == GameMode.Multiplayer))
+		if (gameMode == GameMode.Multiplayer)
 		{
 			networkEngine.networkView.RPC("NetworkModifyMissleAccuracy", RPCMode.All, new object[] {accuracyValue});
 		}
@@ -392,8 +367,5 @@ public class NukeBlast : MonoBehaviour
 		{
 			sectionScript.ModifyMissleAccuracy(accuracyValue);
 		}
-	}
-	public virtual void Main()
-	{
 	}
 }
