@@ -8,7 +8,6 @@ using UnityEngine;
 public class Jammer : MonoBehaviour
 {
 	private SpriteSheet spriteSheet;
-	public Jammer() {}
 	public virtual void Awake()
 	{
 		spriteSheet = gameObject.AddComponent(typeof(SpriteSheet)) as SpriteSheet;
@@ -23,13 +22,10 @@ public class Jammer : MonoBehaviour
 	public virtual void Update()
 	{
 		// Skip while paused so the loop freezes instead of advancing.
-		if ((Time.timeScale == 0))
+		if (Time.timeScale == 0)
 		{
 			return;
 		}
 		spriteSheet.Animate();
-	}
-	public virtual void Main()
-	{
 	}
 }

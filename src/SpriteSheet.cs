@@ -12,7 +12,6 @@ internal class Animation2D
 	public float fps;
 	public int columnsInRow;
 	public bool loop;
-	public Animation2D() {}
 }
 /// <summary>
 /// Plays named animations by moving the texture offset over a grid sheet on the target sprite.
@@ -33,7 +32,6 @@ public class SpriteSheet : MonoBehaviour
 	private Animation2D[] animations = new Animation2D[0];
 	private Animation2D currentAnimation;
 	private bool sentMessage;
-	public SpriteSheet() {}
 	public virtual void Awake()
 	{
 	}
@@ -46,21 +44,21 @@ public class SpriteSheet : MonoBehaviour
 	}
 	public virtual void Animate()
 	{
-		if ((currentAnimation == null))
+		if (currentAnimation == null)
 		{
 			return;
 		}
 		// Leftover time carries over, but each call advances at most one frame.
 		time += Time.deltaTime;
 		float frameRate = (1 / currentAnimation.fps);
-		if ((time < frameRate))
+		if (time < frameRate)
 		{
 			return;
 		}
 		time -= frameRate;
 		frame++;
 		column++;
-		if ((frame > currentAnimation.frames))
+		if (frame > currentAnimation.frames)
 		{
 			if (currentAnimation.loop)
 			{
@@ -73,7 +71,7 @@ public class SpriteSheet : MonoBehaviour
 				// A one-shot animation holds its last frame and reports completion only once.
 				frame -= 1;
 				column -= 1;
-				if ((!sentMessage))
+				if (!sentMessage)
 				{
 					sentMessage = true;
 					gameObject.SendMessage("OnAnimationComplete", currentAnimation.name, SendMessageOptions.DontRequireReceiver);
@@ -81,7 +79,7 @@ public class SpriteSheet : MonoBehaviour
 			}
 		}
 		// Past the last column the animation wraps to the start of the next row.
-		if ((column >= columns))
+		if (column >= columns)
 		{
 			row++;
 			column = 0;
@@ -112,17 +110,17 @@ public class SpriteSheet : MonoBehaviour
 	public virtual void PlayAnimation(string n)
 	{
 		Animation2D animation = null;
-		if ((currentAnimation != null))
+		if (currentAnimation != null)
 		{
 			// Replaying the same loop or an unfinished one-shot leaves it running. A finished
 			// one-shot restarts.
-			if ((((currentAnimation.name == n) && !currentAnimation.loop) && !sentMessage))
+			if (currentAnimation.name == n && !currentAnimation.loop && !sentMessage)
 			{
 				return;
 			}
 			else
 			{
-				if (((currentAnimation.name == n) && currentAnimation.loop))
+				if (currentAnimation.name == n && currentAnimation.loop)
 				{
 					return;
 				}
@@ -132,7 +130,7 @@ public class SpriteSheet : MonoBehaviour
 		for (i = 0; i < animations.Length; ++i)
 		{
 			animation = animations[i];
-			if ((animation.name == n))
+			if (animation.name == n)
 			{
 				currentAnimation = animation;
 				break;
@@ -148,7 +146,7 @@ public class SpriteSheet : MonoBehaviour
 		sprite.renderer.material.mainTextureScale = size;
 		int direction = 1;
 		// A mirrored sprite keeps its flip when resized.
-		if ((sprite.transform.localScale.x < 0))
+		if (sprite.transform.localScale.x < 0)
 		{
 			direction = -1;
 		}
@@ -166,8 +164,5 @@ public class SpriteSheet : MonoBehaviour
 	public virtual string GetCurrentAnimationName()
 	{
 		return ((currentAnimation == null) ? "none" : currentAnimation.name);
-	}
-	public virtual void Main()
-	{
 	}
 }
