@@ -238,8 +238,6 @@ public class Base : MonoBehaviour
 			// base on the attacker's side.
 			if (value == 20)
 			{
-				string blitzBonus = string.Empty;
-
 				int blitzMessageTeam = 1;
 				int correctionBlitzX = 0;
 				if (team == 1)
@@ -252,11 +250,7 @@ public class Base : MonoBehaviour
 					correctionBlitzX = -20;
 				}
 
-				blitzBonus = blitzBonus + blitzMessageTeam;
-				blitzBonus = blitzBonus + ",";
-				blitzBonus = blitzBonus + (transform.position.x + correctionBlitzX);
-				blitzBonus = blitzBonus + ",";
-				blitzBonus = blitzBonus + transform.position.y;
+				string blitzBonus = blitzMessageTeam + "," + (transform.position.x + correctionBlitzX) + "," + transform.position.y;
 
 				if (sectionScript.GetGameMode() == GameMode.Multiplayer)
 				{
@@ -292,12 +286,11 @@ public class Base : MonoBehaviour
 				rand = UnityEngine.Random.Range(1, 3);
 			}
 
-			int ran = rand;
-			if (ran == 1)
+			if (rand == 1)
 				defenseName = "confuse";
-			else if (ran == 2)
+			else if (rand == 2)
 				defenseName = "emp";
-			else if (ran == 3)
+			else if (rand == 3)
 				defenseName = "jammer";
 
 			// AddDefense may replace the name, and the returned name is what is sent to clients.
@@ -310,14 +303,7 @@ public class Base : MonoBehaviour
 		{
 			if (Network.isServer)
 			{
-				string message = string.Empty;
-				message = message + gameObject.name;
-				message = message + ",";
-				message = message + valueStr;
-				message = message + ",";
-				message = message + defenseName;
-				message = message + ",";
-				message = message + team;
+				string message = gameObject.name + "," + valueStr + "," + defenseName + "," + team;
 
 				networkEngine.networkView.RPC("NetworkDamageBase", RPCMode.Others, message);
 			}
