@@ -79,12 +79,12 @@ public class Barricade : MonoBehaviour
 
 	private void physics()
 	{
-		int mod = 0;
+		int i = 0;
 		float rot = default;
 
-		for (; mod < tiles.Length; mod += 1)
+		for (; i < tiles.Length; i += 1)
 		{
-			GameObject current = tiles[mod];
+			GameObject current = tiles[i];
 
 			// Skips tiles whose horizontal span does not contain the barricade's centre.
 			if (GetComponent<Collider>().bounds.center.x < current.transform.position.x - current.transform.localScale.x / 2)
@@ -155,9 +155,7 @@ public class Barricade : MonoBehaviour
 
 		// rot holds the slope of the last matching tile; a dirt tile is skipped before rot is
 		// reset, so it does not change the angle.
-		float z = rot;
-
-		sprite.transform.localEulerAngles = sprite.transform.localEulerAngles = new Vector3(sprite.transform.localRotation.eulerAngles.x, sprite.transform.localRotation.eulerAngles.y, z);
+		sprite.transform.localEulerAngles = sprite.transform.localEulerAngles = new Vector3(sprite.transform.localRotation.eulerAngles.x, sprite.transform.localRotation.eulerAngles.y, rot);
 	}
 
 	public virtual void Animate()
@@ -192,21 +190,18 @@ public class Barricade : MonoBehaviour
 			// Gameplay's list plus the raw value so clients apply it through NetworkDamage.
 			if (Network.isServer)
 			{
-				GameObject[] tiles = sectionScript.GetNetworkBarricades();
+				GameObject[] barricades = sectionScript.GetNetworkBarricades();
 				int i = 0;
-				for (; i < tiles.Length; i += 1)
+				for (; i < barricades.Length; i += 1)
 				{
-					GameObject current = tiles[i];
+					GameObject current = barricades[i];
 					if (current == gameObject)
 					{
 						break;
 					}
 				}
 
-				string message = string.Empty;
-				message = message + i;
-				message = message + ",";
-				message = message + valueStr;
+				string message = i + "," + valueStr;
 
 				networkEngine.networkView.RPC("NetworkDamageBarricade", RPCMode.Others, message);
 			}

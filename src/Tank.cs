@@ -729,18 +729,15 @@ public class Tank : MonoBehaviour {
 				// The tank's index in the network tank list identifies it to the other players. If
 				// the tank is not found, i ends equal to Length.
 				for (i = 0; i < networkTanks.Length; i++) {
-					GameObject ne = networkTanks[i];
-					if (ne == gameObject) {
+					GameObject networkTank = networkTanks[i];
+					if (networkTank == gameObject) {
 						break;
 					}
 				}
 				
 				//  Write the message.
-				string msg = string.Empty;
 				// The message takes the form "index,damage", for example "3,20".
-				msg += i;
-				msg += ",";
-				msg += valueStr;
+				string msg = i + "," + valueStr;
 				networkEngine.networkView.RPC("NetworkDamageTank", RPCMode.Others, msg);
 			} else {
 				return;

@@ -140,7 +140,7 @@ public class Troop : MonoBehaviour {
 		targetToShoot = null;
 
 		movementPercentage = 1;
-		bool temp = atEnemyBase;
+		bool wasAtEnemyBase = atEnemyBase;
 
 		int i;
 		float distance;
@@ -435,7 +435,7 @@ public class Troop : MonoBehaviour {
 
 		// The surrender count runs only on the frame this troop first arrives at the base, not on
 		// every frame it stays there.
-		if (!temp)
+		if (!wasAtEnemyBase)
 		if (atEnemyBase) {
 			// Starts at 1 to count this troop. Others count only if they are alive and also at the
 			// base.
@@ -672,14 +672,9 @@ public class Troop : MonoBehaviour {
 				if (go == transform.parent.gameObject) break;
 			}
 
-			string data = string.Empty;
 			// Payload is "squadIndex,damage,troopName", for example "2,1,Troop 3". If the parent
 			// squad is not in the list, the index equals the list length.
-			data += id;
-			data += ",";
-			data += valueStr;
-			data += ",";
-			data += gameObject.name;
+			string data = id + "," + valueStr + "," + gameObject.name;
 			// RPCMode.Others is used because the server applies the damage itself just below.
 			networkEngine.networkView.RPC("NetworkDamageTroop", RPCMode.Others, data);
 		}
