@@ -570,32 +570,26 @@ public class Gameplay: MonoBehaviour {
 				newObj.transform.parent = tanks.transform;
 				// Uses the same offsets from the base as placeTank and placeSquad on the Sylvania
 				// side.
-				float x1 = target.transform.position.x + (35 * side);
 				Vector3 newPos1 = newObj.transform.position;
-				newPos1.x = x1;
+				newPos1.x = target.transform.position.x + (35 * side);
 				newObj.transform.position = newPos1;
-				float y1 = target.transform.position.y - 74;
 				Vector3 newPos2 = newObj.transform.position;
-				newPos2.y = y1;
+				newPos2.y = target.transform.position.y - 74;
 				newObj.transform.position = newPos2;
-				int z1 = 0;
 				Vector3 newPos3 = newObj.transform.localPosition;
-				newPos3.z = z1;
+				newPos3.z = 0;
 				newObj.transform.localPosition = newPos3;
 			} else if (rand == 2) {
 				newObj = Instantiate(prefabSquadSylvania) as GameObject;
 				newObj.transform.parent = troops.transform;
-				float x2 = target.transform.position.x + (40 * side);
 				Vector3 newPos4 = newObj.transform.position;
-				newPos4.x = x2;
+				newPos4.x = target.transform.position.x + (40 * side);
 				newObj.transform.position = newPos4;
-				float y2 = target.transform.position.y - 72;
 				Vector3 newPos5 = newObj.transform.position;
-				newPos5.y = y2;
+				newPos5.y = target.transform.position.y - 72;
 				newObj.transform.position = newPos5;
-				int z2 = 0;
 				Vector3 newPos6 = newObj.transform.localPosition;
-				newPos6.z = z2;
+				newPos6.z = 0;
 				newObj.transform.localPosition = newPos6;
 			}
 			
@@ -781,17 +775,14 @@ public class Gameplay: MonoBehaviour {
 			}
 			
 			newGirder.transform.parent = tiles.transform;
-			float xxx = newPos.x;
 			Vector3 newPos2 = newGirder.transform.localPosition;
-			newPos2.x = xxx;
+			newPos2.x = newPos.x;
 			newGirder.transform.localPosition = newPos2;
-			float yyy = newPos.y;
 			Vector3 newPos3 = newGirder.transform.localPosition;
-			newPos3.y = yyy;
+			newPos3.y = newPos.y;
 			newGirder.transform.localPosition = newPos3;
-			int zzz = 0;
 			Vector3 newPos4 = newGirder.transform.localPosition;
-			newPos4.z = zzz;
+			newPos4.z = 0;
 			newGirder.transform.localPosition = newPos4;
 			
 			lastGirder = newGirder;
@@ -802,32 +793,26 @@ public class Gameplay: MonoBehaviour {
 				baseFreedonia.transform.parent = tiles.transform;
 				// Bases are offset 6 units toward the map edge and set 37 units above the tile's
 				// top.
-				float xxx1 = newGirder.transform.position.x - 6;
 				Vector3 newPos5 = baseFreedonia.transform.localPosition;
-				newPos5.x = xxx1;
+				newPos5.x = newGirder.transform.position.x - 6;
 				baseFreedonia.transform.localPosition = newPos5;
-				float yyy1 = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
 				Vector3 newPos6 = baseFreedonia.transform.localPosition;
-				newPos6.y = yyy1;
+				newPos6.y = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
 				baseFreedonia.transform.localPosition = newPos6;
-				int zzz1 = 0;
 				Vector3 newPos7 = baseFreedonia.transform.localPosition;
-				newPos7.z = zzz1;
+				newPos7.z = 0;
 				baseFreedonia.transform.localPosition = newPos7;
 			} else if (i == worldSize.x - 2) {
 				baseSylvania = Instantiate(prefabBaseSylvania) as GameObject;
 				baseSylvania.transform.parent = tiles.transform;
-				float xxx2 = newGirder.transform.position.x + 6;
 				Vector3 newPos8 = baseSylvania.transform.localPosition;
-				newPos8.x = xxx2;
+				newPos8.x = newGirder.transform.position.x + 6;
 				baseSylvania.transform.localPosition = newPos8;
-				float yyy2 = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
 				Vector3 newPos9 = baseSylvania.transform.localPosition;
-				newPos9.y = yyy2;
+				newPos9.y = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
 				baseSylvania.transform.localPosition = newPos9;
-				int zzz2 = 0;
 				Vector3 newPos10 = baseSylvania.transform.localPosition;
-				newPos10.z = zzz2;
+				newPos10.z = 0;
 				baseSylvania.transform.localPosition = newPos10;
 			}
 			
@@ -841,17 +826,14 @@ public class Gameplay: MonoBehaviour {
 			for (int j = 0; j < fillHeight; j++) {
 				newGirder = Instantiate(prefabTileDirt) as GameObject;
 				newGirder.transform.parent = tiles.transform;
-				float xxx3 = newPos.x;
 				Vector3 newPos11 = newGirder.transform.localPosition;
-				newPos11.x = xxx3;
+				newPos11.x = newPos.x;
 				newGirder.transform.localPosition = newPos11;
-				float yyy3 = start.y + (tileSize.y * j);
 				Vector3 newPos12 = newGirder.transform.localPosition;
-				newPos12.y = yyy3;
+				newPos12.y = start.y + (tileSize.y * j);
 				newGirder.transform.localPosition = newPos12;
-				int zzz3 = 0;
 				Vector3 newPos13 = newGirder.transform.localPosition;
-				newPos13.z = zzz3;
+				newPos13.z = 0;
 				newGirder.transform.localPosition = newPos13;
 			}
 		}
@@ -1030,14 +1012,12 @@ public class Gameplay: MonoBehaviour {
 		// Between 90 and 270 degrees the missile points left, so its Y scale is flipped to keep
 		// the sprite upright.
 		if (angle >= 90 && angle <= 270) {
-			float yyy = newObj.transform.localScale.y * -1;
 			Vector3 newPos3 = newObj.transform.localScale;
-			newPos3.y = yyy;
+			newPos3.y = newObj.transform.localScale.y * -1;
 			newObj.transform.localScale = newPos3;
 		}
-		float angle2 = angle;
 		Vector3 newPos4 = newObj.transform.localEulerAngles;
-		newPos4.z = angle2;
+		newPos4.z = angle;
 		newObj.transform.localEulerAngles = newPos4;
 		Missle missleScript = newObj.GetComponent(typeof(Missle)) as Missle;
 		// The arrow's X scale, from 0.25 to 1, sets the launch speed.
@@ -1140,14 +1120,12 @@ public class Gameplay: MonoBehaviour {
 			// Clamped to at least 150 units in front of each base, so a barricade never sits on a
 			// base.
 			if (newObj.transform.position.x < baseFreedonia.transform.position.x + 150) {
-				float x2 = baseFreedonia.transform.position.x + 150;
 				Vector3 newPos3 = newObj.transform.position;
-				newPos3.x = x2;
+				newPos3.x = baseFreedonia.transform.position.x + 150;
 				newObj.transform.position = newPos3;
 			} else if (newObj.transform.position.x > baseSylvania.transform.position.x - 150) {
-				float x3 = baseSylvania.transform.position.x - 150;
 				Vector3 newPos4 = newObj.transform.position;
-				newPos4.x = x3;
+				newPos4.x = baseSylvania.transform.position.x - 150;
 				newObj.transform.position = newPos4;
 			}
 		}
@@ -1243,8 +1221,7 @@ public class Gameplay: MonoBehaviour {
 		dragArrow.SetActiveRecursively(true);
 		
 		Vector3 newPos = dragArrow.transform.position;
-		int z = 110;
-		newPos.z = z;
+		newPos.z = 110;
 		dragArrow.transform.position = newPos;
 		
 		GameObject target = null;
@@ -1255,8 +1232,7 @@ public class Gameplay: MonoBehaviour {
 				direction = 1;
 				if (jammerFreedoniaCount != 0) {
 					Vector3 newPos1 = dragArrow.transform.position;
-					int z1 = 2000;
-					newPos1.z = z1;
+					newPos1.z = 2000;
 					dragArrow.transform.position = newPos1;
 				}
 				break;
@@ -1265,8 +1241,7 @@ public class Gameplay: MonoBehaviour {
 				direction = -1;
 				if (jammerSylvaniaCount != 0) {
 					Vector3 newPos2 = dragArrow.transform.position;
-					int z2 = 2000;
-					newPos2.z = z2;
+					newPos2.z = 2000;
 					dragArrow.transform.position = newPos2;
 				}
 				break;
@@ -1365,14 +1340,12 @@ public class Gameplay: MonoBehaviour {
 			float scaling = distance / 386;
 			if (scaling > 1) scaling = 1;
 			if (startedMissle == true && scaling >= 0.25f) {
-				float xx = scaling;
 				Vector3 newDragPos = dragArrow.transform.localScale;
-				newDragPos.x = xx;
+				newDragPos.x = scaling;
 				dragArrow.transform.localScale = newDragPos;
 			} else {
-				int xx2 = 0;
 				Vector3 newDragPos1 = dragArrow.transform.localScale;
-				newDragPos1.x = xx2;
+				newDragPos1.x = 0;
 				dragArrow.transform.localScale = newDragPos1;
 			}
 			
@@ -1381,9 +1354,8 @@ public class Gameplay: MonoBehaviour {
 			Vector3 newPos = dragArrow.transform.localScale;
 			newPos.y = scale;
 			dragArrow.transform.localScale = newPos;
-			float cc = angle;
 			Vector3 newPos1 = dragArrow.transform.localEulerAngles;
-			newPos1.z = cc;
+			newPos1.z = angle;
 			dragArrow.transform.localEulerAngles = newPos1;
 			startedMissle = true;
 		} else {
@@ -1445,16 +1417,14 @@ public class Gameplay: MonoBehaviour {
 			gameplayCamera.transform.position = newPos;
 			
 			if (gameplayCamera.transform.position.x > cameraBoundRight) {
-				float x = cameraBoundRight;
 				Vector3 newPos1 = gameplayCamera.transform.position;
-				newPos1.x = x;
+				newPos1.x = cameraBoundRight;
 				gameplayCamera.transform.position = newPos1;
 			}
 			
 			if (gameplayCamera.transform.position.x < cameraBoundLeft) {
-				float x1 = cameraBoundLeft;
 				Vector3 newPos2 = gameplayCamera.transform.position;
-				newPos2.x = x1;
+				newPos2.x = cameraBoundLeft;
 				gameplayCamera.transform.position = newPos2;
 			}
 			
@@ -1472,20 +1442,17 @@ public class Gameplay: MonoBehaviour {
 	public virtual void  autoPanCamera() {
 		if (cameraTarget) {
 			if (gameMode != 1) {
-				float xxx = cameraTarget.transform.position.x;
 				Vector3 newPos = gameplayCamera.transform.position;
-				newPos.x = xxx;
+				newPos.x = cameraTarget.transform.position.x;
 				gameplayCamera.transform.position = newPos;
 				if (gameplayCamera.transform.position.x > cameraBoundRight) {
-					float x = cameraBoundRight;
 					Vector3 newPos1 = gameplayCamera.transform.position;
-					newPos1.x = x;
+					newPos1.x = cameraBoundRight;
 					gameplayCamera.transform.position = newPos1;
 				}
 				if (gameplayCamera.transform.position.x < cameraBoundLeft) {
-					float x1 = cameraBoundLeft;
 					Vector3 newPos2 = gameplayCamera.transform.position;
-					newPos2.x = x1;
+					newPos2.x = cameraBoundLeft;
 					gameplayCamera.transform.position = newPos2;
 				}
 			}
@@ -1599,8 +1566,7 @@ public class Gameplay: MonoBehaviour {
 					// initDirectMissle does.
 					if (side == "Sylvania" && dragArrow.active) {
 						Vector3 newPos = dragArrow.transform.position;
-						int z = 2000;
-						newPos.z = z;
+						newPos.z = 2000;
 						dragArrow.transform.position = newPos;
 					}
 				} else if (opponent == "Freedonia") {
@@ -1608,8 +1574,7 @@ public class Gameplay: MonoBehaviour {
 					jammerFreedonia.active = true;
 					if (side == "Freedonia" && dragArrow.active) {
 						Vector3 newPos1 = dragArrow.transform.position;
-						int z1 = 2000;
-						newPos1.z = z1;
+						newPos1.z = 2000;
 						dragArrow.transform.position = newPos1;
 					}
 				}
@@ -1658,14 +1623,12 @@ public class Gameplay: MonoBehaviour {
 		if (choseDefense) {
 			// Slides the skip button between -228 (shown) and -290 (hidden) at 200 units per
 			// second.
-			float a = Mathf.MoveTowards(btnSkipContainer.transform.localPosition.y, - 290, Time.deltaTime * 200);
 			Vector3 newPos = btnSkipContainer.transform.localPosition;
-			newPos.y = a;
+			newPos.y = Mathf.MoveTowards(btnSkipContainer.transform.localPosition.y, - 290, Time.deltaTime * 200);
 			btnSkipContainer.transform.localPosition = newPos;
 		} else {
-			float a1 = Mathf.MoveTowards(btnSkipContainer.transform.localPosition.y, - 228, Time.deltaTime * 200);
 			Vector3 newPos1 = btnSkipContainer.transform.localPosition;
-			newPos1.y = a1;
+			newPos1.y = Mathf.MoveTowards(btnSkipContainer.transform.localPosition.y, - 228, Time.deltaTime * 200);
 			btnSkipContainer.transform.localPosition = newPos1;
 		}
 	}
@@ -1791,9 +1754,8 @@ public class Gameplay: MonoBehaviour {
 		if (gameMode == 0 || gameMode == 3) {
 			int difficulty = PlayerPrefs.GetInt("difficulty");
 			if (difficulty == 2) {
-				int scalex = 44;
 				Vector3 newScale = iconWind.transform.localScale;
-				newScale.x = scalex;
+				newScale.x = 44;
 				iconWind.transform.localScale = newScale;
 				textWind.text = "??";
 				return;
@@ -1801,23 +1763,20 @@ public class Gameplay: MonoBehaviour {
 		}
 		
 		if (wind == 0) {
-			int scale = 44;
 			Vector3 newScale1 = iconWind.transform.localScale;
-			newScale1.x = scale;
+			newScale1.x = 44;
 			iconWind.transform.localScale = newScale1;
 			textWind.text = "NONE";
 		} else {
 			// Scale 44 points the icon right, -44 points it left.
 			iconWind.renderer.enabled = true;
 			if (wind >= 0) {
-				int scalex = 44;
 				Vector3 newScale2 = iconWind.transform.localScale;
-				newScale2.x = scalex;
+				newScale2.x = 44;
 				iconWind.transform.localScale = newScale2;
 			} else {
-				int scalex = - 44;
 				Vector3 newScale3 = iconWind.transform.localScale;
-				newScale3.x = scalex;
+				newScale3.x = - 44;
 				iconWind.transform.localScale = newScale3;
 			}
 			float newWind = Mathf.Abs(wind);
@@ -2205,18 +2164,15 @@ public class Gameplay: MonoBehaviour {
 		
 		GameObject objBonus = Instantiate(prefabBonusMassDestruction) as GameObject;
 		objBonus.transform.parent = transform;
-		float xx = x;
 		Vector3 newPos = objBonus.transform.position;
-		newPos.x = xx;
+		newPos.x = x;
 		objBonus.transform.position = newPos;
-		float yy = y;
 		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = yy;
+		newPos1.y = y;
 		objBonus.transform.position = newPos1;
 		// z -99 keeps the popup in front of the scene.
-		int zz = - 99;
 		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = zz;
+		newPos2.z = - 99;
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
@@ -2248,17 +2204,14 @@ public class Gameplay: MonoBehaviour {
 		
 		GameObject objBonus = Instantiate(prefabBonusCanOpener) as GameObject;
 		objBonus.transform.parent = transform;
-		float xx = x;
 		Vector3 newPos = objBonus.transform.position;
-		newPos.x = xx;
+		newPos.x = x;
 		objBonus.transform.position = newPos;
-		float yy = y;
 		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = yy;
+		newPos1.y = y;
 		objBonus.transform.position = newPos1;
-		int zz = - 99;
 		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = zz;
+		newPos2.z = - 99;
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
@@ -2290,17 +2243,14 @@ public class Gameplay: MonoBehaviour {
 		
 		GameObject objBonus = Instantiate(prefabBonusBlitz) as GameObject;
 		objBonus.transform.parent = transform;
-		float xx = x;
 		Vector3 newPos = objBonus.transform.position;
-		newPos.x = xx;
+		newPos.x = x;
 		objBonus.transform.position = newPos;
-		float yy = y;
 		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = yy;
+		newPos1.y = y;
 		objBonus.transform.position = newPos1;
-		int zz = - 99;
 		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = zz;
+		newPos2.z = - 99;
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
@@ -2363,17 +2313,14 @@ public class Gameplay: MonoBehaviour {
 				break;
 		}
 		objBonus.transform.parent = transform;
-		float xx = x;
 		Vector3 newPos = objBonus.transform.position;
-		newPos.x = xx;
+		newPos.x = x;
 		objBonus.transform.position = newPos;
-		float yy = y;
 		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = yy;
+		newPos1.y = y;
 		objBonus.transform.position = newPos1;
-		int zz = - 99;
 		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = zz;
+		newPos2.z = - 99;
 		objBonus.transform.position = newPos2;
 		
 		bool newAccolade = false;
@@ -2454,18 +2401,15 @@ public class Gameplay: MonoBehaviour {
 		}
 		if (!objBonus) { return; }
 		objBonus.transform.parent = transform;
-		int xx = 0;
 		Vector3 newPos = objBonus.transform.position;
-		newPos.x = xx;
+		newPos.x = 0;
 		objBonus.transform.position = newPos;
 		// Placed at y 2000, at the origin of the gameplay view.
-		int yy = 2000;
 		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = yy;
+		newPos1.y = 2000;
 		objBonus.transform.position = newPos1;
-		int zz = 0;
 		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = zz;
+		newPos2.z = 0;
 		objBonus.transform.position = newPos2;
 		
 		if (show) { AddAccolade(type); }
@@ -2640,24 +2584,20 @@ public class Gameplay: MonoBehaviour {
 			}
 			if (newGirder == null) continue;
 			newGirder.transform.parent = GameObject.Find(p).transform;
-			float xx = float.Parse(x);
 			Vector3 newPos = newGirder.transform.localPosition;
-			newPos.x = xx;
+			newPos.x = float.Parse(x);
 			newGirder.transform.localPosition = newPos;
-			float yy = float.Parse(y);
 			Vector3 newPos1 = newGirder.transform.localPosition;
-			newPos1.y = yy;
+			newPos1.y = float.Parse(y);
 			newGirder.transform.localPosition = newPos1;
-			float zz = float.Parse(z);
 			Vector3 newPos2 = newGirder.transform.localPosition;
-			newPos2.z = zz;
+			newPos2.z = float.Parse(z);
 			newGirder.transform.localPosition = newPos2;
 		}
 		
 		// The client plays Sylvania, so its camera starts at the Sylvania end.
-		float xxx = baseSylvania.transform.position.x - 470 + offsetPixels;
 		Vector3 newPos3 = gameplayCamera.transform.position;
-		newPos3.x = xxx;
+		newPos3.x = baseSylvania.transform.position.x - 470 + offsetPixels;
 		gameplayCamera.transform.position = newPos3;
 	}
 	
@@ -2699,17 +2639,14 @@ public class Gameplay: MonoBehaviour {
 		}
 		if (newBarricade == null) return;
 		newBarricade.transform.parent = GameObject.Find(p).transform;
-		float xx = float.Parse(x);
 		Vector3 newPos = newBarricade.transform.localPosition;
-		newPos.x = xx;
+		newPos.x = float.Parse(x);
 		newBarricade.transform.localPosition = newPos;
-		float yy = float.Parse(y);
 		Vector3 newPos1 = newBarricade.transform.localPosition;
-		newPos1.y = yy;
+		newPos1.y = float.Parse(y);
 		newBarricade.transform.localPosition = newPos1;
-		float zz = float.Parse(z);
 		Vector3 newPos2 = newBarricade.transform.localPosition;
-		newPos2.z = zz;
+		newPos2.z = float.Parse(z);
 		newBarricade.transform.localPosition = newPos2;
 		
 		UnityScript.Lang.Array newNetworkBarricades = new UnityScript.Lang.Array(networkBarricades);
