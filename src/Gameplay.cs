@@ -570,27 +570,27 @@ public class Gameplay: MonoBehaviour {
 				newObj.transform.parent = tanks.transform;
 				// Uses the same offsets from the base as placeTank and placeSquad on the Sylvania
 				// side.
-				Vector3 newPos1 = newObj.transform.position;
-				newPos1.x = target.transform.position.x + (35 * side);
-				newObj.transform.position = newPos1;
-				Vector3 newPos2 = newObj.transform.position;
-				newPos2.y = target.transform.position.y - 74;
-				newObj.transform.position = newPos2;
-				Vector3 newPos3 = newObj.transform.localPosition;
-				newPos3.z = 0;
-				newObj.transform.localPosition = newPos3;
+				Vector3 position = newObj.transform.position;
+				position.x = target.transform.position.x + (35 * side);
+				newObj.transform.position = position;
+				position = newObj.transform.position;
+				position.y = target.transform.position.y - 74;
+				newObj.transform.position = position;
+				Vector3 localPosition = newObj.transform.localPosition;
+				localPosition.z = 0;
+				newObj.transform.localPosition = localPosition;
 			} else if (rand == 2) {
 				newObj = Instantiate(prefabSquadSylvania) as GameObject;
 				newObj.transform.parent = troops.transform;
-				Vector3 newPos4 = newObj.transform.position;
-				newPos4.x = target.transform.position.x + (40 * side);
-				newObj.transform.position = newPos4;
-				Vector3 newPos5 = newObj.transform.position;
-				newPos5.y = target.transform.position.y - 72;
-				newObj.transform.position = newPos5;
-				Vector3 newPos6 = newObj.transform.localPosition;
-				newPos6.z = 0;
-				newObj.transform.localPosition = newPos6;
+				Vector3 position = newObj.transform.position;
+				position.x = target.transform.position.x + (40 * side);
+				newObj.transform.position = position;
+				position = newObj.transform.position;
+				position.y = target.transform.position.y - 72;
+				newObj.transform.position = position;
+				Vector3 localPosition = newObj.transform.localPosition;
+				localPosition.z = 0;
+				newObj.transform.localPosition = localPosition;
 			}
 			
 			int difficulty = PlayerPrefs.GetInt("difficulty");
@@ -753,8 +753,8 @@ public class Gameplay: MonoBehaviour {
 					}
 					
 					// The picked index is the random result minus one, so any candidate can come up.
-					int rand2 = (int)(Mathf.Round(Random.Range(1, girders.length + 1)) - 1);
-					GameObject girder = girders[rand2] as GameObject;
+					int index = (int)(Mathf.Round(Random.Range(1, girders.length + 1)) - 1);
+					GameObject girder = girders[index] as GameObject;
 					
 					newGirder = Instantiate(girder) as GameObject;
 				}
@@ -775,15 +775,15 @@ public class Gameplay: MonoBehaviour {
 			}
 			
 			newGirder.transform.parent = tiles.transform;
-			Vector3 newPos2 = newGirder.transform.localPosition;
-			newPos2.x = newPos.x;
-			newGirder.transform.localPosition = newPos2;
-			Vector3 newPos3 = newGirder.transform.localPosition;
-			newPos3.y = newPos.y;
-			newGirder.transform.localPosition = newPos3;
-			Vector3 newPos4 = newGirder.transform.localPosition;
-			newPos4.z = 0;
-			newGirder.transform.localPosition = newPos4;
+			Vector3 girderPosition = newGirder.transform.localPosition;
+			girderPosition.x = newPos.x;
+			newGirder.transform.localPosition = girderPosition;
+			girderPosition = newGirder.transform.localPosition;
+			girderPosition.y = newPos.y;
+			newGirder.transform.localPosition = girderPosition;
+			girderPosition = newGirder.transform.localPosition;
+			girderPosition.z = 0;
+			newGirder.transform.localPosition = girderPosition;
 			
 			lastGirder = newGirder;
 			lastLevel = level;
@@ -793,27 +793,27 @@ public class Gameplay: MonoBehaviour {
 				baseFreedonia.transform.parent = tiles.transform;
 				// Bases are offset 6 units toward the map edge and set 37 units above the tile's
 				// top.
-				Vector3 newPos5 = baseFreedonia.transform.localPosition;
-				newPos5.x = newGirder.transform.position.x - 6;
-				baseFreedonia.transform.localPosition = newPos5;
-				Vector3 newPos6 = baseFreedonia.transform.localPosition;
-				newPos6.y = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
-				baseFreedonia.transform.localPosition = newPos6;
-				Vector3 newPos7 = baseFreedonia.transform.localPosition;
-				newPos7.z = 0;
-				baseFreedonia.transform.localPosition = newPos7;
+				Vector3 basePosition = baseFreedonia.transform.localPosition;
+				basePosition.x = newGirder.transform.position.x - 6;
+				baseFreedonia.transform.localPosition = basePosition;
+				basePosition = baseFreedonia.transform.localPosition;
+				basePosition.y = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
+				baseFreedonia.transform.localPosition = basePosition;
+				basePosition = baseFreedonia.transform.localPosition;
+				basePosition.z = 0;
+				baseFreedonia.transform.localPosition = basePosition;
 			} else if (i == worldSize.x - 2) {
 				baseSylvania = Instantiate(prefabBaseSylvania) as GameObject;
 				baseSylvania.transform.parent = tiles.transform;
-				Vector3 newPos8 = baseSylvania.transform.localPosition;
-				newPos8.x = newGirder.transform.position.x + 6;
-				baseSylvania.transform.localPosition = newPos8;
-				Vector3 newPos9 = baseSylvania.transform.localPosition;
-				newPos9.y = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
-				baseSylvania.transform.localPosition = newPos9;
-				Vector3 newPos10 = baseSylvania.transform.localPosition;
-				newPos10.z = 0;
-				baseSylvania.transform.localPosition = newPos10;
+				Vector3 basePosition = baseSylvania.transform.localPosition;
+				basePosition.x = newGirder.transform.position.x + 6;
+				baseSylvania.transform.localPosition = basePosition;
+				basePosition = baseSylvania.transform.localPosition;
+				basePosition.y = newGirder.transform.position.y + newGirder.transform.localScale.y / 2 + 37;
+				baseSylvania.transform.localPosition = basePosition;
+				basePosition = baseSylvania.transform.localPosition;
+				basePosition.z = 0;
+				baseSylvania.transform.localPosition = basePosition;
 			}
 			
 			// Dirt fills the column below the surface tile. For example, a flat tile at level 2 is
@@ -826,15 +826,15 @@ public class Gameplay: MonoBehaviour {
 			for (int j = 0; j < fillHeight; j++) {
 				newGirder = Instantiate(prefabTileDirt) as GameObject;
 				newGirder.transform.parent = tiles.transform;
-				Vector3 newPos11 = newGirder.transform.localPosition;
-				newPos11.x = newPos.x;
-				newGirder.transform.localPosition = newPos11;
-				Vector3 newPos12 = newGirder.transform.localPosition;
-				newPos12.y = start.y + (tileSize.y * j);
-				newGirder.transform.localPosition = newPos12;
-				Vector3 newPos13 = newGirder.transform.localPosition;
-				newPos13.z = 0;
-				newGirder.transform.localPosition = newPos13;
+				girderPosition = newGirder.transform.localPosition;
+				girderPosition.x = newPos.x;
+				newGirder.transform.localPosition = girderPosition;
+				girderPosition = newGirder.transform.localPosition;
+				girderPosition.y = start.y + (tileSize.y * j);
+				newGirder.transform.localPosition = girderPosition;
+				girderPosition = newGirder.transform.localPosition;
+				girderPosition.z = 0;
+				newGirder.transform.localPosition = girderPosition;
 			}
 		}
 	}
@@ -879,13 +879,13 @@ public class Gameplay: MonoBehaviour {
 		newPos.x = x;
 		newObj.transform.position = newPos;
 		float y = target.transform.position.y - 72;
-		Vector3 newPos1 = newObj.transform.position;
-		newPos1.y = y;
-		newObj.transform.position = newPos1;
+		newPos = newObj.transform.position;
+		newPos.y = y;
+		newObj.transform.position = newPos;
 		int z = 0;
-		Vector3 newPos2 = newObj.transform.localPosition;
-		newPos2.z = z;
-		newObj.transform.localPosition = newPos2;
+		Vector3 localPos = newObj.transform.localPosition;
+		localPos.z = z;
+		newObj.transform.localPosition = localPos;
 		// networkTroops only grows, in deploy order. Both peers must append in the same order,
 		// because NetworkDamageTroop addresses squads by index in this array.
 		UnityScript.Lang.Array newNetworkTroops = new UnityScript.Lang.Array(networkTroops);
@@ -938,13 +938,13 @@ public class Gameplay: MonoBehaviour {
 		newPos.x = x;
 		newObj.transform.position = newPos;
 		float y = target.transform.position.y - 74;
-		Vector3 newPos1 = newObj.transform.position;
-		newPos1.y = y;
-		newObj.transform.position = newPos1;
+		newPos = newObj.transform.position;
+		newPos.y = y;
+		newObj.transform.position = newPos;
 		int z = 0;
-		Vector3 newPos2 = newObj.transform.localPosition;
-		newPos2.z = z;
-		newObj.transform.localPosition = newPos2;
+		Vector3 localPos = newObj.transform.localPosition;
+		localPos.z = z;
+		newObj.transform.localPosition = localPos;
 		// Tank indices must match across peers, as for troops.
 		UnityScript.Lang.Array newNetworkTanks = new UnityScript.Lang.Array(networkTanks);
 		newNetworkTanks.Push(newObj);
@@ -1001,24 +1001,24 @@ public class Gameplay: MonoBehaviour {
 		newPos.x = x;
 		newObj.transform.position = newPos;
 		float y = target.transform.position.y;
-		Vector3 newPos1 = newObj.transform.position;
-		newPos1.y = y;
-		newObj.transform.position = newPos1;
+		newPos = newObj.transform.position;
+		newPos.y = y;
+		newObj.transform.position = newPos;
 		int z = 0;
-		Vector3 newPos2 = newObj.transform.localPosition;
-		newPos2.z = z;
-		newObj.transform.localPosition = newPos2;
+		Vector3 localPos = newObj.transform.localPosition;
+		localPos.z = z;
+		newObj.transform.localPosition = localPos;
 		float angle = dragArrow.transform.localEulerAngles.z;
 		// Between 90 and 270 degrees the missile points left, so its Y scale is flipped to keep
 		// the sprite upright.
 		if (angle >= 90 && angle <= 270) {
-			Vector3 newPos3 = newObj.transform.localScale;
-			newPos3.y = newObj.transform.localScale.y * -1;
-			newObj.transform.localScale = newPos3;
+			Vector3 scale = newObj.transform.localScale;
+			scale.y = newObj.transform.localScale.y * -1;
+			newObj.transform.localScale = scale;
 		}
-		Vector3 newPos4 = newObj.transform.localEulerAngles;
-		newPos4.z = angle;
-		newObj.transform.localEulerAngles = newPos4;
+		Vector3 angles = newObj.transform.localEulerAngles;
+		angles.z = angle;
+		newObj.transform.localEulerAngles = angles;
 		Missle missleScript = newObj.GetComponent(typeof(Missle)) as Missle;
 		// The arrow's X scale, from 0.25 to 1, sets the launch speed.
 		missleScript.adjustSpeed(dragArrow.transform.localScale.x);
@@ -1114,19 +1114,19 @@ public class Gameplay: MonoBehaviour {
 			}
 			Vector3 worldMousePos = gameplayCamera.ScreenToWorldPoint(screenMousePos);
 			float x = worldMousePos.x;
-			Vector3 newPos2 = newObj.transform.position;
-			newPos2.x = x;
-			newObj.transform.position = newPos2;
+			newPos = newObj.transform.position;
+			newPos.x = x;
+			newObj.transform.position = newPos;
 			// Clamped to at least 150 units in front of each base, so a barricade never sits on a
 			// base.
 			if (newObj.transform.position.x < baseFreedonia.transform.position.x + 150) {
-				Vector3 newPos3 = newObj.transform.position;
-				newPos3.x = baseFreedonia.transform.position.x + 150;
-				newObj.transform.position = newPos3;
+				newPos = newObj.transform.position;
+				newPos.x = baseFreedonia.transform.position.x + 150;
+				newObj.transform.position = newPos;
 			} else if (newObj.transform.position.x > baseSylvania.transform.position.x - 150) {
-				Vector3 newPos4 = newObj.transform.position;
-				newPos4.x = baseSylvania.transform.position.x - 150;
-				newObj.transform.position = newPos4;
+				newPos = newObj.transform.position;
+				newPos.x = baseSylvania.transform.position.x - 150;
+				newObj.transform.position = newPos;
 			}
 		}
 		
@@ -1231,31 +1231,31 @@ public class Gameplay: MonoBehaviour {
 				target = baseFreedonia;
 				direction = 1;
 				if (jammerFreedoniaCount != 0) {
-					Vector3 newPos1 = dragArrow.transform.position;
-					newPos1.z = 2000;
-					dragArrow.transform.position = newPos1;
+					newPos = dragArrow.transform.position;
+					newPos.z = 2000;
+					dragArrow.transform.position = newPos;
 				}
 				break;
 			case "Sylvania":
 				target = baseSylvania;
 				direction = -1;
 				if (jammerSylvaniaCount != 0) {
-					Vector3 newPos2 = dragArrow.transform.position;
-					newPos2.z = 2000;
-					dragArrow.transform.position = newPos2;
+					newPos = dragArrow.transform.position;
+					newPos.z = 2000;
+					dragArrow.transform.position = newPos;
 				}
 				break;
 		}
 		
 		// The arrow lives in HUD space, as in directMissle: the camera's x is subtracted from x.
 		float x = target.transform.position.x + (38 * direction) - gameplayCamera.transform.position.x;
-		Vector3 newPos3 = dragArrow.transform.position;
-		newPos3.x = x;
-		dragArrow.transform.position = newPos3;
+		newPos = dragArrow.transform.position;
+		newPos.x = x;
+		dragArrow.transform.position = newPos;
 		float y = target.transform.position.y - 30 + dragArrow.transform.parent.position.y;
-		Vector3 newPos4 = dragArrow.transform.position;
-		newPos4.y = y;
-		dragArrow.transform.position = newPos4;
+		newPos = dragArrow.transform.position;
+		newPos.y = y;
+		dragArrow.transform.position = newPos;
 		
 		deactivateInitActions();
 	}
@@ -1344,9 +1344,9 @@ public class Gameplay: MonoBehaviour {
 				newDragPos.x = scaling;
 				dragArrow.transform.localScale = newDragPos;
 			} else {
-				Vector3 newDragPos1 = dragArrow.transform.localScale;
-				newDragPos1.x = 0;
-				dragArrow.transform.localScale = newDragPos1;
+				Vector3 newDragPos = dragArrow.transform.localScale;
+				newDragPos.x = 0;
+				dragArrow.transform.localScale = newDragPos;
 			}
 			
 			float scale = dragArrow.transform.localScale.x;
@@ -1354,9 +1354,9 @@ public class Gameplay: MonoBehaviour {
 			Vector3 newPos = dragArrow.transform.localScale;
 			newPos.y = scale;
 			dragArrow.transform.localScale = newPos;
-			Vector3 newPos1 = dragArrow.transform.localEulerAngles;
-			newPos1.z = angle;
-			dragArrow.transform.localEulerAngles = newPos1;
+			Vector3 angles = dragArrow.transform.localEulerAngles;
+			angles.z = angle;
+			dragArrow.transform.localEulerAngles = angles;
 			startedMissle = true;
 		} else {
 			// On release, a visible arrow fires. A short drag only resets the anchor.
@@ -1417,15 +1417,15 @@ public class Gameplay: MonoBehaviour {
 			gameplayCamera.transform.position = newPos;
 			
 			if (gameplayCamera.transform.position.x > cameraBoundRight) {
-				Vector3 newPos1 = gameplayCamera.transform.position;
-				newPos1.x = cameraBoundRight;
-				gameplayCamera.transform.position = newPos1;
+				newPos = gameplayCamera.transform.position;
+				newPos.x = cameraBoundRight;
+				gameplayCamera.transform.position = newPos;
 			}
 			
 			if (gameplayCamera.transform.position.x < cameraBoundLeft) {
-				Vector3 newPos2 = gameplayCamera.transform.position;
-				newPos2.x = cameraBoundLeft;
-				gameplayCamera.transform.position = newPos2;
+				newPos = gameplayCamera.transform.position;
+				newPos.x = cameraBoundLeft;
+				gameplayCamera.transform.position = newPos;
 			}
 			
 			posPrevious = worldMousePos;
@@ -1446,14 +1446,14 @@ public class Gameplay: MonoBehaviour {
 				newPos.x = cameraTarget.transform.position.x;
 				gameplayCamera.transform.position = newPos;
 				if (gameplayCamera.transform.position.x > cameraBoundRight) {
-					Vector3 newPos1 = gameplayCamera.transform.position;
-					newPos1.x = cameraBoundRight;
-					gameplayCamera.transform.position = newPos1;
+					newPos = gameplayCamera.transform.position;
+					newPos.x = cameraBoundRight;
+					gameplayCamera.transform.position = newPos;
 				}
 				if (gameplayCamera.transform.position.x < cameraBoundLeft) {
-					Vector3 newPos2 = gameplayCamera.transform.position;
-					newPos2.x = cameraBoundLeft;
-					gameplayCamera.transform.position = newPos2;
+					newPos = gameplayCamera.transform.position;
+					newPos.x = cameraBoundLeft;
+					gameplayCamera.transform.position = newPos;
 				}
 			}
 		} else {
@@ -1472,9 +1472,9 @@ public class Gameplay: MonoBehaviour {
 			// Moves at most worldSize.x * 5 = 50 units per frame, scaled by timeScale, so pausing
 			// with timeScale 0 freezes it.
 			float newX = Mathf.MoveTowards(gameplayCamera.transform.position.x, x2, worldSize.x * 5 * Time.timeScale);
-			Vector3 newPos3 = gameplayCamera.transform.position;
-			newPos3.x = newX;
-			gameplayCamera.transform.position = newPos3;
+			Vector3 newPos = gameplayCamera.transform.position;
+			newPos.x = newX;
+			gameplayCamera.transform.position = newPos;
 		}
 	}
 	
@@ -1573,9 +1573,9 @@ public class Gameplay: MonoBehaviour {
 					jammerFreedoniaCount++;
 					jammerFreedonia.active = true;
 					if (side == "Freedonia" && dragArrow.active) {
-						Vector3 newPos1 = dragArrow.transform.position;
-						newPos1.z = 2000;
-						dragArrow.transform.position = newPos1;
+						Vector3 newPos = dragArrow.transform.position;
+						newPos.z = 2000;
+						dragArrow.transform.position = newPos;
 					}
 				}
 				break;
@@ -1627,9 +1627,9 @@ public class Gameplay: MonoBehaviour {
 			newPos.y = Mathf.MoveTowards(btnSkipContainer.transform.localPosition.y, - 290, Time.deltaTime * 200);
 			btnSkipContainer.transform.localPosition = newPos;
 		} else {
-			Vector3 newPos1 = btnSkipContainer.transform.localPosition;
-			newPos1.y = Mathf.MoveTowards(btnSkipContainer.transform.localPosition.y, - 228, Time.deltaTime * 200);
-			btnSkipContainer.transform.localPosition = newPos1;
+			Vector3 newPos = btnSkipContainer.transform.localPosition;
+			newPos.y = Mathf.MoveTowards(btnSkipContainer.transform.localPosition.y, - 228, Time.deltaTime * 200);
+			btnSkipContainer.transform.localPosition = newPos;
 		}
 	}
 	
@@ -1763,21 +1763,21 @@ public class Gameplay: MonoBehaviour {
 		}
 		
 		if (wind == 0) {
-			Vector3 newScale1 = iconWind.transform.localScale;
-			newScale1.x = 44;
-			iconWind.transform.localScale = newScale1;
+			Vector3 newScale = iconWind.transform.localScale;
+			newScale.x = 44;
+			iconWind.transform.localScale = newScale;
 			textWind.text = "NONE";
 		} else {
 			// Scale 44 points the icon right, -44 points it left.
 			iconWind.renderer.enabled = true;
 			if (wind >= 0) {
-				Vector3 newScale2 = iconWind.transform.localScale;
-				newScale2.x = 44;
-				iconWind.transform.localScale = newScale2;
+				Vector3 newScale = iconWind.transform.localScale;
+				newScale.x = 44;
+				iconWind.transform.localScale = newScale;
 			} else {
-				Vector3 newScale3 = iconWind.transform.localScale;
-				newScale3.x = - 44;
-				iconWind.transform.localScale = newScale3;
+				Vector3 newScale = iconWind.transform.localScale;
+				newScale.x = - 44;
+				iconWind.transform.localScale = newScale;
 			}
 			float newWind = Mathf.Abs(wind);
 			if (newWind <= 0.5f) {
@@ -2167,13 +2167,13 @@ public class Gameplay: MonoBehaviour {
 		Vector3 newPos = objBonus.transform.position;
 		newPos.x = x;
 		objBonus.transform.position = newPos;
-		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = y;
-		objBonus.transform.position = newPos1;
+		newPos = objBonus.transform.position;
+		newPos.y = y;
+		objBonus.transform.position = newPos;
 		// z -99 keeps the popup in front of the scene.
-		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = - 99;
-		objBonus.transform.position = newPos2;
+		newPos = objBonus.transform.position;
+		newPos.z = - 99;
+		objBonus.transform.position = newPos;
 		
 		bool newAccolade = false;
 		if (gameMode == GameMode.Multiplayer) {
@@ -2207,12 +2207,12 @@ public class Gameplay: MonoBehaviour {
 		Vector3 newPos = objBonus.transform.position;
 		newPos.x = x;
 		objBonus.transform.position = newPos;
-		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = y;
-		objBonus.transform.position = newPos1;
-		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = - 99;
-		objBonus.transform.position = newPos2;
+		newPos = objBonus.transform.position;
+		newPos.y = y;
+		objBonus.transform.position = newPos;
+		newPos = objBonus.transform.position;
+		newPos.z = - 99;
+		objBonus.transform.position = newPos;
 		
 		bool newAccolade = false;
 		if (gameMode == GameMode.Multiplayer) {
@@ -2246,12 +2246,12 @@ public class Gameplay: MonoBehaviour {
 		Vector3 newPos = objBonus.transform.position;
 		newPos.x = x;
 		objBonus.transform.position = newPos;
-		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = y;
-		objBonus.transform.position = newPos1;
-		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = - 99;
-		objBonus.transform.position = newPos2;
+		newPos = objBonus.transform.position;
+		newPos.y = y;
+		objBonus.transform.position = newPos;
+		newPos = objBonus.transform.position;
+		newPos.z = - 99;
+		objBonus.transform.position = newPos;
 		
 		bool newAccolade = false;
 		if (gameMode == GameMode.Multiplayer) {
@@ -2316,12 +2316,12 @@ public class Gameplay: MonoBehaviour {
 		Vector3 newPos = objBonus.transform.position;
 		newPos.x = x;
 		objBonus.transform.position = newPos;
-		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = y;
-		objBonus.transform.position = newPos1;
-		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = - 99;
-		objBonus.transform.position = newPos2;
+		newPos = objBonus.transform.position;
+		newPos.y = y;
+		objBonus.transform.position = newPos;
+		newPos = objBonus.transform.position;
+		newPos.z = - 99;
+		objBonus.transform.position = newPos;
 		
 		bool newAccolade = false;
 		if (gameMode == GameMode.Multiplayer) {
@@ -2405,12 +2405,12 @@ public class Gameplay: MonoBehaviour {
 		newPos.x = 0;
 		objBonus.transform.position = newPos;
 		// Placed at y 2000, at the origin of the gameplay view.
-		Vector3 newPos1 = objBonus.transform.position;
-		newPos1.y = 2000;
-		objBonus.transform.position = newPos1;
-		Vector3 newPos2 = objBonus.transform.position;
-		newPos2.z = 0;
-		objBonus.transform.position = newPos2;
+		newPos = objBonus.transform.position;
+		newPos.y = 2000;
+		objBonus.transform.position = newPos;
+		newPos = objBonus.transform.position;
+		newPos.z = 0;
+		objBonus.transform.position = newPos;
 		
 		if (show) { AddAccolade(type); }
 	}
@@ -2587,18 +2587,18 @@ public class Gameplay: MonoBehaviour {
 			Vector3 newPos = newGirder.transform.localPosition;
 			newPos.x = float.Parse(x);
 			newGirder.transform.localPosition = newPos;
-			Vector3 newPos1 = newGirder.transform.localPosition;
-			newPos1.y = float.Parse(y);
-			newGirder.transform.localPosition = newPos1;
-			Vector3 newPos2 = newGirder.transform.localPosition;
-			newPos2.z = float.Parse(z);
-			newGirder.transform.localPosition = newPos2;
+			newPos = newGirder.transform.localPosition;
+			newPos.y = float.Parse(y);
+			newGirder.transform.localPosition = newPos;
+			newPos = newGirder.transform.localPosition;
+			newPos.z = float.Parse(z);
+			newGirder.transform.localPosition = newPos;
 		}
 		
 		// The client plays Sylvania, so its camera starts at the Sylvania end.
-		Vector3 newPos3 = gameplayCamera.transform.position;
-		newPos3.x = baseSylvania.transform.position.x - 470 + offsetPixels;
-		gameplayCamera.transform.position = newPos3;
+		Vector3 cameraPos = gameplayCamera.transform.position;
+		cameraPos.x = baseSylvania.transform.position.x - 470 + offsetPixels;
+		gameplayCamera.transform.position = cameraPos;
 	}
 	
 	public virtual void  NetworkSetGameLoaded() {
@@ -2642,12 +2642,12 @@ public class Gameplay: MonoBehaviour {
 		Vector3 newPos = newBarricade.transform.localPosition;
 		newPos.x = float.Parse(x);
 		newBarricade.transform.localPosition = newPos;
-		Vector3 newPos1 = newBarricade.transform.localPosition;
-		newPos1.y = float.Parse(y);
-		newBarricade.transform.localPosition = newPos1;
-		Vector3 newPos2 = newBarricade.transform.localPosition;
-		newPos2.z = float.Parse(z);
-		newBarricade.transform.localPosition = newPos2;
+		newPos = newBarricade.transform.localPosition;
+		newPos.y = float.Parse(y);
+		newBarricade.transform.localPosition = newPos;
+		newPos = newBarricade.transform.localPosition;
+		newPos.z = float.Parse(z);
+		newBarricade.transform.localPosition = newPos;
 		
 		UnityScript.Lang.Array newNetworkBarricades = new UnityScript.Lang.Array(networkBarricades);
 		newNetworkBarricades.Push(newBarricade);
