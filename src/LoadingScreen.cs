@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class LoadingScreen : MonoBehaviour
 {
-    private GameObject global = (GameObject) null;
+    private GameObject global;
     private Global globalScript;
     private float startTime;
     private bool started;
@@ -18,12 +18,12 @@ public class LoadingScreen : MonoBehaviour
     public virtual void Awake()
     {
         this.global = GameObject.Find("Global");
-        if ((UnityEngine.Object) this.global == (UnityEngine.Object) null)
+        if (this.global == null)
             return;
         this.globalScript = (Global) this.global.GetComponent(typeof (Global));
-        GameObject gameObject = GameObject.FindWithTag("Section");
-        if ((UnityEngine.Object) gameObject != (UnityEngine.Object) null)
-            UnityEngine.Object.Destroy((UnityEngine.Object) gameObject);
+        GameObject section = GameObject.FindWithTag("Section");
+        if (section != null)
+            Destroy(section);
         GC.Collect();
         Resources.UnloadUnusedAssets();
         this.startTime = Time.realtimeSinceStartup;
