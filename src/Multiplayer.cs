@@ -9,23 +9,23 @@ public class Multiplayer : MonoBehaviour
     public GameObject listItemPrefab;
     public GameObject musicMenusPrefab;
     private AudioManager audioManager;
-    private GameObject global = (GameObject) null;
+    private GameObject global;
     private Global globalScript;
-    private GameObject networking = (GameObject) null;
+    private GameObject networking;
     private Global networkingScript;
     private string selected = string.Empty;
     private bool touchingOverScrollPane;
     private float touchYStart = -1f;
     private float touchYPrevious = -1f;
     private float touchOffset;
-    private GameObject scrollPane = (GameObject) null;
+    private GameObject scrollPane;
     private float nextY;
     private int boundY;
     private string currentSubMenu = string.Empty;
-    private GameObject arrowTop = (GameObject) null;
-    private GameObject arrowBottom = (GameObject) null;
-    private GameObject menu = (GameObject) null;
-    private Camera listCamera = (Camera) null;
+    private GameObject arrowTop;
+    private GameObject arrowBottom;
+    private GameObject menu;
+    private Camera listCamera;
     private Vector2 JoinScrollPosition;
     private List<MyHostData> hostDataList = new List<MyHostData>();
     private int joinPort;
@@ -58,26 +58,26 @@ public class Multiplayer : MonoBehaviour
     {
         GameSettings.Clear();
         this.global = GameObject.Find("Global");
-        if ((UnityEngine.Object) this.global != (UnityEngine.Object) null)
+        if (this.global != null)
         {
             this.globalScript = (Global) this.global.GetComponent(typeof (Global));
             this.audioManager = (AudioManager) this.global.GetComponent(typeof (AudioManager));
         }
         // The one on this object is used when Global has none.
-        if ((UnityEngine.Object) this.audioManager == (UnityEngine.Object) null)
+        if (this.audioManager == null)
             this.audioManager = (AudioManager) this.GetComponent(typeof (AudioManager));
-        GameObject gameObject1 = GameObject.Find("MusicMenus");
-        if ((UnityEngine.Object) gameObject1 == (UnityEngine.Object) null)
+        GameObject music = GameObject.Find("MusicMenus");
+        if (music == null)
         {
-            gameObject1 = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.musicMenusPrefab);
-            gameObject1.name = "MusicMenus";
-            this.audioManager.UpdateVolumeOnMusic(gameObject1);
-            gameObject1.audio.Play();
+            music = (GameObject) Instantiate(this.musicMenusPrefab);
+            music.name = "MusicMenus";
+            this.audioManager.UpdateVolumeOnMusic(music);
+            music.audio.Play();
         }
         this.SetCameras();
         // Height over width is clamped to at least 2:3. At or below that the layout is left
         // unshifted.
-        float ratio = (float) Screen.height / (float) Screen.width;
+        float ratio = (float) Screen.height / Screen.width;
         if (ratio < 0.6666667f)
             ratio = 0.6666667f;
         float widthFactor = 0.0f;
@@ -88,57 +88,57 @@ public class Multiplayer : MonoBehaviour
         int offset = (int) (widthFactor * 1152f / 2f);
         foreach (Transform transform in this.transform)
         {
-            GameObject gameObject2 = transform.gameObject;
-            string name = gameObject2.name;
+            GameObject go = transform.gameObject;
+            string name = go.name;
             if (name == "Background")
             {
-                Vector3 localPosition = gameObject2.transform.localPosition;
-                localPosition.x = localPosition.x + (float) offset;
-                gameObject2.transform.localPosition = localPosition;
+                Vector3 localPosition = go.transform.localPosition;
+                localPosition.x = localPosition.x + offset;
+                go.transform.localPosition = localPosition;
             }
             else if (name == "Header")
             {
-                Vector3 localPosition = gameObject2.transform.localPosition;
-                localPosition.x = localPosition.x + (float) offset;
-                gameObject2.transform.localPosition = localPosition;
+                Vector3 localPosition = go.transform.localPosition;
+                localPosition.x = localPosition.x + offset;
+                go.transform.localPosition = localPosition;
             }
             else if (name == "BtnBack")
             {
-                Vector3 localPosition = gameObject2.transform.localPosition;
-                localPosition.x = localPosition.x + (float) offset;
-                gameObject2.transform.localPosition = localPosition;
+                Vector3 localPosition = go.transform.localPosition;
+                localPosition.x = localPosition.x + offset;
+                go.transform.localPosition = localPosition;
             }
             else if (name == "BtnHost")
             {
                 // BtnHost and Menu move the opposite way from the other elements, so the two
                 // groups spread apart by twice the offset.
-                Vector3 localPosition = gameObject2.transform.localPosition;
-                localPosition.x = localPosition.x - (float) offset;
-                gameObject2.transform.localPosition = localPosition;
+                Vector3 localPosition = go.transform.localPosition;
+                localPosition.x = localPosition.x - offset;
+                go.transform.localPosition = localPosition;
             }
             else if (name == "Menu")
             {
-                Vector3 localPosition = gameObject2.transform.localPosition;
-                localPosition.x = localPosition.x - (float) offset;
-                gameObject2.transform.localPosition = localPosition;
-                this.menu = gameObject2;
+                Vector3 localPosition = go.transform.localPosition;
+                localPosition.x = localPosition.x - offset;
+                go.transform.localPosition = localPosition;
+                this.menu = go;
             }
             else if (name == "Text")
             {
-                Vector3 localPosition = gameObject2.transform.localPosition;
-                localPosition.x = localPosition.x + (float) offset;
-                gameObject2.transform.localPosition = localPosition;
+                Vector3 localPosition = go.transform.localPosition;
+                localPosition.x = localPosition.x + offset;
+                go.transform.localPosition = localPosition;
             }
             else if (name == "ArrowTop")
-                this.arrowTop = gameObject2;
+                this.arrowTop = go;
             else if (name == "ArrowBottom")
-                this.arrowBottom = gameObject2;
+                this.arrowBottom = go;
             else if (name == "List")
-                this.scrollPane = gameObject2;
+                this.scrollPane = go;
         }
         // Pixels per layout unit, taking 768 as the reference screen height. drag divides by this
         // so a finger movement scrolls the same layout distance at any resolution.
-        this.touchOffset = (float) Screen.height / 768f;
+        this.touchOffset = Screen.height / 768f;
         // These dereference fails if the prefab lacks ArrowTop, ArrowBottom or Menu children.
         this.arrowTop.renderer.enabled = false;
         this.arrowBottom.renderer.enabled = false;
@@ -161,12 +161,12 @@ public class Multiplayer : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        if ((double) Time.timeScale == 0.0)
+        if (Time.timeScale == 0)
             return;
         this.drag();
         this.scroll();
         this.timeCounter += Time.deltaTime;
-        if ((double) this.timeCounter < 10.0)
+        if (this.timeCounter < 10)
             return;
         MultiplayerFunctions.SP.FetchHostList();
         this.timeCounter = 0.0f;
@@ -180,34 +180,33 @@ public class Multiplayer : MonoBehaviour
     {
         if (this.selected.Length != 0)
             return;
-        GameObject gameObject = GameObject.Find(target);
-        GameObject obj = (GameObject) null;
-        foreach (Transform transform in gameObject.transform)
+        GameObject btn = GameObject.Find(target);
+        GameObject obj = null;
+        foreach (Transform transform in btn.transform)
         {
             if (transform.gameObject.name == "Btn")
                 obj = transform.gameObject;
         }
-        string str = target;
-        if (str == "BtnBack")
+        if (target == "BtnBack")
         {
             this.selected = target;
-            if (!((UnityEngine.Object) this.global != (UnityEngine.Object) null))
+            if (this.global == null)
                 return;
             this.CancelHost();
             this.globalScript.setSection("Home");
         }
-        else if (str == "BtnRefresh")
+        else if (target == "BtnRefresh")
             this.Refresh();
-        else if (str == "BtnHost")
+        else if (target == "BtnHost")
             this.Host();
-        else if (str == "BtnHostCancel")
+        else if (target == "BtnHostCancel")
             this.HostCancel();
     }
 
     public virtual void Refresh()
     {
         this.timeCounter = 10f;
-        GameObject.Find("BtnRefresh").SendMessage("SetState", (object) "off", SendMessageOptions.DontRequireReceiver);
+        GameObject.Find("BtnRefresh").SendMessage("SetState", "off", SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -217,9 +216,9 @@ public class Multiplayer : MonoBehaviour
     /// </summary>
     public virtual void Host()
     {
-        GameObject gameObject = GameObject.Find("BtnHost");
-        GameObject obj = (GameObject) null;
-        foreach (Transform transform in gameObject.transform)
+        GameObject btn = GameObject.Find("BtnHost");
+        GameObject obj = null;
+        foreach (Transform transform in btn.transform)
         {
             if (transform.gameObject.name == "Btn")
                 obj = transform.gameObject;
@@ -235,15 +234,15 @@ public class Multiplayer : MonoBehaviour
 
     public virtual void HostCancel()
     {
-        GameObject gameObject = GameObject.Find("BtnHost");
-        GameObject obj = (GameObject) null;
-        foreach (Transform transform in gameObject.transform)
+        GameObject btn = GameObject.Find("BtnHost");
+        GameObject obj = null;
+        foreach (Transform transform in btn.transform)
         {
             if (transform.gameObject.name == "Btn")
                 obj = transform.gameObject;
         }
         obj.collider.enabled = true;
-        obj.SendMessage("SetState", (object) "off", SendMessageOptions.DontRequireReceiver);
+        obj.SendMessage("SetState", "off", SendMessageOptions.DontRequireReceiver);
         Vector3 localPosition = this.listCamera.transform.localPosition;
         localPosition.x = 2000f;
         this.listCamera.transform.localPosition = localPosition;
@@ -252,26 +251,26 @@ public class Multiplayer : MonoBehaviour
 
     public virtual void OnBtnHostDown()
     {
-        GameObject gameObject = GameObject.Find("BtnHost");
-        GameObject obj = (GameObject) null;
-        foreach (Transform transform in gameObject.transform)
+        GameObject btn = GameObject.Find("BtnHost");
+        GameObject obj = null;
+        foreach (Transform transform in btn.transform)
         {
             if (transform.gameObject.name == "Btn")
                 obj = transform.gameObject;
         }
-        obj.SendMessage("SetState", (object) "on", SendMessageOptions.DontRequireReceiver);
+        obj.SendMessage("SetState", "on", SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void OnBtnHostOut()
     {
-        GameObject gameObject = GameObject.Find("BtnHost");
-        GameObject obj = (GameObject) null;
-        foreach (Transform transform in gameObject.transform)
+        GameObject btn = GameObject.Find("BtnHost");
+        GameObject obj = null;
+        foreach (Transform transform in btn.transform)
         {
             if (transform.gameObject.name == "Btn")
                 obj = transform.gameObject;
         }
-        obj.SendMessage("SetState", (object) "off", SendMessageOptions.DontRequireReceiver);
+        obj.SendMessage("SetState", "off", SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -308,20 +307,20 @@ public class Multiplayer : MonoBehaviour
     {
         if (!this.touchingOverScrollPane)
             return;
-        bool flag = UnityEngine.Input.touchCount == 1;
+        bool touched = UnityEngine.Input.touchCount == 1;
         float touchX = -1f;
         float touchY = -1f;
-        if (flag)
+        if (touched)
         {
             touchX = UnityEngine.Input.touches[0].position.x;
             touchY = UnityEngine.Input.touches[0].position.y;
         }
         if (UnityEngine.Input.touchCount == 0)
         {
-            flag = UnityEngine.Input.GetMouseButton(0);
+            touched = UnityEngine.Input.GetMouseButton(0);
             touchX = -1f;
             touchY = -1f;
-            if (flag)
+            if (touched)
             {
                 touchX = UnityEngine.Input.mousePosition.x;
                 touchY = UnityEngine.Input.mousePosition.y;
@@ -329,9 +328,9 @@ public class Multiplayer : MonoBehaviour
         }
         // -1 marks "no active drag", so the first frame of a press records its start and previous
         // positions.
-        if ((double) this.touchYStart == -1.0)
+        if (this.touchYStart == -1)
             this.touchYStart = touchY;
-        if (!flag)
+        if (!touched)
         {
             this.touchYStart = -1f;
             this.touchYPrevious = -1f;
@@ -339,12 +338,12 @@ public class Multiplayer : MonoBehaviour
         }
         else
         {
-            if ((double) this.touchYPrevious < 0.0)
+            if (this.touchYPrevious < 0)
                 this.touchYPrevious = touchY;
             // The pane moves by the screen delta converted to layout units. Example: on a
             // 1536-pixel-high screen touchOffset is 2, so a 100-pixel drag moves 50 units.
-            float num = (touchY - this.touchYPrevious) / this.touchOffset * 1f;
-            this.nextY += num;
+            float delta = (touchY - this.touchYPrevious) / this.touchOffset * 1f;
+            this.nextY += delta;
             this.touchYPrevious = touchY;
         }
     }
@@ -355,11 +354,11 @@ public class Multiplayer : MonoBehaviour
     /// </summary>
     private void scroll()
     {
-        if ((double) this.nextY < 0.0)
+        if (this.nextY < 0)
             this.nextY = 0.0f;
         if ((double) this.nextY > (double) this.boundY)
-            this.nextY = (float) this.boundY;
-        this.arrowTop.renderer.enabled = (double) this.nextY <= 10.0 ? false : true;
+            this.nextY = this.boundY;
+        this.arrowTop.renderer.enabled = this.nextY <= 10 ? false : true;
         this.arrowBottom.renderer.enabled = (double) this.nextY >= (double) this.boundY - 10.0 ? false : true;
         Vector3 localPosition = this.scrollPane.transform.localPosition;
         localPosition.y = this.nextY;
@@ -375,7 +374,7 @@ public class Multiplayer : MonoBehaviour
         foreach (Transform transform in this.scrollPane.transform)
         {
             if (transform.gameObject.name != "Categories")
-                UnityEngine.Object.Destroy((UnityEngine.Object) transform.gameObject);
+                Destroy(transform.gameObject);
         }
     }
 
@@ -390,46 +389,46 @@ public class Multiplayer : MonoBehaviour
         // = 75 units of scroll. Up to 8 rows give 0, so there is no scrolling.
         this.boundY = -519;
         this.boundY += 44;
-        int num = 0;
+        int i = 0;
         foreach (MyHostData myHostData in this.hostDataList)
         {
             this.hData = myHostData;
-            GameObject gameObject1 = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.listItemPrefab);
-            gameObject1.name = "Score" + (num + 1);
-            gameObject1.transform.parent = this.scrollPane.transform;
-            gameObject1.transform.localScale = new Vector3((float) 1, (float) 1, (float) 1);
-            Vector3 localPosition = gameObject1.transform.localPosition;
+            GameObject row = (GameObject) Instantiate(this.listItemPrefab);
+            row.name = "Score" + (i + 1);
+            row.transform.parent = this.scrollPane.transform;
+            row.transform.localScale = new Vector3(1, 1, 1);
+            Vector3 localPosition = row.transform.localPosition;
             localPosition.x = 0.0f;
-            gameObject1.transform.localPosition = localPosition;
-            localPosition = gameObject1.transform.localPosition;
-            localPosition.y = (float) (-64 + -50 * num);
-            gameObject1.transform.localPosition = localPosition;
-            localPosition = gameObject1.transform.localPosition;
+            row.transform.localPosition = localPosition;
+            localPosition = row.transform.localPosition;
+            localPosition.y = -64 + -50 * i;
+            row.transform.localPosition = localPosition;
+            localPosition = row.transform.localPosition;
             localPosition.z = 0.0f;
-            gameObject1.transform.localPosition = localPosition;
-            foreach (Transform transform in gameObject1.transform)
+            row.transform.localPosition = localPosition;
+            foreach (Transform transform in row.transform)
             {
-                GameObject gameObject2 = transform.gameObject;
-                string name = gameObject2.name;
+                GameObject go = transform.gameObject;
+                string name = go.name;
                 if (name == "Device")
                 {
-                    TextMesh textMesh = (TextMesh) gameObject2.GetComponent(typeof (TextMesh));
+                    TextMesh textMesh = (TextMesh) go.GetComponent(typeof (TextMesh));
                     textMesh.text = this.hData.device.ToUpper();
                 }
                 else if (name == "PlayerName")
                 {
-                    TextMesh textMesh = (TextMesh) gameObject2.GetComponent(typeof (TextMesh));
+                    TextMesh textMesh = (TextMesh) go.GetComponent(typeof (TextMesh));
                     textMesh.text = this.hData.title.ToUpper();
                 }
                 else if (name == "BtnSelect")
                 {
-                    TouchButton touchButton = (TouchButton) gameObject2.GetComponent(typeof (TouchButton));
+                    TouchButton touchButton = (TouchButton) go.GetComponent(typeof (TouchButton));
                     // The row's index is passed to SelectGame, so hostDataList must not be rebuilt
                     // while these rows are still shown.
-                    touchButton.upArgument = num.ToString().ToUpper();
+                    touchButton.upArgument = i.ToString().ToUpper();
                 }
             }
-            ++num;
+            ++i;
             this.boundY += 50;
         }
         this.boundY += 50;
@@ -515,8 +514,8 @@ public class Multiplayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Hosting is always for two players. StartServer is passed one slot (num - 1) because the host
-    /// takes the other. The port is clamped into 10000..100000 before use, and an empty title
+    /// Hosting is always for two players. StartServer is passed one slot (players - 1) because the
+    /// host takes the other. The port is clamped into 10000..100000 before use, and an empty title
     /// becomes "NoTitle".
     /// </summary>
     public virtual void StartHostingGame(string hostSettingTitle, int hostPort, string device)
@@ -525,7 +524,7 @@ public class Multiplayer : MonoBehaviour
             Network.Disconnect();
         if (hostSettingTitle == string.Empty)
             hostSettingTitle = "NoTitle";
-        int num = 2;
+        int players = 2;
         hostPort = Mathf.Clamp(hostPort, 10000, 100000);
         GameSettings.Clear();
         GameSettings.motd = "MOTD";
@@ -533,10 +532,9 @@ public class Multiplayer : MonoBehaviour
         GameSettings.serverTitle = hostSettingTitle;
         GameSettings.port = hostPort;
         GameSettings.IP = "localhost";
-        GameSettings.players = num;
+        GameSettings.players = players;
         GameSettings.password = string.Empty;
-        int num1 = num - 1;
-        MultiplayerFunctions.SP.StartServer(string.Empty, hostPort, num1, true);
+        MultiplayerFunctions.SP.StartServer(string.Empty, hostPort, players - 1, true);
         MultiplayerFunctions.SP.RegisterHost(GameSettings.serverTitle, GameSettings.device);
     }
 
@@ -560,7 +558,7 @@ public class Multiplayer : MonoBehaviour
             return;
         this.networkEngine.networkView.RPC("SetPlayersInLobby", RPCMode.Others, new object[1]
         {
-            (object) this.networkEngine.GetPlayersInLobby()
+            this.networkEngine.GetPlayersInLobby()
         });
         this.networkEngine.networkView.RPC("LoadGame", RPCMode.All, new object[0]);
     }
@@ -583,30 +581,30 @@ public class Multiplayer : MonoBehaviour
             while (hostLength != newData.Length)
             {
                 hostLength = newData.Length;
-                yield return (object) new WaitForSeconds(0.5f);
+                yield return new WaitForSeconds(0.5f);
                 newData = MultiplayerFunctions.SP.GetHostData();
             }
             this.hostDataList.Clear();
-            int num = 0;
+            int i = 0;
             HostData[] hostDataArray = newData;
             int length = hostDataArray.Length;
-            while (num < length)
+            while (i < length)
             {
                 MyHostData myHostData = new MyHostData();
-                myHostData.realHostData = hostDataArray[num];
-                myHostData.connectedPlayers = hostDataArray[num].connectedPlayers;
-                myHostData.IP = hostDataArray[num].ip;
-                myHostData.port = hostDataArray[num].port;
-                myHostData.maxPlayers = hostDataArray[num].playerLimit;
-                myHostData.passwordProtected = hostDataArray[num].passwordProtected;
-                myHostData.title = hostDataArray[num].gameName;
-                myHostData.useNAT = hostDataArray[num].useNat;
-                myHostData.device = hostDataArray[num].comment;
+                myHostData.realHostData = hostDataArray[i];
+                myHostData.connectedPlayers = hostDataArray[i].connectedPlayers;
+                myHostData.IP = hostDataArray[i].ip;
+                myHostData.port = hostDataArray[i].port;
+                myHostData.maxPlayers = hostDataArray[i].playerLimit;
+                myHostData.passwordProtected = hostDataArray[i].passwordProtected;
+                myHostData.title = hostDataArray[i].gameName;
+                myHostData.useNAT = hostDataArray[i].useNat;
+                myHostData.device = hostDataArray[i].comment;
                 this.hostDataList.Add(myHostData);
                 // Yields a frame after every third entry to spread the copying across frames.
                 if (this.hostDataList.Count % 3 == 0)
-                    yield return (object) 0;
-                ++num;
+                    yield return 0;
+                ++i;
             }
             this.parsingHostList = false;
             this.hasParsedHostListOnce = true;
@@ -615,9 +613,9 @@ public class Multiplayer : MonoBehaviour
         }
     }
 
-    public virtual void OnFinalFailedToConnect() => this.gameObject.SendMessage("OpenPopup", (object) "Unable to connect to the server", SendMessageOptions.DontRequireReceiver);
+    public virtual void OnFinalFailedToConnect() => this.gameObject.SendMessage("OpenPopup", "Unable to connect to the server", SendMessageOptions.DontRequireReceiver);
 
-    public virtual void OnPlayerDisconnected() => this.gameObject.SendMessage("OpenPopup", (object) "Opponent left the game", SendMessageOptions.DontRequireReceiver);
+    public virtual void OnPlayerDisconnected() => this.gameObject.SendMessage("OpenPopup", "Opponent left the game", SendMessageOptions.DontRequireReceiver);
 
     /// <summary>
     /// When the host menu is open, a disconnect just closes it. Otherwise it is reported as the
@@ -627,11 +625,11 @@ public class Multiplayer : MonoBehaviour
     {
         if (this.menu.active)
         {
-            GameObject.Find("BtnHostCancel").SendMessage("SetState", (object) "off", SendMessageOptions.DontRequireReceiver);
+            GameObject.Find("BtnHostCancel").SendMessage("SetState", "off", SendMessageOptions.DontRequireReceiver);
             this.menu.SetActiveRecursively(false);
         }
         else
-            this.gameObject.SendMessage("OpenPopup", (object) "Opponent left the game", SendMessageOptions.DontRequireReceiver);
+            this.gameObject.SendMessage("OpenPopup", "Opponent left the game", SendMessageOptions.DontRequireReceiver);
         if (!Network.isServer)
             return;
         MasterServer.UnregisterHost();
