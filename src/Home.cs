@@ -50,23 +50,20 @@ public class Home : MonoBehaviour
                 // Menu, Illustration and MenuSinglePlayer shift left by panelWidth. Instructions
                 // shifts its right-side items left and its left-side items right by the same
                 // amount.
-                float newMenuWidth = menu.transform.localPosition.x-panelWidth;
-                tempPos.x = newMenuWidth;
+                tempPos.x = menu.transform.localPosition.x-panelWidth;
                 menu.transform.localPosition = tempPos;
             }
             else if(objName == "Illustration")
             {
                 Vector3 tempPos = child.gameObject.transform.localPosition;
-                float newX = (float)child.gameObject.transform.localPosition.x-panelWidth;
-                tempPos.x = newX;
+                tempPos.x = child.gameObject.transform.localPosition.x-panelWidth;
                 child.gameObject.transform.localPosition = tempPos;
             }
             else if(objName == "MenuSinglePlayer")
             {
                 menuSinglePlayer = child.gameObject;
                 Vector3 tempPos = menuSinglePlayer.transform.localPosition;
-                float newMenuWidth = menuSinglePlayer.transform.localPosition.x-panelWidth;
-                tempPos.x = newMenuWidth;
+                tempPos.x = menuSinglePlayer.transform.localPosition.x-panelWidth;
                 menuSinglePlayer.transform.localPosition = tempPos;
             }
         }
@@ -110,15 +107,13 @@ public class Home : MonoBehaviour
         // the assignment of selected.
         while(true)
         {
-            string stringSwitchVar;
-            stringSwitchVar = target;
-            if(stringSwitchVar=="BtnInstructions")
+            if(target=="BtnInstructions")
             {
                 // Branches other than BtnMultiPlayer call globalScript without checking global, so
                 // they rely on a Global object being present.
                 globalScript.setSection( "Instructions");
             }
-            else if(stringSwitchVar=="BtnMultiPlayer")
+            else if(target=="BtnMultiPlayer")
             {
                 if(global)
                 {
@@ -160,11 +155,11 @@ public class Home : MonoBehaviour
                 PlayerPrefs.SetInt("gameMode", GameMode.Multiplayer);
                 globalScript.setSection( "Multiplayer");
             }
-            else if(stringSwitchVar=="BtnOptions")
+            else if(target=="BtnOptions")
             {
                 globalScript.setSection( "Options");
             }
-            else if(stringSwitchVar=="BtnPassAndPlay")
+            else if(target=="BtnPassAndPlay")
             {
                 if(!globalScript.GetFullVersion())
                 {
@@ -176,7 +171,7 @@ public class Home : MonoBehaviour
                 PlayerPrefs.SetInt("gameMode", 1);
                 globalScript.setSection( "Gameplay");
             }
-            else if(stringSwitchVar=="BtnSinglePlayer")
+            else if(target=="BtnSinglePlayer")
             {
                 // Shows the single-player submenu, the mirror of BtnBack.
                 Vector3 tempPos = menuSinglePlayer.transform.position;
@@ -184,11 +179,11 @@ public class Home : MonoBehaviour
                 menuSinglePlayer.transform.position = tempPos;
                 return;
             }
-            else if(stringSwitchVar=="BtnTopScores")
+            else if(target=="BtnTopScores")
             {
                 globalScript.setSection( "TopScores");
             }
-            else if(stringSwitchVar=="BtnHoard")
+            else if(target=="BtnHoard")
             {
 				// A missing key reads as 0, meaning not purchased. The buy popup is offered only
 				// while online.
@@ -215,12 +210,12 @@ public class Home : MonoBehaviour
 	                globalScript.setSection( "Gameplay");
 				}
             }
-            else if(stringSwitchVar=="BtnSinglePlayerMenu")
+            else if(target=="BtnSinglePlayerMenu")
             {
                 PlayerPrefs.SetInt("gameMode", 0);
                 globalScript.setSection( "Gameplay");
             }
-            else if(stringSwitchVar=="BtnBack")
+            else if(target=="BtnBack")
             {
                 // 2048 is far enough up to hide the submenu. GetShowingMenuSinglePlayer treats a
                 // rounded y of 0 as shown.
@@ -267,9 +262,7 @@ public class Home : MonoBehaviour
     
     public virtual void OnClickAccountButton(string target)
     {
-        string stringSwitchVar;
-        stringSwitchVar = target;
-        if(stringSwitchVar=="BtnOk")
+        if(target=="BtnOk")
         {
             popupEnterName.Display(false);
         }
@@ -290,8 +283,7 @@ public class Home : MonoBehaviour
         }
         // Only the material alpha changes; the button still receives clicks.
         float alpha = 0.33f;
-        Color temp;
-        temp = go.renderer.material.color;
+        Color temp = go.renderer.material.color;
         temp.a = alpha;
         go.renderer.material.color = temp;
     }
@@ -311,8 +303,7 @@ public class Home : MonoBehaviour
         }
         // The int 1 converts to alpha 1.0, fully opaque, which undoes DisableBtn.
         int alpha = 1;
-        Color temp;
-        temp = go.renderer.material.color;
+        Color temp = go.renderer.material.color;
         temp.a = alpha;
         go.renderer.material.color = temp;
     }
