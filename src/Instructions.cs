@@ -97,9 +97,8 @@ public class Instructions : MonoBehaviour
             {
                 // Page 1's position defines startX, the resting slot; each later page goes one
                 // width to the right. This relies on i == 0 running first.
-                float newX = (i * btnWidth) + startX;
                 Vector3 tempPos = go.transform.position;
-                tempPos.x = newX;
+                tempPos.x = (i * btnWidth) + startX;
                 go.transform.position = tempPos;
             }
             else
@@ -113,9 +112,8 @@ public class Instructions : MonoBehaviour
                 string objName = child.gameObject.name;
                 if(objName == "Label")
                 {
-                    float newX = (float)child.gameObject.transform.localPosition.x+panelWidth;
                     Vector3 tempPos = child.gameObject.transform.localPosition;
-                    tempPos.x = newX;
+                    tempPos.x = child.gameObject.transform.localPosition.x+panelWidth;
                     child.gameObject.transform.localPosition = tempPos;
                 }
             }
@@ -127,30 +125,26 @@ public class Instructions : MonoBehaviour
             string objName = child.gameObject.name;
             if(objName == "Background")
             {
-                float newX = (float)child.gameObject.transform.localPosition.x+panelWidth;
                 Vector3 tempPos = child.gameObject.transform.localPosition;
-                tempPos.x = newX;
+                tempPos.x = child.gameObject.transform.localPosition.x+panelWidth;
                 child.gameObject.transform.localPosition = tempPos;
             }
             else if(objName == "BtnBack")
             {
-                float newX = (float)child.gameObject.transform.localPosition.x+panelWidth;
                 Vector3 tempPos = child.gameObject.transform.localPosition;
-                tempPos.x = newX;
+                tempPos.x = child.gameObject.transform.localPosition.x+panelWidth;
                 child.gameObject.transform.localPosition = tempPos;
             }
             else if(objName == "BtnNext")
             {
-                float newX = (float)child.gameObject.transform.localPosition.x-panelWidth;
                 Vector3 tempPos = child.gameObject.transform.localPosition;
-                tempPos.x = newX;
+                tempPos.x = child.gameObject.transform.localPosition.x-panelWidth;
                 child.gameObject.transform.localPosition = tempPos;
             }
             else if(objName == "BtnHome")
             {
-                float newX = (float)child.gameObject.transform.localPosition.x-panelWidth;
                 Vector3 tempPos = child.gameObject.transform.localPosition;
-                tempPos.x = newX;
+                tempPos.x = child.gameObject.transform.localPosition.x-panelWidth;
                 child.gameObject.transform.localPosition = tempPos;
             }
         }
@@ -354,10 +348,9 @@ public class Instructions : MonoBehaviour
 	            // Moving left: the first page moves and every later page is placed one width right
 	            // of the page before it.
 	            first = btns[0] as GameObject;
-	            float newX1 = first.transform.position.x+speed;
                 
 	            Vector3 tempPos = first.transform.position;
-	            tempPos.x = newX1;
+	            tempPos.x = first.transform.position.x+speed;
 	            first.transform.position = tempPos;
 	            
 	            
@@ -393,9 +386,8 @@ public class Instructions : MonoBehaviour
 	        {
 	            first = btns[btns.length-1] as GameObject;
 	            
-	            float newX1 = first.transform.position.x+speed;
 	            Vector3 tempPos = first.transform.position;
-	            tempPos.x = newX1;
+	            tempPos.x = first.transform.position.x+speed;
 	            first.transform.position = tempPos;
 	            
 	            
@@ -471,9 +463,7 @@ public class Instructions : MonoBehaviour
         }
         while(true)
         {
-            string stringSwitchVar;
-            stringSwitchVar = target;
-            if(stringSwitchVar=="BtnHome")
+            if(target=="BtnHome")
             {
                 selected = target;
                 globalScript.setSection( "Home");
@@ -500,14 +490,12 @@ public class Instructions : MonoBehaviour
         
         while(true)
         {
-            string stringSwitchVar;
-            stringSwitchVar = target;
-            if(stringSwitchVar=="BtnBack")
+            if(target=="BtnBack")
             {
                 // Back moves the pages right (dir 1), which brings the previous page into view.
                 scrollBtnsInDirection("1");
             }
-            else if(stringSwitchVar=="BtnNext")
+            else if(target=="BtnNext")
             {
                 scrollBtnsInDirection("-1");
             }
