@@ -89,7 +89,7 @@ public class Options : MonoBehaviour
             //--- Offset to the left ---//
     //---------------------------------//
           
-        float screenScale  =  (float)Screen.height / (float)Screen.width;
+        float screenScale  =  (float)Screen.height / Screen.width;
         // Aspect ratios narrower than 4:6 (height/width below 0.667) are clamped up, so the offset
         // below is zero on wide screens and only grows on taller ones.
         float desiredRatio = 4.0f  /  6.0f;
