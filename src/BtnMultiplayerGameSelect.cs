@@ -10,11 +10,8 @@ public class BtnMultiplayerGameSelect : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		IEnumerator enumerator = transform.parent.GetEnumerator();
-		while (enumerator.MoveNext())
+		foreach (Transform child in transform.parent)
 		{
-			object o = enumerator.Current;
-			Transform child = (Transform)(o as Transform);
 			if (child.gameObject.name != "Device")
 			{
 				continue;
@@ -40,11 +37,8 @@ public class BtnMultiplayerGameSelect : MonoBehaviour
 	/// </summary>
 	public virtual void SetBrightness(float value)
 	{
-		IEnumerator enumerator = transform.parent.GetEnumerator();
-		while (enumerator.MoveNext())
+		foreach (Transform child in transform.parent)
 		{
-			object o = enumerator.Current;
-			Transform child = (Transform)(o as Transform);
 			if (!child.gameObject.renderer)
 			{
 				continue;

@@ -16,8 +16,6 @@ public class GameOver : MonoBehaviour
 	private bool connectionInterrupted;
 	void Awake()
 	{
-		object o = null;
-		Transform child = null;
 		// Height/width ratio, with 2:3 as the floor. Wider screens get no gap. Taller ones shift
 		// the menu and illustration left by half of the extra width in 1152-unit space; for
 		// example, at 3:4 (0.75) the gap is 1 - 0.6667/0.75 ≈ 0.111, so the shift is 64.
@@ -32,11 +30,8 @@ public class GameOver : MonoBehaviour
 			gap = 1 - 0.6666667F / aspect;
 		}
 		int gapC = (int)(gap * 1152 / 2);
-		IEnumerator enumerator = transform.GetEnumerator();
-		while (enumerator.MoveNext())
+		foreach (Transform child in transform)
 		{
-			o = enumerator.Current;
-			child = (Transform)(o as Transform);
 			string name = child.gameObject.name;
 			if (name == "Menu")
 			{
@@ -204,11 +199,8 @@ public class GameOver : MonoBehaviour
 		for (int i = 1; i <= 2; i++)
 		{
 			GameObject go = GameObject.Find("Score" + i);
-			IEnumerator enumerator = go.transform.GetEnumerator();
-			while (enumerator.MoveNext())
+			foreach (Transform child in go.transform)
 			{
-				object o = enumerator.Current;
-				Transform child = (Transform)(o as Transform);
 				TextMesh tm = null;
 				string name = child.gameObject.name;
 				if (name == "PlayerName")

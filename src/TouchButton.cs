@@ -33,11 +33,8 @@ public class TouchButton : MonoBehaviour
 		SetOutTarget(outTargetTag);
 		SetUpTarget(upTargetTag);
 		// Finds the optional RadioOn and RadioOff children among the direct children.
-		IEnumerator enumerator = transform.GetEnumerator();
-		while (enumerator.MoveNext())
+		foreach (Transform child in transform)
 		{
-			object o = enumerator.Current;
-			Transform child = (Transform)(o as Transform);
 			string name = child.gameObject.name;
 			if (name == "RadioOn")
 			{
