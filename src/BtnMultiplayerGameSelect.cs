@@ -43,17 +43,14 @@ public class BtnMultiplayerGameSelect : MonoBehaviour
 			{
 				continue;
 			}
-			float tRed = value * color.r;
 			Color tColor = child.gameObject.renderer.material.color;
-			tColor.r = tRed;
+			tColor.r = value * color.r;
 			child.gameObject.renderer.material.color = tColor;
-			float tGreen = value * color.g;
 			tColor = child.gameObject.renderer.material.color;
-			tColor.g = tGreen;
+			tColor.g = value * color.g;
 			child.gameObject.renderer.material.color = tColor;
-			float tBlue = value * color.b;
 			tColor = child.gameObject.renderer.material.color;
-			tColor.b = tBlue;
+			tColor.b = value * color.b;
 			child.gameObject.renderer.material.color = tColor;
 		}
 	}

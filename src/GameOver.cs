@@ -36,16 +36,14 @@ public class GameOver : MonoBehaviour
 			if (name == "Menu")
 			{
 				menu = child.gameObject;
-				float mX = menu.transform.localPosition.x - gapC;
 				Vector3 mV = menu.transform.localPosition;
-				mV.x = mX;
+				mV.x = menu.transform.localPosition.x - gapC;
 				menu.transform.localPosition = mV;
 			}
 			else if (name == "Illustration")
 			{
-				float iX = child.gameObject.transform.localPosition.x - gapC;
 				Vector3 iV = child.gameObject.transform.localPosition;
-				iV.x = iX;
+				iV.x = child.gameObject.transform.localPosition.x - gapC;
 				child.gameObject.transform.localPosition = iV;
 			}
 		}
@@ -334,8 +332,7 @@ public class GameOver : MonoBehaviour
 			Network.Disconnect();
 			MasterServer.UnregisterHost();
 		}
-		string tSelected = selected;
-		switch (tSelected)
+		switch (selected)
 		{
 		case "BtnHome":
 			globalScript.setSection("Home");

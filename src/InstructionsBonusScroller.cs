@@ -65,9 +65,8 @@ public class InstructionsBonusScroller : MonoBehaviour
         scrollPosition = new Vector3(0,scrollBoundTop,0);
         nextY = scrollBoundTopBase;
         
-        int boundY = scrollBoundTopBase;
         Vector3 tempPos = pane.transform.localPosition;
-        tempPos.y = boundY;
+        tempPos.y = scrollBoundTopBase;
         pane.transform.localPosition = tempPos;
     }
     

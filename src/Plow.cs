@@ -29,9 +29,8 @@ public class Plow : MonoBehaviour
         scale.x = 0;
         logo.transform.localScale = scale;
         
-        float scaleX = logo.transform.localScale.x;
         scale = logo.transform.localScale;
-        scale.y = scaleX;
+        scale.y = logo.transform.localScale.x;
         logo.transform.localScale = scale;
         
     }
@@ -61,9 +60,8 @@ public class Plow : MonoBehaviour
         scale.x = logo.transform.localScale.x + Time.deltaTime * 10;
         logo.transform.localScale = scale;
         
-        float scaleX = logo.transform.localScale.x;
         scale = logo.transform.localScale;
-        scale.y = scaleX;
+        scale.y = logo.transform.localScale.x;
         logo.transform.localScale = scale;
         
         if(logo.transform.localScale.x >= 1)
@@ -73,9 +71,8 @@ public class Plow : MonoBehaviour
             scale.x = 1;
             logo.transform.localScale = scale;
             
-            float scaleX2 = logo.transform.localScale.x;
             scale = logo.transform.localScale;
-            scale.y = scaleX2;
+            scale.y = logo.transform.localScale.x;
             logo.transform.localScale = scale;
             
             sfxShoot.audio.Play();
