@@ -376,11 +376,11 @@ public class AttacksMenu : MonoBehaviour
 
 	private void SetCameras()
 	{
-		Camera[] allGameObjects = Camera.allCameras;
+		Camera[] cameras = Camera.allCameras;
 
-		for (int i = 0; i < allGameObjects.Length; i++)
+		for (int i = 0; i < cameras.Length; i++)
 		{
-			Camera current = allGameObjects[i] as Camera;
+			Camera current = cameras[i] as Camera;
 
 			string curObjName = current.name;
 

@@ -54,8 +54,8 @@ public class ComputerPlayer : MonoBehaviour
                 if(sectionScript.GetJammerFreedoniaCount() == 0)
                 {
                     // Random.Range with ints excludes the maximum, so this yields 1 or 2.
-                    var temporaryNum = Random.Range(1,3);
-                    if(temporaryNum == 1)
+                    var randomJammer = Random.Range(1,3);
+                    if(randomJammer == 1)
                         sectionScript.UseDefense("jammer", "Freedonia");
                 }
             }

@@ -88,15 +88,15 @@ public class TouchToMouseDown : MonoBehaviour
 	public virtual GameObject OnTouch()
 	{
 		string input = string.Empty;
-		bool flag = Input.touchCount == 1;
-		if (flag)
+		bool touched = Input.touchCount == 1;
+		if (touched)
 		{
 			input = "touch";
 		}
 		if (Input.touchCount == 0)
 		{
-			flag = Input.GetMouseButton(0);
-			if (flag)
+			touched = Input.GetMouseButton(0);
+			if (touched)
 			{
 				input = "mouse";
 			}
