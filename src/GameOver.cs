@@ -57,7 +57,7 @@ public class GameOver : MonoBehaviour
 		if (!musicMenus)
 		{
 			// Starts menu music only if no MusicMenus object has survived from an earlier scene.
-			musicMenus = (GameObject)Object.Instantiate(musicMenusPrefab);
+			musicMenus = (GameObject)Instantiate(musicMenusPrefab);
 			musicMenus.name = "MusicMenus";
 			audioManager.UpdateVolumeOnMusic(musicMenus);
 			musicMenus.audio.Play();
@@ -87,7 +87,7 @@ public class GameOver : MonoBehaviour
 			GameObject loadingScreen = GameObject.Find("LoadingScreen");
 			if (loadingScreen)
 			{
-				Object.Destroy(loadingScreen);
+				Destroy(loadingScreen);
 				System.GC.Collect();
 				Resources.UnloadUnusedAssets();
 			}
@@ -103,7 +103,7 @@ public class GameOver : MonoBehaviour
 		GameObject loadingScreen = GameObject.Find("LoadingScreen");
 		if (loadingScreen)
 		{
-			Object.Destroy(loadingScreen);
+			Destroy(loadingScreen);
 			System.GC.Collect();
 			Resources.UnloadUnusedAssets();
 		}
@@ -125,7 +125,7 @@ public class GameOver : MonoBehaviour
 				GameObject loadingScreen = GameObject.Find("LoadingScreen");
 				if (loadingScreen)
 				{
-					Object.Destroy(loadingScreen);
+					Destroy(loadingScreen);
 					System.GC.Collect();
 					Resources.UnloadUnusedAssets();
 				}

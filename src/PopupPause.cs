@@ -87,7 +87,7 @@ public class PopupPause : MonoBehaviour {
 		
 		if(closing) {
 			closed = true;
-			UnityEngine.Object.Destroy(gameObject);
+			Destroy(gameObject);
 			popupManager.OnPopupEvent(false);
 		}
 	}
