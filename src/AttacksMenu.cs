@@ -380,7 +380,7 @@ public class AttacksMenu : MonoBehaviour
 
 		for (int i = 0; i < cameras.Length; i++)
 		{
-			Camera current = cameras[i] as Camera;
+			Camera current = cameras[i];
 
 			string curObjName = current.name;
 

@@ -174,7 +174,7 @@ public class DefensesMenu : MonoBehaviour
         {
             // Only a camera named exactly "HUD Camera" is kept; if there are several, the last one
             // found wins.
-            var c = cameras[i] as Camera;
+            var c = cameras[i];
             var name = c.name;
             switch(name)
             {

@@ -182,7 +182,7 @@ public class InstructionsBonusScroller : MonoBehaviour
         Camera[] cams = Camera.allCameras;
         for(int i = 0; i < cams.Length; i++)
         {
-            Camera c = cams[i] as Camera;
+            Camera c = cams[i];
             // The camera must be named Camera2 under an Instructions parent.
             if(c.transform.parent && c.transform.parent.gameObject.name == "Instructions" && c.name == "Camera2")
                 cam = c;

@@ -59,7 +59,7 @@ public class SingleTouch : MonoBehaviour
 		}
 		for (int i = 0; i < cameras.Length; i++)
 		{
-			Camera camera = cameras[i] as Camera;
+			Camera camera = cameras[i];
 			if (camera)
 			{
 				Ray ray = camera.ScreenPointToRay(position);
@@ -118,7 +118,7 @@ public class SingleTouch : MonoBehaviour
 			Camera tCamera = null;
 			for (int i = 0; i < cameras.Length; i++)
 			{
-				Camera camera = cameras[i] as Camera;
+				Camera camera = cameras[i];
 				if (!camera)
 				{
 					continue;

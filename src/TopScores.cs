@@ -54,7 +54,7 @@ public class TopScores : MonoBehaviour
         //////////////////////////////////
 
         //Resize
-        float screenRatio = (float)Screen.height / (float)Screen.width;
+        float screenRatio = (float)Screen.height / Screen.width;
         // Taller-than-3:2 screens shift the side assets inward. Ratios below 2/3 are clamped to
         // 2/3, which gives a shift of 0. For example, 768/1024 = 0.75 gives widthScale = 1 -
         // 0.6667/0.75 ≈ 0.111 and a shift of (int)(0.111 * 1152 / 2) = 64.

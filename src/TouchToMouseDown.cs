@@ -22,7 +22,7 @@ public class TouchToMouseDown : MonoBehaviour
 			}
 			for (int j = 0; j < cameras.Length; j++)
 			{
-				Camera camera = cameras[j] as Camera;
+				Camera camera = cameras[j];
 				if (camera)
 				{
 					Ray ray = camera.ScreenPointToRay(Input.GetTouch(i).position);
@@ -59,7 +59,7 @@ public class TouchToMouseDown : MonoBehaviour
 			Camera tCamera = null;
 			for (int i = 0; i < cameras.Length; i++)
 			{
-				Camera camera = cameras[i] as Camera;
+				Camera camera = cameras[i];
 				// Each pass takes the lowest depth among the cameras not yet ordered, so equal
 				// depths are each taken once.
 				if (System.Array.IndexOf(tCameras.ToBuiltin(typeof(Camera)), camera) >= 0)
@@ -107,7 +107,7 @@ public class TouchToMouseDown : MonoBehaviour
 		}
 		for (int i = 0; i < cameras.Length; i++)
 		{
-			Camera camera = cameras[i] as Camera;
+			Camera camera = cameras[i];
 			if (camera)
 			{
 				Ray ray = new Ray();
