@@ -753,7 +753,7 @@ public class Gameplay: MonoBehaviour {
 					}
 					
 					// The picked index is the random result minus one, so any candidate can come up.
-					int index = (int)(Mathf.Round(Random.Range(1, girders.length + 1)) - 1);
+					int index = Random.Range(1, girders.length + 1) - 1;
 					GameObject girder = girders[index] as GameObject;
 					
 					newGirder = Instantiate(girder) as GameObject;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityScript.Lang;
 using UnityEngine;
 
 [Serializable]
@@ -273,7 +272,7 @@ public class Missle : MonoBehaviour
 		{
 			sectionScript.ModifyMissleAccuracy(accuracyValue);
 		}
-		string baseCountValue = team + "," + 0;
+		string baseCountValue = team + ",0";
 		if (gameMode == GameMode.Multiplayer)
 		{
 			networkEngine.networkView.RPC("NetworkModifyMissleToBaseCount", RPCMode.All, new object[] {baseCountValue});
