@@ -112,7 +112,7 @@ public class AttacksMenu : MonoBehaviour
 
 		timer = GameObject.Find("Timer");
 		// timeCurrent is still 0 here, so the timer bar starts with zero width.
-		timer.transform.localScale = timer.transform.localScale = new Vector3(timeCurrent / timeTotal, timer.transform.localScale.y, timer.transform.localScale.z);
+		timer.transform.localScale = new Vector3(timeCurrent / timeTotal, timer.transform.localScale.y, timer.transform.localScale.z);
 
 		if (gameObject.name == "AttacksFreedonia")
 		{
@@ -193,7 +193,7 @@ public class AttacksMenu : MonoBehaviour
 			if (timeCurrent >= timeTotal)
 				timeCurrent = timeTotal;
 
-			timer.transform.localScale = timer.transform.localScale = new Vector3(timeCurrent / timeTotal * scaleMultiplier, timer.transform.localScale.y, timer.transform.localScale.z);
+			timer.transform.localScale = new Vector3(timeCurrent / timeTotal * scaleMultiplier, timer.transform.localScale.y, timer.transform.localScale.z);
 
 			if (timeCurrent >= timeTotal)
 			{

@@ -155,7 +155,7 @@ public class Barricade : MonoBehaviour
 
 		// rot holds the slope of the last matching tile; a dirt tile is skipped before rot is
 		// reset, so it does not change the angle.
-		sprite.transform.localEulerAngles = sprite.transform.localEulerAngles = new Vector3(sprite.transform.localRotation.eulerAngles.x, sprite.transform.localRotation.eulerAngles.y, rot);
+		sprite.transform.localEulerAngles = new Vector3(sprite.transform.localRotation.eulerAngles.x, sprite.transform.localRotation.eulerAngles.y, rot);
 	}
 
 	public virtual void Animate()

@@ -846,7 +846,7 @@ public class Gameplay: MonoBehaviour {
 	public virtual void  placeSquad() {
 		GameObject newObj = null;
 		GameObject target = null;
-		int direction = default(int);
+		int direction = 0;
 		switch (side) {
 			case "Freedonia":
 				newObj = Instantiate(prefabSquadFreedonia) as GameObject;
@@ -907,7 +907,7 @@ public class Gameplay: MonoBehaviour {
 	public virtual void  placeTank() {
 		GameObject newObj = null;
 		GameObject target = null;
-		int direction = default(int);
+		int direction = 0;
 		switch (side) {
 			case "Freedonia":
 				newObj = Instantiate(prefabTankFreedonia) as GameObject;
@@ -966,7 +966,7 @@ public class Gameplay: MonoBehaviour {
 	public virtual void  placeMissle() {
 		GameObject newObj = null;
 		GameObject target = null;
-		int direction = default(int);
+		int direction = 0;
 		switch (side) {
 			case "Freedonia":
 				newObj = Instantiate(prefabMissleFreedonia) as GameObject;
@@ -1225,7 +1225,7 @@ public class Gameplay: MonoBehaviour {
 		dragArrow.transform.position = newPos;
 		
 		GameObject target = null;
-		int direction = default(int);
+		int direction = 0;
 		switch (side) {
 			case "Freedonia":
 				target = baseFreedonia;
@@ -1290,7 +1290,7 @@ public class Gameplay: MonoBehaviour {
 		
 		if (isTouchScreen) {
 			GameObject target = null;
-			int direction = default(int);
+			int direction = 0;
 			switch (side) {
 				case "Freedonia":
 					target = baseFreedonia;
@@ -1460,18 +1460,18 @@ public class Gameplay: MonoBehaviour {
 			if (btnDragCamera.active) return;
 			if (btnPlaceBarricade.active) return;
 			
-			float x2 = default(float);
+			float targetX = 0;
 			switch (side) {
 				case "Freedonia":
-					x2 = baseFreedonia.transform.position.x + 470 - offsetPixels;
+					targetX = baseFreedonia.transform.position.x + 470 - offsetPixels;
 					break;
 				case "Sylvania":
-					x2 = baseSylvania.transform.position.x - 470 + offsetPixels;
+					targetX = baseSylvania.transform.position.x - 470 + offsetPixels;
 					break;
 			}
 			// Moves at most worldSize.x * 5 = 50 units per frame, scaled by timeScale, so pausing
 			// with timeScale 0 freezes it.
-			float newX = Mathf.MoveTowards(gameplayCamera.transform.position.x, x2, worldSize.x * 5 * Time.timeScale);
+			float newX = Mathf.MoveTowards(gameplayCamera.transform.position.x, targetX, worldSize.x * 5 * Time.timeScale);
 			Vector3 newPos = gameplayCamera.transform.position;
 			newPos.x = newX;
 			gameplayCamera.transform.position = newPos;
@@ -1537,7 +1537,7 @@ public class Gameplay: MonoBehaviour {
 		
 		GameObject[] objs = null;
 		GameObject obj = null;
-		int i = default(int);
+		int i = 0;
 		switch (type) {
 			case "confuse":
 				sfxConfuse.audio.Play();
@@ -1869,8 +1869,7 @@ public class Gameplay: MonoBehaviour {
 		// A short pause after the game over sound, before the bonuses start.
 		yield return new WaitForSeconds(0.5f);
 		
-		int buildings = default(int);
-		buildings = 0;
+		int buildings = 0;
 		// Each 100 health, rounded up, counts as one building. A destroyed base counts as none.
 		// For example, 250 health is 3 buildings.
 		if (!(baseFreedoniaScript.GetDead())) buildings = (int)Mathf.Ceil((float)baseFreedoniaScript.GetHealth() / 100);
@@ -1989,7 +1988,7 @@ public class Gameplay: MonoBehaviour {
 			yield return new WaitForSeconds(delay);
 		}
 		
-		int difficulty = default(int);
+		int difficulty = 0;
 		if (gameMode == 0 || gameMode == 3) { difficulty = PlayerPrefs.GetInt("difficulty"); }
 		if (gameMode == 3) {
 			// The wolverines accolade needs mode 3, difficulty 2, and a game lasting at least 300
@@ -2371,7 +2370,7 @@ public class Gameplay: MonoBehaviour {
 				if (show) { objBonus = Instantiate(prefabBonusUnacceptableLosses) as GameObject; }
 				break;
 			case "collaterial damage":
-				int bonusValue = default(int);
+				int bonusValue = 0;
 				// The bonus comes from the building difference worked out in EndGame. The loser's
 				// difference is zero.
 				if (menu.gameObject.name == "AttacksFreedonia") { bonusValue = buildingsRemainingFreedonia * 500; }
@@ -2663,23 +2662,20 @@ public class Gameplay: MonoBehaviour {
 	public virtual void  NetworkPlaceMissle(string networkMissle) {
 		string[] missleData = networkMissle.Split(","[0]);
 		if (missleData.Length < 2) return;
-		string scaleX = missleData[0];
-		string scaleY = missleData[1];
+		string scale = missleData[0];
+		string angle = missleData[1];
 		
-		float scaleXFloat = float.Parse(scaleX);
 		Vector3 newScale = dragArrow.transform.localScale;
-		newScale.x = scaleXFloat;
+		newScale.x = float.Parse(scale);
 		dragArrow.transform.localScale = newScale;
 		
-		float scaleYFloat = float.Parse(scaleX);
-		Vector3 newScale1 = dragArrow.transform.localScale;
-		newScale1.y = scaleYFloat;
-		dragArrow.transform.localScale = newScale1;
+		newScale = dragArrow.transform.localScale;
+		newScale.y = float.Parse(scale);
+		dragArrow.transform.localScale = newScale;
 		
-		float angle = float.Parse(scaleY);
-		Vector3 newScale2 = dragArrow.transform.localEulerAngles;
-		newScale2.z = angle;
-		dragArrow.transform.localEulerAngles = newScale2;
+		Vector3 angles = dragArrow.transform.localEulerAngles;
+		angles.z = float.Parse(angle);
+		dragArrow.transform.localEulerAngles = angles;
 		
 		placeMissle();
 	}
@@ -2831,5 +2827,4 @@ public class Gameplay: MonoBehaviour {
 		gameObject.SendMessage("OpenPopup", message, SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public virtual void  Main() {}
 }
